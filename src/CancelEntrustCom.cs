@@ -1136,7 +1136,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 confirmDialog.Dispose();
                 if (!ConfirmType && _noMoreTipChanged != null)
                 {
-                    _noMoreTipChanged("WithdrawalEntrust", ConfirmType);
+                    _noMoreTipChanged("BeforCancelOrder", ConfirmType);
                 }
             }
             else
@@ -1228,7 +1228,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 confirmDialog.Dispose();
                 if (!ConfirmType && _noMoreTipChanged != null)
                 {
-                    _noMoreTipChanged("WithdrawalEntrust", ConfirmType);
+                    _noMoreTipChanged("BeforCancelOrder", ConfirmType);
                 }
             }
             else
@@ -1260,7 +1260,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     string entrustType = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(cancelList[0].ReportCode, cancelList[0].MarketNo, false).StockType.ToString();
                     RzrqStockTypeEntity stockTypeV = RzrqCommFunc.GetSpotTradeStockTypeRule(cancelList[0].MarketNo.ToString(), entrustType);
                     string blockType = CommFunc.getBlockType(cancelList[0].ReportCode, cancelList[0].MarketNo);
-                    RzrqEntrustEntity entrustDirectV = RzrqCommFunc.GetEntrustInfo(cancelList[0].MarketNo.ToString(), entrustType
+                    O.BizControl.Rzrq.RzrqEntrustEntity entrustDirectV = RzrqCommFunc.GetEntrustInfo(cancelList[0].MarketNo.ToString(), entrustType
                        , cancelList[0].EntrustDirection.ToString(), blockType);//一定找到
                     if (stockTypeV != null)
                     {
@@ -1316,7 +1316,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 confirmDialog.Dispose();
                 if (!ConfirmType && _noMoreTipChanged != null)
                 {
-                    _noMoreTipChanged("WithdrawalEntrust", ConfirmType);
+                    _noMoreTipChanged("BeforCancelOrder", ConfirmType);
                 }
             }
             else
@@ -1838,7 +1838,7 @@ namespace O.Menu.Trade.StrategyMonitor
             int marketNo = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
             string blockType = CommFunc.getBlockType(entity.ReportCode, entity.MarketNo);
             // Margin orders look up their business rules in the Rzrq table.
-            RzrqEntrustEntity entrustBusiness = RzrqComm.GetBusiness(entity.MarketNo, marketNo, entity.EntrustDirection, blockType);
+            O.BizControl.Rzrq.RzrqEntrustEntity entrustBusiness = RzrqComm.GetBusiness(entity.MarketNo, marketNo, entity.EntrustDirection, blockType);
             if (entrustBusiness != null)
             {
                 status = entrustBusiness.SupportCancel;
@@ -1925,7 +1925,7 @@ namespace O.Menu.Trade.StrategyMonitor
             bool is_NoTipsAgain = !ResultForm.IsNoTipsAgain;
             if (!is_NoTipsAgain && _noMoreTipChanged != null)
             {
-                _noMoreTipChanged("WithdrawalEntrust", is_NoTipsAgain);
+                _noMoreTipChanged("SuccessCanceOrderNeedTips", is_NoTipsAgain);
             }
             // This runs after the modal result form closes, so listeners refresh only after the
             // user has dismissed the results.

@@ -15,7 +15,6 @@ using AMF.Service.EQ;
 using DevExpress.XtraGrid.Views.Base;
 using AMF.BizControlWF.GridControls;
 using O.BizControl.Rzrq;
-using O.Type;
 using DevExpress.XtraGrid.Columns;
 using AMF.ThemeWF.Skin;
 using O.EquityCommon;

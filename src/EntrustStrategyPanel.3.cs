@@ -9,6 +9,7 @@ using O.BizControl.Spot;
 using AMF.BizControlWF.GridControls;
 using AMF.Cache;
 using AMF.Cache.EquityCache;
+using IClientCacheReader = AMF.Cache.IClientCacheReader;
 using AMF.GlobalContext;
 using AMF.Common;
 using AMF.Cache.Query;

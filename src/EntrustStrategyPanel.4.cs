@@ -13,7 +13,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using AMF.Service.EQ;
 using O.EquityCommon;
-using O.EquityCommon.Arguments;
 using O.BizControl.Rzrq;
 using O.BizControl.Spot;
 using O.Menu.Trade.StrategyMonitor.Properties;
@@ -166,7 +165,7 @@ namespace O.Menu.Trade.StrategyMonitor
                                 var stockType1 = stockType.ToString();
                                 var blockType = CommFunc.getBlockType(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo);
                                 var market = rzrqEntrustEntity.MarketNo;
-                                RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
+                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
                                 if (!(sce is null))
                                 {
                                     if (blockType != "G")
@@ -355,7 +354,7 @@ namespace O.Menu.Trade.StrategyMonitor
                                 var stockType1 = stockType.ToString();
                                 var blockType = CommFunc.getBlockType(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo);
                                 var market = rzrqEntrustEntity.MarketNo;
-                                RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
+                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
                                 if (!(sce is null))
                                 {
                                     if (blockType != "G")

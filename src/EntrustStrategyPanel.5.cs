@@ -421,7 +421,7 @@ namespace O.Menu.Trade.StrategyMonitor
         private bool IsRzrq()
         {
             //从配置参数中获取委托所属单元
-            var item = GContext.Get<IClientCacheReader>().SpotStrategy.GetAll().Find(x => x.TradeInterfaceType == 13 || x.TradeInterfaceType == 127);
+            var item = GContext.Get<IClientCacheReader>().SpotStrategy.GetAll().Find(x => x.SchemeCode == ShcemeCode);
 
             if (item != null && !item.IsNull())
             {

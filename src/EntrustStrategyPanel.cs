@@ -20,6 +20,7 @@ using HSUCF.Controls;
 using O.BizControl.Rzrq;
 using O.BizControl.Spot;
 using O.EquityCommon;
+using O.Menu.Trade.StrategyMonitor.Properties;
 
 namespace O.Menu.Trade.StrategyMonitor
 {
@@ -83,6 +84,16 @@ namespace O.Menu.Trade.StrategyMonitor
         /// This is the grouped view that feeds margin totals when summing is on.
         /// </summary>
         private OCacheGroupViewController<RzrqEntrustSumEntity, IRzrqEntrustCache> _rzrqEntrustSumCacheView;
+
+        /// <summary>
+        /// 现货委托排序（创建一次，重建视图时沿用）
+        /// </summary>
+        private SortFunc<EntrustEntity> EntrustSorter;
+
+        /// <summary>
+        /// 融资融券委托排序（创建一次，重建视图时沿用）
+        /// </summary>
+        private SortFunc<RzrqEntrustEntity> RzrqEntrustSorter;
         private List<char> showStatus = new List<char>();
         /// <summary>
         /// By default, cancel-all applies to every listed order.

@@ -5,6 +5,7 @@ using System.Linq;
 using O.EquityCommon;
 using O.BizControl.Spot;
 using AMF.Cache.EquityCache;
+using IClientCacheReader = AMF.Cache.IClientCacheReader;
 using AMF.BizControlWF.GridControls;
 using AMF.Cache;
 using AMF.GlobalContext;

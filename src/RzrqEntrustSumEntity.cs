@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using AMF.BizControlWF.GridControls;
 using AMF.Cache;
 using AMF.Cache.EquityCache;
+using IClientCacheReader = AMF.Cache.IClientCacheReader;
 using AMF.Common;
 using AMF.GlobalContext;
 using AMF.ThemeWF.Skin;

@@ -71,6 +71,8 @@ namespace O.Menu.Trade.StrategyMonitor
             // Overrides the designer default "StrategyDealTreeList" with the tree list name the
             // caller passes in.
             gcDeal.TreeListName = treelistname;
+            GcEntrustDetail.NoMoreTipChangedEvent += GcEntrustDetail_NoMoreTipChangedEvent;
+            SpotstrategyMonitorPanel.NoMoreTipChangedEvent += SpotstrategyMonitorPanel_NoMoreTipChangedEvent;
         }
 
         /// <summary>
@@ -220,6 +222,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     Param.CancelEntrustNeedTps = args;
                     break;
                 case "SuccessChangeOrderNeedTips":
+                case "改单窗口":
                     Param.ChangeOrderNeedTips = args;
                     break;
 

@@ -41,6 +41,20 @@ namespace O.Menu.Trade.StrategyMonitor.Properties
 				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("AsyncReloadCacheFail", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
 			}
 		}
+		internal static string ChdContents
+		{
+			get
+			{
+				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("ChdContents", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
+			}
+		}
+		internal static string ChdTitle
+		{
+			get
+			{
+				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("ChdTitle", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
+			}
+		}
 		internal static string ConfirmCancelTitle
 		{
 			get
@@ -48,11 +62,25 @@ namespace O.Menu.Trade.StrategyMonitor.Properties
 				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("ConfirmCancelTitle", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
 			}
 		}
+		internal static string CurrMenuID
+		{
+			get
+			{
+				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("CurrMenuID", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
+			}
+		}
 		internal static string Format2
 		{
 			get
 			{
 				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("Format2", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
+			}
+		}
+		internal static string LabelOK
+		{
+			get
+			{
+				return O.Menu.Trade.StrategyMonitor.Properties.Resources.ResourceManager.GetString("LabelOK", O.Menu.Trade.StrategyMonitor.Properties.Resources.resourceCulture);
 			}
 		}
 		internal static string NotChoiceEntrust
