@@ -422,10 +422,9 @@ namespace O.Menu.Trade.StrategyMonitor
 
             //获取盘口价参数
             var listno = new List<int>();
-            // Only the market numbers of the qualifying orders reach the quote dialog, one per
-            // order, so a market can repeat. The built entries themselves are used just to decide
-            // whether to open it.
-            ecel.ForEach(s => listno.Add(s.MarketNo));
+            // Only the order numbers of the qualifying orders reach the quote dialog. The built
+            // entries themselves are used just to decide whether to open it.
+            ecel.ForEach(s => listno.Add(s.EntrustId));
 
             // The tip flag comes back through NeedShowResult and is synced the same way as in the
             // normal amend dialog.

@@ -324,6 +324,8 @@ namespace AMF.BaseControlWF
         public OTabControl()
         {
             DrawMode = TabDrawMode.OwnerDrawFixed;
+            SizeMode = TabSizeMode.Fixed;
+            ItemSize = new Size(90, 26);
         }
 
         [DefaultValue(null)]

@@ -185,17 +185,22 @@ namespace StrategyMonitor.Tests
                         continue;
                     }
                     handled.Add(form);
-                    modal.Seen.Add(form);
-                    modal.Texts.Add(TextOf(form));
-                    DialogResult result = answer(form);
-                    if (result == DialogResult.OK && form.AcceptButton != null)
+                    // Answered through BeginInvoke: a modal form opened inside a Tick handler
+                    // would stop this timer's ticks under Mono.
+                    form.BeginInvoke((Action)(() =>
                     {
-                        form.AcceptButton.PerformClick();
-                    }
-                    else
-                    {
-                        form.DialogResult = result;
-                    }
+                        modal.Seen.Add(form);
+                        modal.Texts.Add(TextOf(form));
+                        DialogResult result = answer(form);
+                        if (result == DialogResult.OK && form.AcceptButton != null)
+                        {
+                            form.AcceptButton.PerformClick();
+                        }
+                        else
+                        {
+                            form.DialogResult = result;
+                        }
+                    }));
                 }
             };
             timer.Start();
@@ -210,6 +215,12 @@ namespace StrategyMonitor.Tests
                 timer.Dispose();
             }
             return modal;
+        }
+
+        /// <summary>Says yes: OK on a dialog (its AcceptButton), Yes on a message box.</summary>
+        public static DialogResult Yes(Form form)
+        {
+            return form.AcceptButton != null ? DialogResult.OK : DialogResult.Yes;
         }
 
         public string AllText
