@@ -1002,7 +1002,7 @@ namespace O.Menu.Trade.StrategyMonitor
             this.colStockName.VisibleIndex = 3;
             this.colStockName.Width = 90;
             this.colEntrustDirection.Caption = "委托方向";
-            this.colEntrustDirection.FieldName = "EntrustDirectionName";
+            this.colEntrustDirection.FieldName = "EntrustDirection";
             this.colEntrustDirection.IsCustomImageColumn = false;
             this.colEntrustDirection.Name = "colEntrustDirection";
             this.colEntrustDirection.OptionsColumn.AllowEdit = false;
@@ -1018,7 +1018,7 @@ namespace O.Menu.Trade.StrategyMonitor
             this.colDealPrice.VisibleIndex = 5;
             this.colDealPrice.Width = 90;
             this.colDealNum.Caption = "成交数量";
-            this.colDealNum.FieldName = "DealAmount";
+            this.colDealNum.FieldName = "DealNum";
             this.colDealNum.IsCustomImageColumn = false;
             this.colDealNum.Name = "colDealNum";
             this.colDealNum.OptionsColumn.AllowEdit = false;
@@ -1034,7 +1034,7 @@ namespace O.Menu.Trade.StrategyMonitor
             this.colDealBalance.VisibleIndex = 7;
             this.colDealBalance.Width = 90;
             this.colEntrustNo.Caption = "委托序号";
-            this.colEntrustNo.FieldName = "EntrustSerialNo";
+            this.colEntrustNo.FieldName = "EntrustNo";
             this.colEntrustNo.IsCustomImageColumn = false;
             this.colEntrustNo.Name = "colEntrustNo";
             this.colEntrustNo.OptionsColumn.AllowEdit = false;
@@ -1042,7 +1042,7 @@ namespace O.Menu.Trade.StrategyMonitor
             this.colEntrustNo.VisibleIndex = 8;
             this.colEntrustNo.Width = 90;
             this.colEntrustBatchNo.Caption = "委托批号";
-            this.colEntrustBatchNo.FieldName = "BatchSerialNo";
+            this.colEntrustBatchNo.FieldName = "EntrustBatchNo";
             this.colEntrustBatchNo.IsCustomImageColumn = false;
             this.colEntrustBatchNo.Name = "colEntrustBatchNo";
             this.colEntrustBatchNo.OptionsColumn.AllowEdit = false;

@@ -231,16 +231,18 @@ namespace Stubs.Cache
         public double DealPrice { get; set; }
         public double DealAmount { get; set; }
         public double DealBalance { get; set; }
-        public int DealTime { get; set; }
         public double TotalFee { get; set; }
     }
 
     public class SpotRealdealCache : RealdealRecord, ISpotRealdealCache
     {
+        /// <summary>HHmmss.</summary>
+        public int DealTime { get; set; }
     }
 
     public class RzrqRealdealCache : RealdealRecord, IRzrqRealdealCache
     {
+        public DateTime DealTime { get; set; }
     }
 
     /// <summary>A strategy; the strategy list and parameter panels show every field of it.</summary>

@@ -202,7 +202,7 @@ namespace AMF.Cache.EquityCache
         double DealPrice { get; }
         double DealAmount { get; }
         double DealBalance { get; }
-        int DealTime { get; }
+        DateTime DealTime { get; }
         double TotalFee { get; }
     }
 
