@@ -92,14 +92,16 @@ namespace O.EquityCommon
         TIP
     }
 
-    /// <summary>Trade business rule of a spot order kind (market, stock type, direction, block).</summary>
+    /// <summary>
+    /// Trade business rule of a spot order kind (market, stock type, direction); the margin rule
+    /// (O.BizControl.Rzrq.RzrqEntrustEntity) has the same fields.
+    /// </summary>
     public class SpotEntrustEntity
     {
         public int MarketNo { get; set; }
         public int TradePlatform { get; set; }
         public int StockType { get; set; }
         public int EntrustDirection { get; set; }
-        public string BlockType { get; set; }
         public bool SupportCancel { get; set; }
         public string NumUnit { get; set; }
     }
@@ -107,29 +109,25 @@ namespace O.EquityCommon
     /// <summary>Units of a spot stock type on a market.</summary>
     public class SpotStockTypeEntity
     {
-        public int MarketNo { get; set; }
-        public int StockType { get; set; }
         public string PriceUnit { get; set; }
-        public string QuantityUnit { get; set; }
     }
 
     /// <summary>Units of a margin stock type on a market.</summary>
-    public class RzrqStockTypeEntity
+    public class RzrqStockTypeEntity : SpotStockTypeEntity
     {
-        public int MarketNo { get; set; }
-        public int StockType { get; set; }
-        public string PriceUnit { get; set; }
-        public string QuantityUnit { get; set; }
     }
 
     /// <summary>
     /// The parameter tables behind the business-rule look-ups, read from the trading server:
     /// SpotCommBusiness / RzrqCommonBusiness (one row a market, platform, stock type, direction and
     /// block type; SupportCancel defaults to true when a row does not say) and SpotTradeStockType /
-    /// RzrqTradeStockType (units of a stock type on a market).
+    /// RzrqTradeStockType (units of a stock type on a market). Spot and Rzrq load on first use and
+    /// again on Reload.
     /// </summary>
     internal sealed class BusinessRules
     {
+        private static BusinessRules _spot;
+        private static BusinessRules _rzrq;
         private readonly List<Dictionary<string, string>> _business;
         private readonly List<Dictionary<string, string>> _stockTypes;
 
@@ -140,10 +138,23 @@ namespace O.EquityCommon
             _stockTypes = server == null ? new List<Dictionary<string, string>>() : server.GetRows(stockTypeTable);
         }
 
-        public static BusinessRules Load(bool rzrq)
+        public static BusinessRules Spot
         {
-            return rzrq ? new BusinessRules("RzrqCommonBusiness", "RzrqTradeStockType")
-                        : new BusinessRules("SpotCommBusiness", "SpotTradeStockType");
+            get { return _spot ?? Reload(false); }
+        }
+
+        public static BusinessRules Rzrq
+        {
+            get { return _rzrq ?? Reload(true); }
+        }
+
+        public static BusinessRules Reload(bool rzrq)
+        {
+            if (rzrq)
+            {
+                return _rzrq = new BusinessRules("RzrqCommonBusiness", "RzrqTradeStockType");
+            }
+            return _spot = new BusinessRules("SpotCommBusiness", "SpotTradeStockType");
         }
 
         private static string Text(Dictionary<string, string> row, string name)
@@ -158,37 +169,30 @@ namespace O.EquityCommon
             return int.TryParse(Text(row, name), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
 
-        private static bool Flag(Dictionary<string, string> row, string name, bool missing)
+        /// <summary>A number handed in as text; -1 (matching no row) when it is not one.</summary>
+        public static int ParseInt(string text)
         {
-            string text = Text(row, name);
-            if (text.Length == 0)
-            {
-                return missing;
-            }
-            return text == "1" || string.Equals(text, "true", StringComparison.OrdinalIgnoreCase);
+            int value;
+            return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : -1;
         }
 
-        /// <summary>The units row of a market and stock type, or null.</summary>
-        public Dictionary<string, string> FindStockType(int marketNo, int stockType)
+        private Dictionary<string, string> FindStockType(int marketNo, int stockType)
         {
             return _stockTypes.Find(r => Int(r, "MarketNo") == marketNo && Int(r, "StockType") == stockType);
         }
 
-        public string PriceUnit(Dictionary<string, string> stockTypeRow)
+        /// <summary>The units of a stock type on a market, or null.</summary>
+        public T StockTypeRule<T>(string marketNo, string stockType) where T : SpotStockTypeEntity, new()
         {
-            return stockTypeRow == null ? string.Empty : Text(stockTypeRow, "PriceUnit");
-        }
-
-        public string QuantityUnit(Dictionary<string, string> stockTypeRow)
-        {
-            return stockTypeRow == null ? string.Empty : Text(stockTypeRow, "QuantityUnit");
+            Dictionary<string, string> row = FindStockType(ParseInt(marketNo), ParseInt(stockType));
+            return row == null ? null : new T { PriceUnit = Text(row, "PriceUnit") };
         }
 
         /// <summary>
-        /// The business row of a market, stock type and direction: the one of the block type if
-        /// there is one, else the one without block type; null when the business does not exist.
+        /// The business rule of a market, stock type and direction: the row of the block type if
+        /// there is one, else the row without block type; null when the business does not exist.
         /// </summary>
-        public Dictionary<string, string> FindBusiness(int marketNo, int stockType, int direction, string blockType)
+        public T Business<T>(int marketNo, int stockType, int direction, string blockType) where T : SpotEntrustEntity, new()
         {
             Predicate<Dictionary<string, string>> kind = r => Int(r, "MarketNo") == marketNo
                 && Int(r, "StockType") == stockType && Int(r, "EntrustDirection") == direction;
@@ -197,33 +201,29 @@ namespace O.EquityCommon
             {
                 row = _business.Find(r => kind(r) && Text(r, "BlockType") == blockType);
             }
-            return row ?? _business.Find(r => kind(r) && Text(r, "BlockType").Length == 0);
-        }
-
-        public void Fill(Dictionary<string, string> row, out int marketNo, out int tradePlatform, out int stockType,
-            out int direction, out string blockType, out bool supportCancel, out string numUnit)
-        {
-            marketNo = Int(row, "MarketNo");
-            tradePlatform = Int(row, "TradePlatform");
-            stockType = Int(row, "StockType");
-            direction = Int(row, "EntrustDirection");
-            blockType = Text(row, "BlockType");
-            supportCancel = Flag(row, "SupportCancel", true);
-            numUnit = QuantityUnit(FindStockType(marketNo, stockType));
-        }
-
-        public static int ParseInt(string text)
-        {
-            int value;
-            return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : -1;
+            row = row ?? _business.Find(r => kind(r) && Text(r, "BlockType").Length == 0);
+            if (row == null)
+            {
+                return null;
+            }
+            string supportCancel = Text(row, "SupportCancel");
+            Dictionary<string, string> units = FindStockType(Int(row, "MarketNo"), Int(row, "StockType"));
+            return new T
+            {
+                MarketNo = Int(row, "MarketNo"),
+                TradePlatform = Int(row, "TradePlatform"),
+                StockType = Int(row, "StockType"),
+                EntrustDirection = Int(row, "EntrustDirection"),
+                SupportCancel = supportCancel.Length == 0 || supportCancel == "1"
+                    || string.Equals(supportCancel, "true", StringComparison.OrdinalIgnoreCase),
+                NumUnit = units == null ? string.Empty : Text(units, "QuantityUnit")
+            };
         }
     }
 
     /// <summary>Spot helpers: rights, securities, boards and the spot business rules.</summary>
     public static class CommFunc
     {
-        private static BusinessRules _spotParam;
-
         /// <summary>Whether rows are shown by the operator's asset/combi rights (not only own rows).</summary>
         public static bool OpenTradeCommonRights()
         {
@@ -307,37 +307,13 @@ namespace O.EquityCommon
         /// <summary>(Re)loads the spot business rules and stock-type units from the server.</summary>
         public static void InitSpotParam()
         {
-            _spotParam = BusinessRules.Load(false);
-        }
-
-        internal static BusinessRules SpotParam
-        {
-            get
-            {
-                if (_spotParam == null)
-                {
-                    InitSpotParam();
-                }
-                return _spotParam;
-            }
+            BusinessRules.Reload(false);
         }
 
         /// <summary>The units of a stock type on a market, or null.</summary>
         public static SpotStockTypeEntity GetSpotTradeStockTypeRule(string marketNo, string stockType)
         {
-            BusinessRules rules = SpotParam;
-            Dictionary<string, string> row = rules.FindStockType(BusinessRules.ParseInt(marketNo), BusinessRules.ParseInt(stockType));
-            if (row == null)
-            {
-                return null;
-            }
-            return new SpotStockTypeEntity
-            {
-                MarketNo = BusinessRules.ParseInt(marketNo),
-                StockType = BusinessRules.ParseInt(stockType),
-                PriceUnit = rules.PriceUnit(row),
-                QuantityUnit = rules.QuantityUnit(row)
-            };
+            return BusinessRules.Spot.StockTypeRule<SpotStockTypeEntity>(marketNo, stockType);
         }
 
         /// <summary>The spot business rule of a market, stock type, direction and block type, or null.</summary>
@@ -359,67 +335,23 @@ namespace O.EquityCommon
     {
         public static SpotEntrustEntity GetTradeBusiness(int marketNo, int stockType, int entrustDirection, string blockType)
         {
-            BusinessRules rules = CommFunc.SpotParam;
-            Dictionary<string, string> row = rules.FindBusiness(marketNo, stockType, entrustDirection, blockType);
-            if (row == null)
-            {
-                return null;
-            }
-            SpotEntrustEntity entity = new SpotEntrustEntity();
-            int m, p, s, d;
-            string b, unit;
-            bool cancel;
-            rules.Fill(row, out m, out p, out s, out d, out b, out cancel, out unit);
-            entity.MarketNo = m;
-            entity.TradePlatform = p;
-            entity.StockType = s;
-            entity.EntrustDirection = d;
-            entity.BlockType = b;
-            entity.SupportCancel = cancel;
-            entity.NumUnit = unit;
-            return entity;
+            return BusinessRules.Spot.Business<SpotEntrustEntity>(marketNo, stockType, entrustDirection, blockType);
         }
     }
 
     /// <summary>Margin helpers: the margin business rules.</summary>
     public static class RzrqCommFunc
     {
-        private static BusinessRules _rzrqParam;
-
         /// <summary>(Re)loads the margin business rules and stock-type units from the server.</summary>
         public static void InitSpotParam()
         {
-            _rzrqParam = BusinessRules.Load(true);
-        }
-
-        internal static BusinessRules RzrqParam
-        {
-            get
-            {
-                if (_rzrqParam == null)
-                {
-                    InitSpotParam();
-                }
-                return _rzrqParam;
-            }
+            BusinessRules.Reload(true);
         }
 
         /// <summary>The units of a margin stock type on a market, or null.</summary>
         public static RzrqStockTypeEntity GetSpotTradeStockTypeRule(string marketNo, string stockType)
         {
-            BusinessRules rules = RzrqParam;
-            Dictionary<string, string> row = rules.FindStockType(BusinessRules.ParseInt(marketNo), BusinessRules.ParseInt(stockType));
-            if (row == null)
-            {
-                return null;
-            }
-            return new RzrqStockTypeEntity
-            {
-                MarketNo = BusinessRules.ParseInt(marketNo),
-                StockType = BusinessRules.ParseInt(stockType),
-                PriceUnit = rules.PriceUnit(row),
-                QuantityUnit = rules.QuantityUnit(row)
-            };
+            return BusinessRules.Rzrq.StockTypeRule<RzrqStockTypeEntity>(marketNo, stockType);
         }
 
         /// <summary>The margin business rule of a market, stock type, direction and block type, or null.</summary>
@@ -435,25 +367,7 @@ namespace O.EquityCommon
     {
         public static O.BizControl.Rzrq.RzrqEntrustEntity GetBusiness(int marketNo, int stockType, int entrustDirection, string blockType)
         {
-            BusinessRules rules = RzrqCommFunc.RzrqParam;
-            Dictionary<string, string> row = rules.FindBusiness(marketNo, stockType, entrustDirection, blockType);
-            if (row == null)
-            {
-                return null;
-            }
-            O.BizControl.Rzrq.RzrqEntrustEntity entity = new O.BizControl.Rzrq.RzrqEntrustEntity();
-            int m, p, s, d;
-            string b, unit;
-            bool cancel;
-            rules.Fill(row, out m, out p, out s, out d, out b, out cancel, out unit);
-            entity.MarketNo = m;
-            entity.TradePlatform = p;
-            entity.StockType = s;
-            entity.EntrustDirection = d;
-            entity.BlockType = b;
-            entity.SupportCancel = cancel;
-            entity.NumUnit = unit;
-            return entity;
+            return BusinessRules.Rzrq.Business<O.BizControl.Rzrq.RzrqEntrustEntity>(marketNo, stockType, entrustDirection, blockType);
         }
     }
 
@@ -503,8 +417,8 @@ namespace O.EquityCommon
     public static class CommonHelper
     {
         /// <summary>
-        /// The folder prefix configured for an equity setting item. The stand-in configures no
-        /// item, so every layout file is found under the program folder and the prefix is empty.
+        /// The folder prefix configured for an equity setting item. Nothing configures one here,
+        /// so the prefix is empty and a layout path starts at the program folder.
         /// </summary>
         public static string GetEquityPath(string item)
         {

@@ -18,13 +18,8 @@ namespace O.Menu.Trade.Package.Panel
 
         public PackageStrategyParamPanel()
         {
-            _grid = new DataGridView();
-            _grid.Dock = DockStyle.Fill;
+            _grid = Stubs.Dialogs.DialogSupport.NewGrid();
             _grid.ReadOnly = true;
-            _grid.AllowUserToAddRows = false;
-            _grid.AllowUserToDeleteRows = false;
-            _grid.RowHeadersVisible = false;
-            _grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             _grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             _grid.Columns.Add("SchemeCode", "策略编号");
             _grid.Columns.Add("ParamName", "参数");

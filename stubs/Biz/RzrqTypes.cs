@@ -6,7 +6,6 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq.Expressions;
-using AMF.Cache;
 using AMF.Cache.EquityCache;
 using O.EquityCommon;
 
@@ -20,16 +19,9 @@ namespace O.BizControl.Rzrq
         投资建议_条件单
     }
 
-    /// <summary>Trade business rule of a margin order kind (market, stock type, direction, block).</summary>
-    public class RzrqEntrustEntity
+    /// <summary>Trade business rule of a margin order kind: the fields of the spot rule.</summary>
+    public class RzrqEntrustEntity : SpotEntrustEntity
     {
-        public int MarketNo { get; set; }
-        public int TradePlatform { get; set; }
-        public int StockType { get; set; }
-        public int EntrustDirection { get; set; }
-        public string BlockType { get; set; }
-        public bool SupportCancel { get; set; }
-        public string NumUnit { get; set; }
     }
 
     /// <summary>A row of the margin cancel confirm list, read from the margin order.</summary>
@@ -39,8 +31,7 @@ namespace O.BizControl.Rzrq
         {
             EntrustNo = cache.EntrustSerialNo;
             StockCode = cache.ReportCode;
-            IStockCache stock = CommFunc.getStockCache(cache.MarketNo, cache.ReportCode);
-            StockName = stock == null || stock.IsNull() ? string.Empty : stock.StockName;
+            StockName = DataHelper.GetStockName(cache.MarketNo, cache.ReportCode);
             EntrustDirection = cache.EntrustDirection;
             EntrustPrice = cache.EntrustPrice;
             EntrustNum = cache.EntrustAmount - cache.TotalDealAmount;

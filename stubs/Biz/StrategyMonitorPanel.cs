@@ -92,14 +92,9 @@ namespace O.BizControl.Spot
 
         public StrategyMonitorPanel()
         {
-            _grid = new DataGridView();
-            _grid.Dock = DockStyle.Fill;
+            _grid = Stubs.Dialogs.DialogSupport.NewGrid();
             _grid.ReadOnly = true;
-            _grid.AllowUserToAddRows = false;
-            _grid.AllowUserToDeleteRows = false;
             _grid.MultiSelect = false;
-            _grid.RowHeadersVisible = false;
-            _grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             _grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             _grid.CellClick += Grid_CellClick;
 
@@ -113,10 +108,9 @@ namespace O.BizControl.Spot
             Controls.Add(_grid);
         }
 
-        /// <summary>Confirm before cancelling orders.</summary>
+        /// <summary>The host's cancel prompt settings, kept; this list has no cancel of its own.</summary>
         public bool BeforeCancelOrder { get; set; }
 
-        /// <summary>Show the result after cancelling orders.</summary>
         public bool CancelEntrustNeedTps { get; set; }
 
         /// <summary>Confirm before a strategy operation (the context menu's choice).</summary>
@@ -138,7 +132,7 @@ namespace O.BizControl.Spot
         /// <summary>Investment advice: strategies of every operator are shown.</summary>
         public bool IsAdvice { get; set; }
 
-        /// <summary>Name of the grid (for its saved layout).</summary>
+        /// <summary>Name of the list's grid.</summary>
         public string GridViewName
         {
             get { return _grid.Name; }

@@ -275,9 +275,6 @@ namespace Stubs.Cache
 
     public class AdviseStockCache : CacheRecord, IAdviseStockCache
     {
-        public int AdviceNo { get; set; }
-        public int MarketNo { get; set; }
-        public string ReportCode { get; set; }
     }
 
     public class RzrqTradeStockTypeCache : CacheRecord, IRzrqTradeStockTypeCache
@@ -334,11 +331,6 @@ namespace Stubs.Cache
         }
 
         public event EventHandler Changed;
-
-        public string TableName
-        {
-            get { return _tableName; }
-        }
 
         public void RefreshFromServer()
         {

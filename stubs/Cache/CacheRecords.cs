@@ -75,17 +75,12 @@ namespace AMF.Cache
 
 namespace AMF.Cache.EquityCache
 {
-    /// <summary>Spot order (key: entrust serial number).</summary>
-    public interface ISpotEntrustCache : ICacheItem
+    /// <summary>The fields that every order record has (spot, margin and basket orders).</summary>
+    public interface IOrderFields : ICacheItem
     {
         int EntrustSerialNo { get; }
-        string SchemeInsCode { get; }
         int BatchSerialNo { get; }
         int InsId { get; }
-        int InsStockId { get; }
-        int ArbitrageSerialNo { get; }
-        int AdviceNo { get; }
-        string SchemeCode { get; }
         int OperatorNo { get; }
         int TradeInterfaceType { get; }
         int FundId { get; }
@@ -97,71 +92,44 @@ namespace AMF.Cache.EquityCache
         char EntrustPriceType { get; }
         double EntrustPrice { get; }
         double EntrustAmount { get; }
+        char EntrustStatus { get; }
+        int EntrustTime { get; }
+        string RevokeCause { get; }
+    }
+
+    /// <summary>The fields that the spot and the margin orders have beyond those.</summary>
+    public interface IStrategyOrderFields : IOrderFields
+    {
+        int InsStockId { get; }
+        int AdviceNo { get; }
+        string SchemeCode { get; }
+        string SchemeInsCode { get; }
         double EntrustBalance { get; }
         double CancelAmount { get; }
         double TotalDealAmount { get; }
         double TotalDealBalance { get; }
-        char EntrustStatus { get; }
-        int EntrustTime { get; }
-        string RevokeCause { get; }
+    }
+
+    /// <summary>Spot order (key: entrust serial number).</summary>
+    public interface ISpotEntrustCache : IStrategyOrderFields
+    {
+        int ArbitrageSerialNo { get; }
     }
 
     /// <summary>Margin order (key: entrust serial number).</summary>
-    public interface IRzrqEntrustCache : ICacheItem
+    public interface IRzrqEntrustCache : IStrategyOrderFields
     {
-        int EntrustSerialNo { get; }
-        int BatchSerialNo { get; }
-        int InsId { get; }
-        int InsStockId { get; }
-        int AdviceNo { get; }
-        string SchemeCode { get; }
-        string SchemeInsCode { get; }
-        int OperatorNo { get; }
-        int TradeInterfaceType { get; }
-        int FundId { get; }
-        int AssetId { get; }
-        int CombiId { get; }
-        int MarketNo { get; }
-        string ReportCode { get; }
-        int EntrustDirection { get; }
-        char EntrustPriceType { get; }
-        double EntrustPrice { get; }
-        double EntrustAmount { get; }
-        double EntrustBalance { get; }
-        double CancelAmount { get; }
-        double TotalDealAmount { get; }
-        double TotalDealBalance { get; }
-        char EntrustStatus { get; }
-        int EntrustTime { get; }
-        string RevokeCause { get; }
     }
 
     /// <summary>Basket order (key: entrust serial number).</summary>
-    public interface IBulkEntrustCache : ICacheItem
+    public interface IBulkEntrustCache : IOrderFields
     {
-        int EntrustSerialNo { get; }
-        int TradeInterfaceType { get; }
         double BusinAmount { get; }
         double BusinBalance { get; }
-        string RevokeCause { get; }
-        int BatchSerialNo { get; }
-        int InsId { get; }
-        int OperatorNo { get; }
-        int FundId { get; }
-        int AssetId { get; }
-        int CombiId { get; }
-        int MarketNo { get; }
-        string ReportCode { get; }
-        int EntrustDirection { get; }
-        char EntrustPriceType { get; }
-        double EntrustPrice { get; }
-        double EntrustAmount { get; }
-        char EntrustStatus { get; }
-        int EntrustTime { get; }
     }
 
-    /// <summary>Spot deal (key: deal serial number).</summary>
-    public interface ISpotRealdealCache : ICacheItem
+    /// <summary>The fields of a deal, shared by the spot and margin deals.</summary>
+    public interface IRealdealFields : ICacheItem
     {
         int RealdealSerialNo { get; }
         int EntrustSerialNo { get; }
@@ -179,31 +147,19 @@ namespace AMF.Cache.EquityCache
         double DealPrice { get; }
         double DealAmount { get; }
         double DealBalance { get; }
-        int DealTime { get; }
         double TotalFee { get; }
+    }
+
+    /// <summary>Spot deal (key: deal serial number); DealTime is HHmmss.</summary>
+    public interface ISpotRealdealCache : IRealdealFields
+    {
+        int DealTime { get; }
     }
 
     /// <summary>Margin deal (key: deal serial number).</summary>
-    public interface IRzrqRealdealCache : ICacheItem
+    public interface IRzrqRealdealCache : IRealdealFields
     {
-        int RealdealSerialNo { get; }
-        int EntrustSerialNo { get; }
-        int BatchSerialNo { get; }
-        int InsId { get; }
-        string SchemeCode { get; }
-        int OperatorNo { get; }
-        int TradeInterfaceType { get; }
-        int FundId { get; }
-        int AssetId { get; }
-        int CombiId { get; }
-        int MarketNo { get; }
-        string ReportCode { get; }
-        int EntrustDirection { get; }
-        double DealPrice { get; }
-        double DealAmount { get; }
-        double DealBalance { get; }
         DateTime DealTime { get; }
-        double TotalFee { get; }
     }
 
     /// <summary>Strategy (key: scheme code, a number).</summary>

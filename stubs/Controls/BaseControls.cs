@@ -59,7 +59,6 @@ namespace AMF.BaseControlWF
             ((ISkinControl)this).ApplySkin();
         }
 
-        [DefaultValue(PnlBackColorEnum.黑色满)]
         public PnlBackColorEnum BackColorStyle
         {
             get { return backColorStyle; }
@@ -89,7 +88,6 @@ namespace AMF.BaseControlWF
 
         /// <summary>底色选中: the checked button gets a lighter background; TradeWhite: the checked
         /// button's text is highlighted.</summary>
-        [DefaultValue(ORadioButtonStyle.Default)]
         public ORadioButtonStyle RadioStyle
         {
             get { return radioStyle; }
@@ -100,7 +98,6 @@ namespace AMF.BaseControlWF
             }
         }
 
-        [DefaultValue(RadioBtnStyleEnum.Default)]
         public RadioBtnStyleEnum BackColorStyle
         {
             get { return backColorStyle; }
@@ -140,7 +137,6 @@ namespace AMF.BaseControlWF
             ((ISkinControl)this).ApplySkin();
         }
 
-        [DefaultValue(OCheckBoxColorStyle.Default)]
         public OCheckBoxColorStyle CheckBoxColorStyle
         {
             get { return checkBoxColorStyle; }
@@ -173,7 +169,6 @@ namespace AMF.BaseControlWF
             AutoSize = false;
         }
 
-        [DefaultValue(SeparateDirection.Horizontal)]
         public SeparateDirection SeparateDirection
         {
             get { return separateDirection; }
@@ -184,7 +179,6 @@ namespace AMF.BaseControlWF
             }
         }
 
-        [DefaultValue(OBorderColorStyle.深灰_TabHeader)]
         public OBorderColorStyle SeparateLine3
         {
             get { return separateLine3; }
@@ -196,7 +190,6 @@ namespace AMF.BaseControlWF
         }
 
         /// <summary>True: the line takes the skin colour of SeparateLine3; false: the ForeColor.</summary>
-        [DefaultValue(false)]
         public bool UseBorderColorStyle
         {
             get { return useBorderColorStyle; }
@@ -248,7 +241,6 @@ namespace AMF.BaseControlWF
             ((ISkinControl)this).ApplySkin();
         }
 
-        [DefaultValue(EButtonTypeH28.线白_灰底)]
         public EButtonTypeH28 EButtonType
         {
             get { return buttonType; }
@@ -259,7 +251,6 @@ namespace AMF.BaseControlWF
             }
         }
 
-        [DefaultValue(HSUCF.Controls.RadioStyle.Standard)]
         public HSUCF.Controls.RadioStyle RadioStyle
         {
             get { return radioStyle; }
@@ -308,10 +299,6 @@ namespace AMF.BaseControlWF
 
     public class OContextMenuStrip : ContextMenuStrip
     {
-        public OContextMenuStrip()
-        {
-        }
-
         public OContextMenuStrip(IContainer container)
             : base(container)
         {
@@ -328,10 +315,8 @@ namespace AMF.BaseControlWF
             ItemSize = new Size(90, 26);
         }
 
-        [DefaultValue(null)]
         public string MenuName2 { get; set; }
 
-        [DefaultValue(null)]
         public string MenuName3 { get; set; }
 
         public void BeginInit()
@@ -363,15 +348,12 @@ namespace AMF.BaseControlWF
     }
 
     /// <summary>
-    /// A split container that can keep Panel1 at a share of its length (percentPanel1 &gt; 0),
-    /// give both panels a minimum size (_minSize) and collapse the panel named by CollapsePanel.
+    /// A split container whose panels may shrink to _minSize. The designer's collapse settings
+    /// (no panel, expanded) and share (0: none) leave the splitter where it is put.
     /// </summary>
     public class OSplitContainer : System.Windows.Forms.SplitContainer
     {
         private int minSize;
-        private double percent;
-        private HSUCF.Controls.SplitContainer.CollapsePanel collapsePanel;
-        private HSUCF.Controls.SplitContainer.hsSpliterPanelState panelState;
 
         public int _minSize
         {
@@ -384,72 +366,16 @@ namespace AMF.BaseControlWF
             }
         }
 
-        public double percentPanel1
-        {
-            get { return percent; }
-            set
-            {
-                percent = value;
-                KeepPercent();
-            }
-        }
+        public double percentPanel1 { get; set; }
 
-        public HSUCF.Controls.SplitContainer.CollapsePanel CollapsePanel
-        {
-            get { return collapsePanel; }
-            set
-            {
-                collapsePanel = value;
-                ApplyState();
-            }
-        }
+        public HSUCF.Controls.SplitContainer.CollapsePanel CollapsePanel { get; set; }
 
-        public HSUCF.Controls.SplitContainer.hsSpliterPanelState SpliterPanelState
-        {
-            get { return panelState; }
-            set
-            {
-                panelState = value;
-                ApplyState();
-            }
-        }
+        public HSUCF.Controls.SplitContainer.hsSpliterPanelState SpliterPanelState { get; set; }
 
         public new bool DoubleBuffered
         {
             get { return base.DoubleBuffered; }
             set { base.DoubleBuffered = value; }
-        }
-
-        protected override void OnSizeChanged(System.EventArgs e)
-        {
-            base.OnSizeChanged(e);
-            KeepPercent();
-        }
-
-        private void ApplyState()
-        {
-            bool collapse = panelState == HSUCF.Controls.SplitContainer.hsSpliterPanelState.Collapsed;
-            Panel1Collapsed = collapse && collapsePanel == HSUCF.Controls.SplitContainer.CollapsePanel.Panel1;
-            Panel2Collapsed = collapse && collapsePanel == HSUCF.Controls.SplitContainer.CollapsePanel.Panel2;
-        }
-
-        private void KeepPercent()
-        {
-            if (percent <= 0 || percent >= 1)
-            {
-                return;
-            }
-            int length = Orientation == Orientation.Horizontal ? Height : Width;
-            int distance = (int)(length * percent);
-            int max = length - Panel2MinSize - SplitterWidth;
-            if (distance > max)
-            {
-                distance = max;
-            }
-            if (distance >= Panel1MinSize && distance > 0)
-            {
-                SplitterDistance = distance;
-            }
         }
     }
 }

@@ -18,18 +18,15 @@ namespace HSUCF.Controls
 
 namespace HSUCF.Controls.SplitContainer
 {
-    /// <summary>Which panel the splitter can collapse.</summary>
+    /// <summary>Which panel the splitter can collapse (the screen collapses none).</summary>
     public enum CollapsePanel
     {
-        None = 0,
-        Panel1 = 1,
-        Panel2 = 2
+        None = 0
     }
 
     public enum hsSpliterPanelState
     {
-        Expanded = 0,
-        Collapsed = 1
+        Expanded = 0
     }
 }
 

@@ -1,7 +1,6 @@
 // Stand-in for the client framework's user-control bases (AMF.BaseControlWF): OUserControl with
 // its auto-run helpers, and OMenuBase, the base of a menu screen hosted in a form.
 using System;
-using System.ComponentModel;
 using System.Windows.Forms;
 using AMF.GlobalContext;
 using AMF.TaskWF;
@@ -24,7 +23,6 @@ namespace AMF.BaseControlWF
             ((ISkinControl)this).ApplySkin();
         }
 
-        [DefaultValue(UserctrlBackColorEnums.Default)]
         public UserctrlBackColorEnums BackColorStyle
         {
             get { return backColorStyle; }

@@ -9,7 +9,7 @@ namespace AMF.Common
 {
     public abstract class ParamConfigBase<T> where T : ParamConfigBase<T>, new()
     {
-        public static string Folder
+        private static string Folder
         {
             get
             {

@@ -61,7 +61,7 @@ namespace O.BizControl.Spot
     {
         private readonly List<EntrustChangeEntity> _rows;
         private readonly DataGridView _grid = DialogSupport.NewGrid();
-        private readonly CheckBox _chkShowTip = new CheckBox();
+        private readonly CheckBox _chkShowTip = DialogSupport.NewCheck("改单成功后提示结果", true);
 
         public EntrustChangeDialog(List<EntrustChangeEntity> list, bool isAdvice)
         {
@@ -69,10 +69,7 @@ namespace O.BizControl.Spot
             DialogSupport.SetupForm(this, isAdvice ? "投资建议改单" : "委托改单", new Size(860, 360));
             FormBorderStyle = FormBorderStyle.Sizable;
 
-            DataGridViewCheckBoxColumn select = new DataGridViewCheckBoxColumn();
-            select.Name = "Selected";
-            select.HeaderText = "选择";
-            _grid.Columns.Add(select);
+            DialogSupport.AddCheckColumn(_grid);
             DialogSupport.AddColumn(_grid, "EntrustId", "委托序号", true);
             DialogSupport.AddColumn(_grid, "ReportCode", "证券代码", true);
             DialogSupport.AddColumn(_grid, "StockName", "证券名称", true);
@@ -92,10 +89,6 @@ namespace O.BizControl.Spot
                     row.EntrustPrice, row.OldEntrustAmount, row.EntrustAmount, row.DealAmount,
                     row.EntrustStatus, row.Note);
             }
-
-            _chkShowTip.Text = "改单成功后提示结果";
-            _chkShowTip.Dock = DockStyle.Bottom;
-            _chkShowTip.Checked = true;
 
             Controls.Add(_grid);
             Controls.Add(_chkShowTip);
@@ -138,17 +131,15 @@ namespace O.BizControl.Spot
                 MessageBox.Show(this, "没有修改价格或数量的委托", Text);
                 return;
             }
-            List<string> tables = new List<string>();
             List<AmendResult> results = new List<AmendResult>();
             foreach (EntrustChangeEntity row in toSend)
             {
-                AmendResult result = DialogSupport.Amend(row.EntrustId, row.ReportCode, row.MarketNo, row.EntrustPrice, row.EntrustAmount, tables);
+                AmendResult result = DialogSupport.Amend(row.EntrustId, row.ReportCode, row.MarketNo, row.EntrustPrice, row.EntrustAmount);
                 row.Note = result.ErrorInfo;
                 _grid.Rows[_rows.IndexOf(row)].Cells["Note"].Value = result.ErrorInfo;
                 results.Add(result);
             }
-            DialogSupport.Refresh(tables);
-            isGdShowTip = DialogSupport.ShowAmendResults(this, results, isGdShowTip, true);
+            isGdShowTip = DialogSupport.FinishAmend(this, results, isGdShowTip, true);
             DialogResult = DialogResult.OK;
         }
     }
@@ -161,7 +152,7 @@ namespace O.BizControl.Spot
     public class QuoteChange : Form
     {
         private readonly DataGridView _grid = DialogSupport.NewGrid();
-        private readonly CheckBox _chkShowResult = new CheckBox();
+        private readonly CheckBox _chkShowResult;
         private readonly List<QuoteRow> _rows = new List<QuoteRow>();
 
         /// <param name="changeType">kind of amend (0 = orders of the lists)</param>
@@ -176,10 +167,7 @@ namespace O.BizControl.Spot
             FormBorderStyle = FormBorderStyle.Sizable;
             LoadRows(listno ?? new List<int>());
 
-            DataGridViewCheckBoxColumn select = new DataGridViewCheckBoxColumn();
-            select.Name = "Selected";
-            select.HeaderText = "选择";
-            _grid.Columns.Add(select);
+            DialogSupport.AddCheckColumn(_grid);
             DialogSupport.AddColumn(_grid, "EntrustNo", "委托序号", true);
             DialogSupport.AddColumn(_grid, "InsId", "指令序号", true).Visible = isShowInsNo;
             DialogSupport.AddColumn(_grid, "ReportCode", "证券代码", true);
@@ -197,9 +185,7 @@ namespace O.BizControl.Spot
                     row.Amount, hasQuote ? string.Empty : "无行情");
             }
 
-            _chkShowResult.Text = "改单成功后提示结果";
-            _chkShowResult.Dock = DockStyle.Bottom;
-            _chkShowResult.Checked = needTips;
+            _chkShowResult = DialogSupport.NewCheck("改单成功后提示结果", needTips);
 
             Controls.Add(_grid);
             Controls.Add(_chkShowResult);
@@ -256,7 +242,6 @@ namespace O.BizControl.Spot
         private void OnOk(object sender, EventArgs e)
         {
             _grid.EndEdit();
-            List<string> tables = new List<string>();
             List<AmendResult> results = new List<AmendResult>();
             for (int i = 0; i < _rows.Count; i++)
             {
@@ -265,7 +250,7 @@ namespace O.BizControl.Spot
                 {
                     continue;
                 }
-                AmendResult result = DialogSupport.Amend(row.EntrustNo, row.ReportCode, row.MarketNo, row.QuotePrice, row.Amount, tables);
+                AmendResult result = DialogSupport.Amend(row.EntrustNo, row.ReportCode, row.MarketNo, row.QuotePrice, row.Amount);
                 _grid.Rows[i].Cells["Note"].Value = result.ErrorInfo;
                 results.Add(result);
             }
@@ -274,8 +259,7 @@ namespace O.BizControl.Spot
                 MessageBox.Show(this, "没有可按盘口价修改的委托", Text);
                 return;
             }
-            DialogSupport.Refresh(tables);
-            NeedShowResult = DialogSupport.ShowAmendResults(this, results, NeedShowResult, true);
+            NeedShowResult = DialogSupport.FinishAmend(this, results, NeedShowResult, true);
             DialogResult = DialogResult.OK;
         }
 
@@ -388,32 +372,18 @@ namespace O.BizControl.Spot
                 MessageBox.Show(this, "请输入有效的调整值", Text);
                 return;
             }
-            List<string> tables = new List<string>();
             List<AmendResult> results = new List<AmendResult>();
             for (int i = 0; i < _orders.Count; i++)
             {
                 ISpotEntrustCache order = _orders[i];
                 double price = NewPrice(order, step);
-                AmendResult result;
-                if (price <= 0)
-                {
-                    result = new AmendResult();
-                    result.EntrustNo = order.EntrustSerialNo;
-                    result.ReportCode = order.ReportCode;
-                    result.NewPrice = price;
-                    result.NewAmount = order.EntrustAmount;
-                    result.ErrorNo = -1;
-                    result.ErrorInfo = "改单失败:新价格无效";
-                }
-                else
-                {
-                    result = DialogSupport.Amend(order.EntrustSerialNo, order.ReportCode, order.MarketNo, price, order.EntrustAmount, tables);
-                }
+                AmendResult result = price > 0
+                    ? DialogSupport.Amend(order.EntrustSerialNo, order.ReportCode, order.MarketNo, price, order.EntrustAmount)
+                    : new AmendResult(order.EntrustSerialNo, order.ReportCode, price, order.EntrustAmount, "新价格无效");
                 _grid.Rows[i].Cells["Note"].Value = result.ErrorInfo;
                 results.Add(result);
             }
-            DialogSupport.Refresh(tables);
-            DialogSupport.ShowAmendResults(this, results, true, false);
+            DialogSupport.FinishAmend(this, results, true, false);
             DialogResult = DialogResult.OK;
         }
     }

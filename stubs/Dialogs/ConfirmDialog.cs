@@ -20,16 +20,13 @@ namespace DevExpress.XtraGrid.Views.Base
     /// </summary>
     public class CustomColumnDisplayTextEventArgs : EventArgs
     {
-        public CustomColumnDisplayTextEventArgs(GridColumn column, object value, string displayText)
+        public CustomColumnDisplayTextEventArgs(GridColumn column, string displayText)
         {
             Column = column;
-            Value = value;
             DisplayText = displayText;
         }
 
         public GridColumn Column { get; private set; }
-
-        public object Value { get; private set; }
 
         public string DisplayText { get; set; }
     }
@@ -71,7 +68,7 @@ namespace O.EquityCommon
         private readonly List<T> _rows;
         private readonly DataGridView _grid = DialogSupport.NewGrid();
         private readonly Label _summary = new Label();
-        private readonly CheckBox _chkConfirmAgain = new CheckBox();
+        private readonly CheckBox _chkConfirmAgain = DialogSupport.NewCheck("下次继续确认", true);
         private readonly Button _ok;
 
         /// <param name="list">the rows to confirm</param>
@@ -90,10 +87,6 @@ namespace O.EquityCommon
 
             _summary.Dock = DockStyle.Top;
             _summary.Height = 22;
-
-            _chkConfirmAgain.Text = "下次继续确认";
-            _chkConfirmAgain.Checked = true;
-            _chkConfirmAgain.Dock = DockStyle.Bottom;
 
             Controls.Add(_grid);
             Controls.Add(_summary);
@@ -147,7 +140,7 @@ namespace O.EquityCommon
             EventHandler<DialogCustomColumnDisplayTextArgs> textHandler = DialogCustomColumnDisplayText;
             if (textHandler != null)
             {
-                CustomColumnDisplayTextEventArgs textArgs = new CustomColumnDisplayTextEventArgs(column, value, Convert.ToString(cell.Value));
+                CustomColumnDisplayTextEventArgs textArgs = new CustomColumnDisplayTextEventArgs(column, Convert.ToString(cell.Value));
                 textHandler(this, new DialogCustomColumnDisplayTextArgs(textArgs, row));
                 cell.Value = textArgs.DisplayText;
             }
@@ -164,10 +157,6 @@ namespace O.EquityCommon
                 if (!styleArgs.Appearance.ForeColor.IsEmpty)
                 {
                     cell.Style.ForeColor = styleArgs.Appearance.ForeColor;
-                }
-                if (!styleArgs.Appearance.BackColor.IsEmpty)
-                {
-                    cell.Style.BackColor = styleArgs.Appearance.BackColor;
                 }
             }
         }

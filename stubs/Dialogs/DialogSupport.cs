@@ -1,6 +1,7 @@
 // Stand-in support for the outside libraries' dialogs (query, condition-cancel and amend dialogs):
-// pickers filled from the caches, the OK / Cancel row, and sending an amendment to the
-// trading-server stand-in. Internal: only the dialogs in this folder use it.
+// pickers filled from the caches, the OK / Cancel row, list grids (also used by the strategy
+// panels in stubs/Biz) and sending an amendment to the trading-server stand-in. Internal to the
+// stand-ins.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,23 +34,37 @@ namespace Stubs.Dialogs
     /// <summary>The outcome of one amendment, as the result list shows it.</summary>
     internal sealed class AmendResult
     {
+        /// <summary>The order table amended (not a column: a field).</summary>
+        internal string Table;
+
+        /// <param name="error">null: done; else why not</param>
+        public AmendResult(int entrustNo, string reportCode, double price, double amount, string error)
+        {
+            EntrustNo = entrustNo;
+            ReportCode = reportCode;
+            NewPrice = price;
+            NewAmount = amount;
+            ErrorNo = error == null ? 0 : -1;
+            ErrorInfo = error == null ? "改单成功" : "改单失败:" + error;
+        }
+
         [DisplayName("委托序号")]
-        public int EntrustNo { get; set; }
+        public int EntrustNo { get; private set; }
 
         [DisplayName("证券代码")]
-        public string ReportCode { get; set; }
+        public string ReportCode { get; private set; }
 
         [DisplayName("新价格")]
-        public double NewPrice { get; set; }
+        public double NewPrice { get; private set; }
 
         [DisplayName("新数量")]
-        public double NewAmount { get; set; }
+        public double NewAmount { get; private set; }
 
         [DisplayName("错误号")]
-        public int ErrorNo { get; set; }
+        public int ErrorNo { get; private set; }
 
         [DisplayName("结果信息")]
-        public string ErrorInfo { get; set; }
+        public string ErrorInfo { get; private set; }
     }
 
     internal static class DialogSupport
@@ -113,7 +128,7 @@ namespace Stubs.Dialogs
             Select(box, string.IsNullOrEmpty(current) ? "0" : current);
         }
 
-        public static List<string> SplitList(string list)
+        private static List<string> SplitList(string list)
         {
             List<string> result = new List<string>();
             if (!string.IsNullOrEmpty(list))
@@ -177,7 +192,8 @@ namespace Stubs.Dialogs
 
         /// <summary>
         /// Adds the bottom row with OK (the form's AcceptButton, runs onOk) and Cancel (the
-        /// form's CancelButton, closes with Cancel).
+        /// form's CancelButton, closes with Cancel). Without onOk there is only OK: it closes
+        /// with OK and is the CancelButton too.
         /// </summary>
         public static Button AddOkCancel(Form form, EventHandler onOk)
         {
@@ -185,17 +201,25 @@ namespace Stubs.Dialogs
             bar.Dock = DockStyle.Bottom;
             bar.FlowDirection = FlowDirection.RightToLeft;
             bar.Height = 36;
-            Button cancel = new Button();
-            cancel.Text = "取消";
-            cancel.DialogResult = DialogResult.Cancel;
             Button ok = new Button();
             ok.Text = "确定";
-            ok.Click += onOk;
-            bar.Controls.Add(cancel);
+            form.AcceptButton = ok;
+            form.CancelButton = ok;
+            if (onOk == null)
+            {
+                ok.DialogResult = DialogResult.OK;
+            }
+            else
+            {
+                ok.Click += onOk;
+                Button cancel = new Button();
+                cancel.Text = "取消";
+                cancel.DialogResult = DialogResult.Cancel;
+                bar.Controls.Add(cancel);
+                form.CancelButton = cancel;
+            }
             bar.Controls.Add(ok);
             form.Controls.Add(bar);
-            form.AcceptButton = ok;
-            form.CancelButton = cancel;
             return ok;
         }
 
@@ -210,7 +234,7 @@ namespace Stubs.Dialogs
             form.ClientSize = size;
         }
 
-        /// <summary>A read-only grid for lists of rows.</summary>
+        /// <summary>A list grid: docked, full-row selection, no row headers, no rows added or deleted by the user.</summary>
         public static DataGridView NewGrid()
         {
             DataGridView grid = new DataGridView();
@@ -221,6 +245,25 @@ namespace Stubs.Dialogs
             grid.AutoGenerateColumns = false;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             return grid;
+        }
+
+        /// <summary>An editable tick column named "Selected".</summary>
+        public static void AddCheckColumn(DataGridView grid)
+        {
+            DataGridViewCheckBoxColumn column = new DataGridViewCheckBoxColumn();
+            column.Name = "Selected";
+            column.HeaderText = "选择";
+            grid.Columns.Add(column);
+        }
+
+        /// <summary>A check box docked at the bottom of a form.</summary>
+        public static CheckBox NewCheck(string text, bool isChecked)
+        {
+            CheckBox box = new CheckBox();
+            box.Text = text;
+            box.Checked = isChecked;
+            box.Dock = DockStyle.Bottom;
+            return box;
         }
 
         public static DataGridViewTextBoxColumn AddColumn(DataGridView grid, string name, string caption, bool readOnly)
@@ -254,10 +297,9 @@ namespace Stubs.Dialogs
 
         /// <summary>
         /// Sends one amendment to the trading-server stand-in: the spot table when the serial
-        /// number is a spot order of that code and market, else the margin table. The touched
-        /// table's name is added to refreshTables.
+        /// number is a spot order of that code and market, else the margin table.
         /// </summary>
-        public static AmendResult Amend(int entrustNo, string reportCode, int marketNo, double price, double amount, ICollection<string> refreshTables)
+        public static AmendResult Amend(int entrustNo, string reportCode, int marketNo, double price, double amount)
         {
             string table = "SpotEntrust";
             AMF.Cache.IClientCacheReader reader = Reader;
@@ -274,59 +316,31 @@ namespace Stubs.Dialogs
                     }
                 }
             }
-            AmendResult result = new AmendResult();
-            result.EntrustNo = entrustNo;
-            result.ReportCode = reportCode;
-            result.NewPrice = price;
-            result.NewAmount = amount;
             Stubs.Server.TradingServer server = Stubs.Server.TradingServer.Current;
             string error = server == null
                 ? "交易服务未启动"
                 : server.Amend(table, entrustNo, (decimal)price, (decimal)amount);
-            if (error == null)
-            {
-                result.ErrorNo = 0;
-                result.ErrorInfo = "改单成功";
-                if (!refreshTables.Contains(table))
-                {
-                    refreshTables.Add(table);
-                }
-            }
-            else
-            {
-                result.ErrorNo = -1;
-                result.ErrorInfo = "改单失败:" + error;
-            }
+            AmendResult result = new AmendResult(entrustNo, reportCode, price, amount, error);
+            result.Table = table;
             return result;
         }
 
-        /// <summary>Reloads the named order tables from the server so the grids see the change.</summary>
-        public static void Refresh(IEnumerable<string> tables)
-        {
-            AMF.Cache.IClientCacheReader reader = Reader;
-            if (reader == null)
-            {
-                return;
-            }
-            foreach (string table in tables)
-            {
-                if (table == "SpotEntrust")
-                {
-                    reader.SpotEntrust.RefreshFromServer();
-                }
-                else if (table == "RzrqEntrust")
-                {
-                    reader.RzrqEntrust.RefreshFromServer();
-                }
-            }
-        }
-
         /// <summary>
-        /// Shows the amendment results; always when one failed, else only when showSuccess.
+        /// Reloads the order tables the successful amendments changed, so the grids see the
+        /// change, then shows the results: always when one failed, else only when showSuccess.
         /// With offerNoTipsAgain the form offers "don't show again"; answers false when ticked.
         /// </summary>
-        public static bool ShowAmendResults(IWin32Window owner, List<AmendResult> results, bool showSuccess, bool offerNoTipsAgain)
+        public static bool FinishAmend(IWin32Window owner, List<AmendResult> results, bool showSuccess, bool offerNoTipsAgain)
         {
+            AMF.Cache.IClientCacheReader reader = Reader;
+            if (reader != null && results.Exists(x => x.ErrorNo == 0 && x.Table == "SpotEntrust"))
+            {
+                reader.SpotEntrust.RefreshFromServer();
+            }
+            if (reader != null && results.Exists(x => x.ErrorNo == 0 && x.Table == "RzrqEntrust"))
+            {
+                reader.RzrqEntrust.RefreshFromServer();
+            }
             bool failed = results.Exists(x => x.ErrorNo != 0);
             if (!failed && !showSuccess)
             {

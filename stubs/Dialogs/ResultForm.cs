@@ -55,7 +55,7 @@ namespace O.EquityCommon
     /// <summary>The result dialog: a list of result rows, one OK button.</summary>
     public class ResultForm : Form
     {
-        private readonly CheckBox _chkNoTipsAgain = new CheckBox();
+        private readonly CheckBox _chkNoTipsAgain = DialogSupport.NewCheck("不再提示", false);
 
         private ResultForm(IList rows, Type rowType, string title, bool isWarning, string contents, string caption, string countLabel, bool showNoTipsAgain)
         {
@@ -90,26 +90,13 @@ namespace O.EquityCommon
             count.Height = 20;
             count.Text = countLabel + ": " + rows.Count;
 
-            _chkNoTipsAgain.Text = "不再提示";
-            _chkNoTipsAgain.Dock = DockStyle.Bottom;
             _chkNoTipsAgain.Visible = showNoTipsAgain;
-
-            FlowLayoutPanel bar = new FlowLayoutPanel();
-            bar.Dock = DockStyle.Bottom;
-            bar.FlowDirection = FlowDirection.RightToLeft;
-            bar.Height = 36;
-            Button ok = new Button();
-            ok.Text = "确定";
-            ok.DialogResult = DialogResult.OK;
-            bar.Controls.Add(ok);
 
             Controls.Add(grid);
             Controls.Add(header);
             Controls.Add(count);
             Controls.Add(_chkNoTipsAgain);
-            Controls.Add(bar);
-            AcceptButton = ok;
-            CancelButton = ok;
+            DialogSupport.AddOkCancel(this, null);
         }
 
         /// <summary>Whether the user ticked "don't show again" in the last result form shown.</summary>

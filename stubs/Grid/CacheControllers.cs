@@ -23,14 +23,13 @@ namespace AMF.BizControlWF.GridControls
         private readonly OGridControl _gridControl;
         private readonly Dictionary<string, Predicate<TView>> _dataMatch;
         private readonly SortFunc<TView> _sortFunc;
-        private readonly bool _viewAutoTimer;
         private readonly int _interval;
         private readonly CacheFeed<TCache> _feed;
         private readonly List<TView> _rows = new List<TView>();
         private Dictionary<TCache, TView> _wrappers = new Dictionary<TCache, TView>(ReferenceComparer<TCache>.Instance);
 
         /// <param name="interval">Milliseconds between the timer's re-reads of the cache.</param>
-        /// <param name="visibleRowCount">Rows the grid shows at once (the grid scrolls past them).</param>
+        /// <param name="visibleRowCount">Rows the grid shows at once; not needed here, the grid scrolls.</param>
         /// <param name="viewAutoTimer">Whether the timer re-reads the cache.</param>
         /// <param name="isCacheLoad">Whether the cache is read already here rather than in CacheViewLoad.</param>
         public OCacheViewController(OGridControl gridControl, ICacheTable<TCache> cache,
@@ -40,15 +39,13 @@ namespace AMF.BizControlWF.GridControls
             _gridControl = gridControl;
             _dataMatch = dataMatch ?? new Dictionary<string, Predicate<TView>>();
             _sortFunc = sortFunc;
-            _interval = interval;
-            _viewAutoTimer = viewAutoTimer;
-            VisibleRowCount = visibleRowCount;
+            _interval = viewAutoTimer ? interval : 0;
             foreach (string key in _dataMatch.Keys)
             {
                 DataMatchType = key;
                 break;
             }
-            _feed = new CacheFeed<TCache>(gridControl, cache, Rebuild, RefreshGrid);
+            _feed = new CacheFeed<TCache>(gridControl, cache, Rebuild, () => GridBinder.Refresh(_gridControl, _rows, Rebuild));
             if (isCacheLoad)
             {
                 _feed.Read();
@@ -64,24 +61,16 @@ namespace AMF.BizControlWF.GridControls
         /// <summary>Keep the selected rows selected when the rows are rebuilt.</summary>
         public bool FixSelectedRow { get; set; }
 
-        public int VisibleRowCount { get; private set; }
-
         /// <summary>Reads the cache, binds the rows and starts following the cache.</summary>
         public void CacheViewLoad()
         {
-            if (!_feed.HasSnapshot)
-            {
-                _feed.Read();
-            }
-            Rebuild();
-            _feed.Start(_viewAutoTimer ? _interval : 0);
+            _feed.Load(_interval);
         }
 
         /// <summary>Reads the cache again and rebuilds the rows.</summary>
         public void RefreshFromCache()
         {
-            _feed.Read();
-            Rebuild();
+            _feed.Reload();
         }
 
         /// <summary>Rebuilds the rows from the records last read (e.g. after DataMatchType changed).</summary>
@@ -93,20 +82,6 @@ namespace AMF.BizControlWF.GridControls
         public void Dispose()
         {
             _feed.Dispose();
-        }
-
-        private void RefreshGrid()
-        {
-            if (!ReferenceEquals(_gridControl.DataSource, _rows))
-            {
-                Rebuild();
-                return;
-            }
-            GridView view = _gridControl.MainView as GridView;
-            if (view != null)
-            {
-                view.RefreshData();
-            }
         }
 
         private void Rebuild()
@@ -183,7 +158,7 @@ namespace AMF.BizControlWF.GridControls
             _groupKey = groupKey;
             _sortFunc = sortFunc;
             _interval = interval;
-            _feed = new CacheFeed<TCache>(gridControl, cache, Rebuild, RefreshGrid);
+            _feed = new CacheFeed<TCache>(gridControl, cache, Rebuild, () => GridBinder.Refresh(_gridControl, _rows, Rebuild));
             if (isCacheLoad)
             {
                 _feed.Read();
@@ -196,38 +171,18 @@ namespace AMF.BizControlWF.GridControls
         /// <summary>Reads the cache, binds the rows and starts following the cache.</summary>
         public void CacheViewLoad()
         {
-            if (!_feed.HasSnapshot)
-            {
-                _feed.Read();
-            }
-            Rebuild();
-            _feed.Start(_interval);
+            _feed.Load(_interval);
         }
 
         /// <summary>Reads the cache again and regroups.</summary>
         public void RefreshFromCache()
         {
-            _feed.Read();
-            Rebuild();
+            _feed.Reload();
         }
 
         public void Dispose()
         {
             _feed.Dispose();
-        }
-
-        private void RefreshGrid()
-        {
-            if (!ReferenceEquals(_gridControl.DataSource, _rows))
-            {
-                Rebuild();
-                return;
-            }
-            GridView view = _gridControl.MainView as GridView;
-            if (view != null)
-            {
-                view.RefreshData();
-            }
         }
 
         private void Rebuild()
@@ -236,37 +191,19 @@ namespace AMF.BizControlWF.GridControls
             {
                 return;
             }
-            List<string> keys = new List<string>();
-            Dictionary<string, List<TCache>> groups = new Dictionary<string, List<TCache>>();
-            foreach (TCache record in _feed.Snapshot)
-            {
-                if (record == null || record.IsNull() || (_filter != null && !_filter(record)))
-                {
-                    continue;
-                }
-                string key = _groupKey != null ? (_groupKey(record) ?? string.Empty) : string.Empty;
-                List<TCache> detail;
-                if (!groups.TryGetValue(key, out detail))
-                {
-                    detail = new List<TCache>();
-                    groups[key] = detail;
-                    keys.Add(key);
-                }
-                detail.Add(record);
-            }
             Dictionary<string, TView> wrappers = new Dictionary<string, TView>();
             List<TView> rows = new List<TView>();
-            foreach (string key in keys)
+            foreach (KeyValuePair<string, List<TCache>> group in RecordGroups.Of(_feed.Snapshot, _filter, _groupKey))
             {
                 TView row;
-                if (!_wrappers.TryGetValue(key, out row))
+                if (!_wrappers.TryGetValue(group.Key, out row))
                 {
                     row = new TView();
                 }
-                row.Groupkey = key;
-                row.Detail = groups[key];
+                row.Groupkey = group.Key;
+                row.Detail = group.Value;
                 row.SetValue();
-                wrappers[key] = row;
+                wrappers[group.Key] = row;
                 rows.Add(row);
             }
             _wrappers = wrappers;
@@ -361,19 +298,13 @@ namespace AMF.BizControlWF.GridControls
         /// <summary>Reads the cache, binds the rows and starts following the cache.</summary>
         public void CacheViewLoad()
         {
-            if (!_feed.HasSnapshot)
-            {
-                _feed.Read();
-            }
-            Rebuild();
-            _feed.Start(_interval);
+            _feed.Load(_interval);
         }
 
         /// <summary>Reads the cache again and rebuilds the tree.</summary>
         public void RefreshFromCache()
         {
-            _feed.Read();
-            Rebuild();
+            _feed.Reload();
         }
 
         /// <summary>
@@ -421,40 +352,24 @@ namespace AMF.BizControlWF.GridControls
             {
                 records.Reverse();
             }
-            List<string> keys = new List<string>();
-            Dictionary<string, List<TCache>> groups = new Dictionary<string, List<TCache>>();
-            foreach (TCache record in records)
-            {
-                if (record == null || record.IsNull() || (filter != null && !filter(record)))
-                {
-                    continue;
-                }
-                // Without a group function every record is a top row of its own.
-                string key = groupFunc != null ? (groupFunc(type, record) ?? string.Empty) : string.Empty;
-                List<TCache> detail;
-                if (!groups.TryGetValue(key, out detail))
-                {
-                    detail = new List<TCache>();
-                    groups[key] = detail;
-                    keys.Add(key);
-                }
-                detail.Add(record);
-            }
+            // Without a group function every record is a top row of its own.
+            List<KeyValuePair<string, List<TCache>>> groups = RecordGroups.Of(records, filter,
+                groupFunc != null ? (Func<TCache, string>)(r => groupFunc(type, r)) : null);
 
             Dictionary<string, TGroup> groupWrappers = new Dictionary<string, TGroup>();
             List<TGroup> groupRows = new List<TGroup>();
             if (groupFunc != null)
             {
-                foreach (string key in keys)
+                foreach (KeyValuePair<string, List<TCache>> pair in groups)
                 {
                     TGroup group;
-                    if (!_groupWrappers.TryGetValue(key, out group))
+                    if (!_groupWrappers.TryGetValue(pair.Key, out group))
                     {
                         group = new TGroup();
                     }
-                    group.Groupkey = key;
-                    group.Detail = groups[key];
-                    groupWrappers[key] = group;
+                    group.Groupkey = pair.Key;
+                    group.Detail = pair.Value;
+                    groupWrappers[pair.Key] = group;
                     groupRows.Add(group);
                 }
                 if (_sortFunc != null)
@@ -496,9 +411,12 @@ namespace AMF.BizControlWF.GridControls
             }
             else
             {
-                foreach (TCache record in groups.ContainsKey(string.Empty) ? groups[string.Empty] : new List<TCache>())
+                foreach (KeyValuePair<string, List<TCache>> pair in groups)
                 {
-                    rows.Add(Leaf(record, string.Empty, leafWrappers));
+                    foreach (TCache record in pair.Value)
+                    {
+                        rows.Add(Leaf(record, string.Empty, leafWrappers));
+                    }
                 }
             }
             _leafWrappers = leafWrappers;
@@ -555,9 +473,27 @@ namespace Stubs.Grid
         /// <summary>The records last read from the table.</summary>
         public List<TCache> Snapshot { get; private set; }
 
-        public bool HasSnapshot { get; private set; }
+        private bool HasSnapshot { get; set; }
 
         public bool Disposed { get; private set; }
+
+        /// <summary>Reads the table unless read already, rebuilds, and starts following it.</summary>
+        public void Load(int interval)
+        {
+            if (!HasSnapshot)
+            {
+                Read();
+            }
+            _rebuild();
+            Start(interval);
+        }
+
+        /// <summary>Reads the table again and rebuilds.</summary>
+        public void Reload()
+        {
+            Read();
+            _rebuild();
+        }
 
         public void Read()
         {
@@ -567,7 +503,7 @@ namespace Stubs.Grid
         }
 
         /// <summary>Starts following Changed, and the timer when interval is above 0.</summary>
-        public void Start(int interval)
+        private void Start(int interval)
         {
             if (Disposed)
             {
@@ -656,6 +592,20 @@ namespace Stubs.Grid
     /// <summary>Puts a controller's rows into the grid, keeping the selection when asked.</summary>
     internal static class GridBinder
     {
+        /// <summary>Redraws the bound rows, or rebuilds when the grid shows other rows now.</summary>
+        public static void Refresh<TView>(OGridControl gridControl, List<TView> bound, Action rebuild)
+        {
+            GridView view = gridControl.MainView as GridView;
+            if (!ReferenceEquals(gridControl.DataSource, bound))
+            {
+                rebuild();
+            }
+            else if (view != null)
+            {
+                view.RefreshData();
+            }
+        }
+
         public static void Bind<TView>(OGridControl gridControl, List<TView> bound, List<TView> rows, bool keepSelection)
         {
             GridView view = gridControl.MainView as GridView;
@@ -685,6 +635,35 @@ namespace Stubs.Grid
             {
                 view.FocusedRowHandle = 0;
             }
+        }
+    }
+
+    /// <summary>Groups records by a key, in the order the keys first appear.</summary>
+    internal static class RecordGroups
+    {
+        /// <summary>The records that are not empty and pass the filter, grouped by key (null: one group).</summary>
+        public static List<KeyValuePair<string, List<TCache>>> Of<TCache>(IEnumerable<TCache> records,
+            Predicate<TCache> filter, Func<TCache, string> key) where TCache : class, ICacheItem
+        {
+            List<KeyValuePair<string, List<TCache>>> result = new List<KeyValuePair<string, List<TCache>>>();
+            Dictionary<string, List<TCache>> groups = new Dictionary<string, List<TCache>>();
+            foreach (TCache record in records)
+            {
+                if (record == null || record.IsNull() || (filter != null && !filter(record)))
+                {
+                    continue;
+                }
+                string k = key != null ? (key(record) ?? string.Empty) : string.Empty;
+                List<TCache> detail;
+                if (!groups.TryGetValue(k, out detail))
+                {
+                    detail = new List<TCache>();
+                    groups[k] = detail;
+                    result.Add(new KeyValuePair<string, List<TCache>>(k, detail));
+                }
+                detail.Add(record);
+            }
+            return result;
         }
     }
 

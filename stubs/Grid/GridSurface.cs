@@ -1,8 +1,11 @@
 // Stand-in for the vendor grid library (DevExpress.XtraGrid / DevExpress.XtraTreeList): the
-// Windows Forms DataGridView that both the grid and the tree stand-ins draw on. It runs in virtual
-// mode: the owner says how many rows there are and gives each cell's text and style on demand.
+// Windows Forms DataGridView that both the grid and the tree stand-ins draw on, and the control and
+// column code they share. The surface runs in virtual mode: the owner says how many rows there are
+// and gives each cell's text and style on demand.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,13 +15,219 @@ using AMF.ThemeWF.Skin;
 
 namespace Stubs.Grid
 {
-    /// <summary>One shown column: field, caption, width and the owner's column object.</summary>
-    internal class SurfaceColumn
+    /// <summary>
+    /// What the grid and the tree share: the surface they draw on, its context menu, and the
+    /// designer's BeginInit / EndInit (nothing is deferred, so both do nothing).
+    /// </summary>
+    public abstract class SurfaceHost : UserControl, ISupportInitialize
     {
-        public string FieldName;
-        public string Caption;
-        public int Width;
-        public object Owner;
+        protected SurfaceHost()
+        {
+            Surface = new GridSurface(index => RowAt(index));
+            Controls.Add(Surface);
+            Surface.MouseDown += delegate(object sender, MouseEventArgs e) { OnMouseDown(e); };
+        }
+
+        internal GridSurface Surface { get; private set; }
+
+        public override ContextMenuStrip ContextMenuStrip
+        {
+            get { return base.ContextMenuStrip; }
+            set
+            {
+                base.ContextMenuStrip = value;
+                Surface.ContextMenuStrip = value;
+            }
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+
+        /// <summary>The row object drawn at a surface row.</summary>
+        protected abstract object RowAt(int index);
+    }
+
+    /// <summary>A column of the grid or the tree: the row field it shows and how.</summary>
+    public abstract class ColumnBase
+    {
+        private string _fieldName = string.Empty;
+        private string _caption = string.Empty;
+        private bool _visible;
+        private int _visibleIndex = -1;
+        private int _width = 75;
+
+        internal IColumnList Collection { get; set; }
+
+        public string Name { get; set; }
+
+        public string FieldName
+        {
+            get { return _fieldName; }
+            set { _fieldName = value ?? string.Empty; Changed(); }
+        }
+
+        public string Caption
+        {
+            get { return _caption; }
+            set { _caption = value ?? string.Empty; Changed(); }
+        }
+
+        public bool Visible
+        {
+            get { return _visible; }
+            set
+            {
+                _visible = value;
+                if (value && _visibleIndex < 0)
+                {
+                    _visibleIndex = Collection != null ? Collection.Count : 0;
+                }
+                else if (!value)
+                {
+                    _visibleIndex = -1;
+                }
+                Changed();
+            }
+        }
+
+        public int VisibleIndex
+        {
+            get { return _visibleIndex; }
+            set
+            {
+                _visibleIndex = value;
+                _visible = value >= 0;
+                Changed();
+            }
+        }
+
+        public int Width
+        {
+            get { return _width; }
+            set { _width = value; Changed(); }
+        }
+
+        private void Changed()
+        {
+            if (Collection != null)
+            {
+                Collection.OnChanged();
+            }
+        }
+    }
+
+    internal interface IColumnList
+    {
+        int Count { get; }
+
+        void OnChanged();
+    }
+
+    /// <summary>The columns of a grid view or a tree; the string indexer finds a column by FieldName.</summary>
+    public class ColumnCollection<T> : IColumnList, IEnumerable<T> where T : ColumnBase, new()
+    {
+        private readonly List<T> _columns = new List<T>();
+        private readonly Action _changed;
+
+        internal ColumnCollection(Action changed)
+        {
+            _changed = changed;
+        }
+
+        public int Count
+        {
+            get { return _columns.Count; }
+        }
+
+        public T this[string fieldName]
+        {
+            get { return _columns.Find(c => c.FieldName == fieldName); }
+        }
+
+        public void AddRange(T[] columns)
+        {
+            foreach (T column in columns)
+            {
+                column.Collection = this;
+                _columns.Add(column);
+            }
+            OnChanged();
+        }
+
+        public void Clear()
+        {
+            foreach (T column in _columns)
+            {
+                column.Collection = null;
+            }
+            _columns.Clear();
+            OnChanged();
+        }
+
+        void IColumnList.OnChanged()
+        {
+            OnChanged();
+        }
+
+        private void OnChanged()
+        {
+            if (_changed != null)
+            {
+                _changed();
+            }
+        }
+
+        /// <summary>Replaces the columns by one a property, captions and widths from its attributes.</summary>
+        internal void Build(List<PropertyInfo> properties)
+        {
+            List<T> built = new List<T>();
+            foreach (PropertyInfo property in properties)
+            {
+                T column = new T();
+                column.Name = "col" + property.Name;
+                column.FieldName = property.Name;
+                column.Caption = ColumnAttributeProcessor.GetCaption(property);
+                int width = ColumnAttributeProcessor.GetWidth(property);
+                if (width > 0)
+                {
+                    column.Width = width;
+                }
+                column.VisibleIndex = built.Count;
+                built.Add(column);
+            }
+            Clear();
+            AddRange(built.ToArray());
+        }
+
+        /// <summary>The visible columns, in a stable order by VisibleIndex.</summary>
+        internal List<ColumnBase> Shown()
+        {
+            List<ColumnBase> ordered = new List<ColumnBase>();
+            foreach (T column in _columns)
+            {
+                if (column.Visible)
+                {
+                    int at = ordered.FindIndex(c => c.VisibleIndex > column.VisibleIndex);
+                    ordered.Insert(at < 0 ? ordered.Count : at, column);
+                }
+            }
+            return ordered;
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return _columns.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return _columns.GetEnumerator();
+        }
     }
 
     internal class GridSurface : DataGridView
@@ -63,13 +272,13 @@ namespace Stubs.Grid
         /// <summary>
         /// Replaces the columns when the shown set differs from the current one.
         /// </summary>
-        public void SetColumns(List<SurfaceColumn> columns)
+        public void SetColumns(List<ColumnBase> columns)
         {
             bool same = columns.Count == Columns.Count;
             for (int i = 0; same && i < columns.Count; i++)
             {
                 DataGridViewColumn current = Columns[i];
-                same = current.Tag == columns[i].Owner && current.Name == columns[i].FieldName
+                same = current.Tag == columns[i] && current.Name == columns[i].FieldName
                     && current.HeaderText == columns[i].Caption
                     && (columns[i].Width <= 0 || current.Width == columns[i].Width);
             }
@@ -79,12 +288,12 @@ namespace Stubs.Grid
             }
             RowCount = 0;
             Columns.Clear();
-            foreach (SurfaceColumn column in columns)
+            foreach (ColumnBase column in columns)
             {
                 DataGridViewTextBoxColumn added = new DataGridViewTextBoxColumn();
                 added.Name = column.FieldName;
                 added.HeaderText = column.Caption;
-                added.Tag = column.Owner;
+                added.Tag = column;
                 added.SortMode = DataGridViewColumnSortMode.NotSortable;
                 if (column.Width > 0)
                 {

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using AMF.BizControlWF.GridControls.Processor;
 using DevExpress.XtraGrid.Columns;
@@ -33,7 +32,7 @@ namespace DevExpress.XtraGrid
     /// <summary>
     /// The grid: holds the DataSource and the views, and hosts the drawing surface.
     /// </summary>
-    public class GridControl : UserControl, ISupportInitialize
+    public class GridControl : SurfaceHost
     {
         private object _dataSource;
         private BaseView _mainView;
@@ -41,15 +40,9 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
-            Surface = new GridSurface(RowAt);
-            Controls.Add(Surface);
             Surface.DoubleClick += delegate(object sender, EventArgs e) { OnDoubleClick(e); };
-            Surface.MouseDown += delegate(object sender, MouseEventArgs e) { OnMouseDown(e); };
             Surface.KeyDown += delegate(object sender, KeyEventArgs e) { OnKeyDown(e); };
         }
-
-        /// <summary>The DataGridView the main view draws on.</summary>
-        internal GridSurface Surface { get; private set; }
 
         /// <summary>The rows: a list (IList) of row objects.</summary>
         [DefaultValue(null)]
@@ -89,25 +82,7 @@ namespace DevExpress.XtraGrid
             get { return _viewCollection; }
         }
 
-        public override ContextMenuStrip ContextMenuStrip
-        {
-            get { return base.ContextMenuStrip; }
-            set
-            {
-                base.ContextMenuStrip = value;
-                Surface.ContextMenuStrip = value;
-            }
-        }
-
-        public void BeginInit()
-        {
-        }
-
-        public void EndInit()
-        {
-        }
-
-        private object RowAt(int index)
+        protected override object RowAt(int index)
         {
             GridView view = _mainView as GridView;
             return view != null ? view.GetRow(index) : null;
@@ -122,148 +97,8 @@ namespace DevExpress.XtraGrid
 namespace DevExpress.XtraGrid.Columns
 {
     /// <summary>A column of a grid view: the row field it shows and how.</summary>
-    public class GridColumn
+    public class GridColumn : ColumnBase
     {
-        private string _fieldName = string.Empty;
-        private string _caption = string.Empty;
-        private bool _visible;
-        private int _visibleIndex = -1;
-        private int _width = 75;
-
-        internal GridColumnCollection Collection { get; set; }
-
-        /// <summary>The property of the view model the column shows (set when built from it).</summary>
-        internal PropertyInfo Property { get; set; }
-
-        public string Name { get; set; }
-
-        public string FieldName
-        {
-            get { return _fieldName; }
-            set { _fieldName = value ?? string.Empty; Changed(); }
-        }
-
-        public string Caption
-        {
-            get { return _caption; }
-            set { _caption = value ?? string.Empty; Changed(); }
-        }
-
-        public bool Visible
-        {
-            get { return _visible; }
-            set
-            {
-                _visible = value;
-                if (value && _visibleIndex < 0)
-                {
-                    _visibleIndex = Collection != null ? Collection.Count : 0;
-                }
-                else if (!value)
-                {
-                    _visibleIndex = -1;
-                }
-                Changed();
-            }
-        }
-
-        public int VisibleIndex
-        {
-            get { return _visibleIndex; }
-            set
-            {
-                _visibleIndex = value;
-                _visible = value >= 0;
-                Changed();
-            }
-        }
-
-        public int Width
-        {
-            get { return _width; }
-            set { _width = value; Changed(); }
-        }
-
-        private void Changed()
-        {
-            if (Collection != null)
-            {
-                Collection.OnChanged();
-            }
-        }
-    }
-
-    /// <summary>The columns of a view; the string indexer finds a column by FieldName.</summary>
-    public class GridColumnCollection : IEnumerable<GridColumn>
-    {
-        private readonly List<GridColumn> _columns = new List<GridColumn>();
-        private readonly Action _changed;
-
-        internal GridColumnCollection(Action changed)
-        {
-            _changed = changed;
-        }
-
-        public int Count
-        {
-            get { return _columns.Count; }
-        }
-
-        public GridColumn this[int index]
-        {
-            get { return _columns[index]; }
-        }
-
-        public GridColumn this[string fieldName]
-        {
-            get { return _columns.Find(c => c.FieldName == fieldName); }
-        }
-
-        public GridColumn Add(GridColumn column)
-        {
-            column.Collection = this;
-            _columns.Add(column);
-            OnChanged();
-            return column;
-        }
-
-        public void AddRange(GridColumn[] columns)
-        {
-            foreach (GridColumn column in columns)
-            {
-                column.Collection = this;
-                _columns.Add(column);
-            }
-            OnChanged();
-        }
-
-        public void Clear()
-        {
-            foreach (GridColumn column in _columns)
-            {
-                column.Collection = null;
-            }
-            _columns.Clear();
-            OnChanged();
-        }
-
-        internal void OnChanged()
-        {
-            if (_changed != null)
-            {
-                _changed();
-            }
-        }
-
-        public IEnumerator<GridColumn> GetEnumerator()
-        {
-            return _columns.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return _columns.GetEnumerator();
-        }
     }
 }
 
@@ -272,7 +107,6 @@ namespace DevExpress.XtraGrid.Views.Base
     public enum ShowFilterPanelMode
     {
         Default,
-        ShowAlways,
         Never
     }
 
@@ -380,7 +214,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private const int InvalidRowHandle = int.MinValue;
         private const int HiddenRowHandleBase = int.MinValue / 2;
 
-        private readonly GridColumnCollection _columns;
+        private readonly ColumnCollection<GridColumn> _columns;
         private readonly GridOptionsView _optionsView = new GridOptionsView();
         private IList _source;
         private List<int> _visible = new List<int>();
@@ -391,14 +225,14 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridView()
         {
-            _columns = new GridColumnCollection(OnColumnsChanged);
+            _columns = new ColumnCollection<GridColumn>(OnColumnsChanged);
         }
 
         public event RowFilterEventHandler CustomRowFilter;
 
         public event RowCellStyleEventHandler RowCellStyle;
 
-        public GridColumnCollection Columns
+        public ColumnCollection<GridColumn> Columns
         {
             get { return _columns; }
         }
@@ -498,16 +332,13 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridSurface surface = Surface;
             if (surface == null)
             {
-                return new GridHitInfo(false, InvalidRowHandle, null);
+                return new GridHitInfo(false, InvalidRowHandle);
             }
             Point local = new Point(point.X - surface.Left, point.Y - surface.Top);
             DataGridView.HitTestInfo hit = surface.HitTest(local.X, local.Y);
             bool inRow = (hit.Type == DataGridViewHitTestType.Cell || hit.Type == DataGridViewHitTestType.RowHeader)
                 && hit.RowIndex >= 0 && hit.RowIndex < _visible.Count;
-            GridColumn column = hit.ColumnIndex >= 0 && hit.ColumnIndex < surface.Columns.Count
-                ? surface.Columns[hit.ColumnIndex].Tag as GridColumn
-                : null;
-            return new GridHitInfo(inRow, inRow ? hit.RowIndex : InvalidRowHandle, column);
+            return new GridHitInfo(inRow, inRow ? hit.RowIndex : InvalidRowHandle);
         }
 
         /// <summary>
@@ -609,7 +440,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             List<object> selected = SelectedObjects();
             object focused = GetRow(FocusedRowHandle);
-            surface.SetColumns(ShownColumns());
+            surface.SetColumns(_columns.Shown());
             ShowRows(selected, focused);
         }
 
@@ -670,24 +501,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 return;
             }
-            List<GridColumn> built = new List<GridColumn>();
-            foreach (PropertyInfo property in ColumnAttributeProcessor.GetColumnProperties(rowType, false))
-            {
-                GridColumn column = new GridColumn();
-                column.Name = "col" + property.Name;
-                column.FieldName = property.Name;
-                column.Caption = ColumnAttributeProcessor.GetCaption(property);
-                int width = ColumnAttributeProcessor.GetWidth(property);
-                if (width > 0)
-                {
-                    column.Width = width;
-                }
-                column.Property = property;
-                column.VisibleIndex = built.Count;
-                built.Add(column);
-            }
-            _columns.Clear();
-            _columns.AddRange(built.ToArray());
+            _columns.Build(ColumnAttributeProcessor.GetColumnProperties(rowType, false));
             _autoColumnsType = rowType;
         }
 
@@ -707,31 +521,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             return source.Count > 0 && source[0] != null ? source[0].GetType() : null;
         }
 
-        private List<SurfaceColumn> ShownColumns()
-        {
-            List<GridColumn> shown = new List<GridColumn>();
-            foreach (GridColumn column in _columns)
-            {
-                if (column.Visible)
-                {
-                    shown.Add(column);
-                }
-            }
-            // Stable order by VisibleIndex.
-            List<GridColumn> ordered = new List<GridColumn>();
-            foreach (GridColumn column in shown)
-            {
-                int at = ordered.FindIndex(c => c.VisibleIndex > column.VisibleIndex);
-                ordered.Insert(at < 0 ? ordered.Count : at, column);
-            }
-            List<SurfaceColumn> result = new List<SurfaceColumn>();
-            foreach (GridColumn column in ordered)
-            {
-                result.Add(new SurfaceColumn { FieldName = column.FieldName, Caption = column.Caption, Width = column.Width, Owner = column });
-            }
-            return result;
-        }
-
         private void ShowRows(List<object> selected, object focused)
         {
             GridSurface surface = Surface;
@@ -739,7 +528,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 return;
             }
-            surface.SetColumns(ShownColumns());
+            surface.SetColumns(_columns.Shown());
             List<int> handles = new List<int>();
             int focusedHandle = -1;
             if (selected.Count > 0 || focused != null)
@@ -800,19 +589,16 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     /// <summary>What lies under a point of the grid.</summary>
     public class GridHitInfo
     {
-        public GridHitInfo(bool inRow, int rowHandle, GridColumn column)
+        public GridHitInfo(bool inRow, int rowHandle)
         {
             InRow = inRow;
             RowHandle = rowHandle;
-            Column = column;
         }
 
         /// <summary>True on a data row.</summary>
         public bool InRow { get; private set; }
 
         public int RowHandle { get; private set; }
-
-        public GridColumn Column { get; private set; }
     }
 }
 

@@ -17,16 +17,13 @@ namespace DevExpress.XtraTreeList
     public enum ShowFilterPanelMode
     {
         Default,
-        ShowAlways,
         Never
     }
 
     public enum FilterMode
     {
         Default,
-        Standard,
-        Smart,
-        Extended
+        Smart
     }
 
     public class TreeListOptionsBehavior
@@ -111,7 +108,7 @@ namespace DevExpress.XtraTreeList
     /// The tree list. Rows whose ParentFieldName value is empty or names no row are top rows;
     /// the others are shown under the row whose KeyFieldName value they name.
     /// </summary>
-    public class TreeList : UserControl, ISupportInitialize
+    public class TreeList : SurfaceHost
     {
         private class Node
         {
@@ -121,7 +118,7 @@ namespace DevExpress.XtraTreeList
             public bool HasChildren;
         }
 
-        private readonly TreeListColumnCollection _columns;
+        private readonly ColumnCollection<TreeListColumn> _columns;
         private readonly HashSet<string> _expanded = new HashSet<string>();
         private List<Node> _shown = new List<Node>();
         private object _dataSource;
@@ -129,10 +126,8 @@ namespace DevExpress.XtraTreeList
 
         public TreeList()
         {
-            Surface = new GridSurface(RowAt);
             Surface.CellPrefix = CellPrefix;
-            Controls.Add(Surface);
-            _columns = new TreeListColumnCollection(OnColumnsChanged);
+            _columns = new ColumnCollection<TreeListColumn>(OnColumnsChanged);
             OptionsBehavior = new TreeListOptionsBehavior();
             OptionsFilter = new TreeListOptionsFilter();
             OptionsPrint = new TreeListOptionsPrint();
@@ -140,10 +135,7 @@ namespace DevExpress.XtraTreeList
             OptionsView = new TreeListOptionsView(this);
             Surface.DoubleClick += Surface_DoubleClick;
             Surface.KeyDown += Surface_KeyDown;
-            Surface.MouseDown += delegate(object sender, MouseEventArgs e) { OnMouseDown(e); };
         }
-
-        internal GridSurface Surface { get; private set; }
 
         [DefaultValue(null)]
         public object DataSource
@@ -160,7 +152,7 @@ namespace DevExpress.XtraTreeList
 
         public string ParentFieldName { get; set; }
 
-        public TreeListColumnCollection Columns
+        public ColumnCollection<TreeListColumn> Columns
         {
             get { return _columns; }
         }
@@ -176,16 +168,6 @@ namespace DevExpress.XtraTreeList
         public TreeListOptionsView OptionsView { get; private set; }
 
         public int FixedLineWidth { get; set; }
-
-        public override ContextMenuStrip ContextMenuStrip
-        {
-            get { return base.ContextMenuStrip; }
-            set
-            {
-                base.ContextMenuStrip = value;
-                Surface.ContextMenuStrip = value;
-            }
-        }
 
         /// <summary>Whether a double-click on a parent row opens or closes it.</summary>
         protected virtual bool ExpandOnDoubleClick
@@ -215,15 +197,7 @@ namespace DevExpress.XtraTreeList
             ShowNodes(selected, focused);
         }
 
-        public void BeginInit()
-        {
-        }
-
-        public void EndInit()
-        {
-        }
-
-        private object RowAt(int index)
+        protected override object RowAt(int index)
         {
             return index >= 0 && index < _shown.Count ? _shown[index].Row : null;
         }
@@ -316,7 +290,7 @@ namespace DevExpress.XtraTreeList
 
         private void ShowNodes(List<string> selectedKeys, string focusedKey)
         {
-            Surface.SetColumns(ShownColumns());
+            Surface.SetColumns(_columns.Shown());
             Dictionary<string, int> indexOf = new Dictionary<string, int>();
             for (int i = 0; i < _shown.Count; i++)
             {
@@ -403,23 +377,7 @@ namespace DevExpress.XtraTreeList
             {
                 return;
             }
-            List<TreeListColumn> built = new List<TreeListColumn>();
-            foreach (PropertyInfo property in properties)
-            {
-                TreeListColumn column = new TreeListColumn();
-                column.Name = "col" + property.Name;
-                column.FieldName = property.Name;
-                column.Caption = ColumnAttributeProcessor.GetCaption(property);
-                int width = ColumnAttributeProcessor.GetWidth(property);
-                if (width > 0)
-                {
-                    column.Width = width;
-                }
-                column.VisibleIndex = built.Count;
-                built.Add(column);
-            }
-            _columns.Clear();
-            _columns.AddRange(built.ToArray());
+            _columns.Build(properties);
             _autoColumns = true;
         }
 
@@ -431,28 +389,8 @@ namespace DevExpress.XtraTreeList
             }
             List<int> selected = Surface.SelectedRowIndexes();
             int focused = Surface.FocusedRowIndex;
-            Surface.SetColumns(ShownColumns());
+            Surface.SetColumns(_columns.Shown());
             Surface.ShowRows(_shown.Count, selected, focused);
-        }
-
-        private List<SurfaceColumn> ShownColumns()
-        {
-            List<TreeListColumn> ordered = new List<TreeListColumn>();
-            foreach (TreeListColumn column in _columns)
-            {
-                if (!column.Visible)
-                {
-                    continue;
-                }
-                int at = ordered.FindIndex(c => c.VisibleIndex > column.VisibleIndex);
-                ordered.Insert(at < 0 ? ordered.Count : at, column);
-            }
-            List<SurfaceColumn> result = new List<SurfaceColumn>();
-            foreach (TreeListColumn column in ordered)
-            {
-                result.Add(new SurfaceColumn { FieldName = column.FieldName, Caption = column.Caption, Width = column.Width, Owner = column });
-            }
-            return result;
         }
     }
 }
@@ -465,143 +403,13 @@ namespace DevExpress.XtraTreeList.Columns
     }
 
     /// <summary>A column of a tree list: the row field it shows and how.</summary>
-    public class TreeListColumn
+    public class TreeListColumn : ColumnBase
     {
-        private string _fieldName = string.Empty;
-        private string _caption = string.Empty;
-        private bool _visible;
-        private int _visibleIndex = -1;
-        private int _width = 75;
-
         public TreeListColumn()
         {
             OptionsColumn = new TreeListOptionsColumn();
         }
 
-        internal TreeListColumnCollection Collection { get; set; }
-
-        public string Name { get; set; }
-
         public TreeListOptionsColumn OptionsColumn { get; private set; }
-
-        public string FieldName
-        {
-            get { return _fieldName; }
-            set { _fieldName = value ?? string.Empty; Changed(); }
-        }
-
-        public string Caption
-        {
-            get { return _caption; }
-            set { _caption = value ?? string.Empty; Changed(); }
-        }
-
-        public bool Visible
-        {
-            get { return _visible; }
-            set
-            {
-                _visible = value;
-                if (value && _visibleIndex < 0)
-                {
-                    _visibleIndex = Collection != null ? Collection.Count : 0;
-                }
-                else if (!value)
-                {
-                    _visibleIndex = -1;
-                }
-                Changed();
-            }
-        }
-
-        public int VisibleIndex
-        {
-            get { return _visibleIndex; }
-            set
-            {
-                _visibleIndex = value;
-                _visible = value >= 0;
-                Changed();
-            }
-        }
-
-        public int Width
-        {
-            get { return _width; }
-            set { _width = value; Changed(); }
-        }
-
-        private void Changed()
-        {
-            if (Collection != null)
-            {
-                Collection.OnChanged();
-            }
-        }
-    }
-
-    /// <summary>The columns of a tree list; the string indexer finds a column by FieldName.</summary>
-    public class TreeListColumnCollection : IEnumerable<TreeListColumn>
-    {
-        private readonly List<TreeListColumn> _columns = new List<TreeListColumn>();
-        private readonly Action _changed;
-
-        internal TreeListColumnCollection(Action changed)
-        {
-            _changed = changed;
-        }
-
-        public int Count
-        {
-            get { return _columns.Count; }
-        }
-
-        public TreeListColumn this[int index]
-        {
-            get { return _columns[index]; }
-        }
-
-        public TreeListColumn this[string fieldName]
-        {
-            get { return _columns.Find(c => c.FieldName == fieldName); }
-        }
-
-        public void AddRange(TreeListColumn[] columns)
-        {
-            foreach (TreeListColumn column in columns)
-            {
-                column.Collection = this;
-                _columns.Add(column);
-            }
-            OnChanged();
-        }
-
-        public void Clear()
-        {
-            foreach (TreeListColumn column in _columns)
-            {
-                column.Collection = null;
-            }
-            _columns.Clear();
-            OnChanged();
-        }
-
-        internal void OnChanged()
-        {
-            if (_changed != null)
-            {
-                _changed();
-            }
-        }
-
-        public IEnumerator<TreeListColumn> GetEnumerator()
-        {
-            return _columns.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return _columns.GetEnumerator();
-        }
     }
 }

@@ -31,18 +31,8 @@ namespace AMF.Service.EQ
         {
             // Plain SH/SZ orders; the basket path sends the serial numbers of its basket orders
             // through the same call.
-            LS_沪深公共_按委托序号撤单 = new LSFunction<LSINPUT_沪深公共_按委托序号撤单, LSOUTPUT_沪深公共_按委托序号撤单>(input =>
-            {
-                LSOUTPUT_沪深公共_按委托序号撤单 output = new LSOUTPUT_沪深公共_按委托序号撤单();
-                output.FillFrom(OrderDesk.Cancel(SerialNos(input.QypubOsecupubserialno), OrderDesk.SpotTables));
-                return output;
-            });
-            LS_沪深公共_投资建议按委托序号撤单 = new LSFunction<LSINPUT_沪深公共_投资建议按委托序号撤单, LSOUTPUT_沪深公共_投资建议按委托序号撤单>(input =>
-            {
-                LSOUTPUT_沪深公共_投资建议按委托序号撤单 output = new LSOUTPUT_沪深公共_投资建议按委托序号撤单();
-                output.FillFrom(OrderDesk.Cancel(SerialNos(input.QypubOsecupubserialno), OrderDesk.SpotTables));
-                return output;
-            });
+            LS_沪深公共_按委托序号撤单 = CancelCall<LSINPUT_沪深公共_按委托序号撤单, LSOUTPUT_沪深公共_按委托序号撤单>(OrderDesk.SpotTables);
+            LS_沪深公共_投资建议按委托序号撤单 = CancelCall<LSINPUT_沪深公共_投资建议按委托序号撤单, LSOUTPUT_沪深公共_投资建议按委托序号撤单>(OrderDesk.SpotTables);
             LS_港股通交易_港股通按委托序号撤单 = new LSFunction<LSINPUT_港股通交易_港股通按委托序号撤单, LSOUTPUT_港股通交易_港股通按委托序号撤单>(input =>
             {
                 List<int> serialNos = new List<int>();
@@ -64,12 +54,7 @@ namespace AMF.Service.EQ
                 }
                 return output;
             });
-            LS_融资融券公共_融资融券按委托序号撤单 = new LSFunction<LSINPUT_融资融券公共_融资融券按委托序号撤单, LSOUTPUT_融资融券公共_融资融券按委托序号撤单>(input =>
-            {
-                LSOUTPUT_融资融券公共_融资融券按委托序号撤单 output = new LSOUTPUT_融资融券公共_融资融券按委托序号撤单();
-                output.FillFrom(OrderDesk.Cancel(SerialNos(input.QypubOsecupubserialno), OrderDesk.MarginTables));
-                return output;
-            });
+            LS_融资融券公共_融资融券按委托序号撤单 = CancelCall<LSINPUT_融资融券公共_融资融券按委托序号撤单, LSOUTPUT_融资融券公共_融资融券按委托序号撤单>(OrderDesk.MarginTables);
         }
 
         public LSFunction<LSINPUT_沪深公共_按委托序号撤单, LSOUTPUT_沪深公共_按委托序号撤单> LS_沪深公共_按委托序号撤单 { get; private set; }
@@ -80,14 +65,18 @@ namespace AMF.Service.EQ
 
         public LSFunction<LSINPUT_融资融券公共_融资融券按委托序号撤单, LSOUTPUT_融资融券公共_融资融券按委托序号撤单> LS_融资融券公共_融资融券按委托序号撤单 { get; private set; }
 
-        private static List<int> SerialNos(List<qypub_osecupubserialno> rows)
+        /// <summary>A cancel by serial numbers, answered from the given order tables.</summary>
+        private static LSFunction<TInput, TOutput> CancelCall<TInput, TOutput>(string[] tables)
+            where TInput : LSCancelInput
+            where TOutput : LSCancelOutput, new()
         {
-            List<int> serialNos = new List<int>();
-            foreach (qypub_osecupubserialno row in rows)
+            return new LSFunction<TInput, TOutput>(input =>
             {
-                serialNos.Add(row.EntrustSerialNo);
-            }
-            return serialNos;
+                List<int> serialNos = input.QypubOsecupubserialno.ConvertAll(row => row.EntrustSerialNo);
+                TOutput output = new TOutput();
+                output.FillFrom(OrderDesk.Cancel(serialNos, tables));
+                return output;
+            });
         }
     }
 
@@ -132,6 +121,19 @@ namespace AMF.Service.EQ
     }
 
     /// <summary>
+    /// The shape shared by the cancel calls' inputs: the serial numbers of the orders.
+    /// </summary>
+    public abstract class LSCancelInput
+    {
+        protected LSCancelInput()
+        {
+            QypubOsecupubserialno = new List<qypub_osecupubserialno>();
+        }
+
+        public List<qypub_osecupubserialno> QypubOsecupubserialno { get; private set; }
+    }
+
+    /// <summary>
     /// The shape shared by the cancel answers: a call-level error (non-zero when the whole call
     /// failed) and one row per order sent.
     /// </summary>
@@ -163,28 +165,16 @@ namespace AMF.Service.EQ
         }
     }
 
-    public class LSINPUT_沪深公共_按委托序号撤单
+    public class LSINPUT_沪深公共_按委托序号撤单 : LSCancelInput
     {
-        public LSINPUT_沪深公共_按委托序号撤单()
-        {
-            QypubOsecupubserialno = new List<qypub_osecupubserialno>();
-        }
-
-        public List<qypub_osecupubserialno> QypubOsecupubserialno { get; private set; }
     }
 
     public class LSOUTPUT_沪深公共_按委托序号撤单 : LSCancelOutput
     {
     }
 
-    public class LSINPUT_沪深公共_投资建议按委托序号撤单
+    public class LSINPUT_沪深公共_投资建议按委托序号撤单 : LSCancelInput
     {
-        public LSINPUT_沪深公共_投资建议按委托序号撤单()
-        {
-            QypubOsecupubserialno = new List<qypub_osecupubserialno>();
-        }
-
-        public List<qypub_osecupubserialno> QypubOsecupubserialno { get; private set; }
     }
 
     public class LSOUTPUT_沪深公共_投资建议按委托序号撤单 : LSCancelOutput
@@ -215,14 +205,8 @@ namespace AMF.Service.EQ
         public List<hktrd_sparamcancelout> HktrdSparamcancelout { get; private set; }
     }
 
-    public class LSINPUT_融资融券公共_融资融券按委托序号撤单
+    public class LSINPUT_融资融券公共_融资融券按委托序号撤单 : LSCancelInput
     {
-        public LSINPUT_融资融券公共_融资融券按委托序号撤单()
-        {
-            QypubOsecupubserialno = new List<qypub_osecupubserialno>();
-        }
-
-        public List<qypub_osecupubserialno> QypubOsecupubserialno { get; private set; }
     }
 
     public class LSOUTPUT_融资融券公共_融资融券按委托序号撤单 : LSCancelOutput
