@@ -41,19 +41,9 @@ namespace Host
 
             MenuStrip menu = new MenuStrip();
             ToolStripMenuItem refresh = new ToolStripMenuItem("Refresh");
-            refresh.ShortcutKeyDisplayString = "F5";
+            refresh.ShortcutKeys = Keys.F5;
             refresh.Click += (sender, e) => view.RefreshData();
             menu.Items.Add(refresh);
-
-            form.KeyPreview = true;
-            form.KeyDown += (sender, e) =>
-            {
-                if (e.KeyCode == Keys.F5)
-                {
-                    e.Handled = true;
-                    view.RefreshData();
-                }
-            };
 
             // The view fills what the menu bar leaves: added first, docked last.
             form.Controls.Add(view);
