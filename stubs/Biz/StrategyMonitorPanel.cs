@@ -57,19 +57,6 @@ namespace O.BizControl.Spot
             object value = property.GetValue(record, null);
             return value == null ? string.Empty : Convert.ToString(value, CultureInfo.CurrentCulture);
         }
-
-        /// <summary>The int field of a record, when the record has it.</summary>
-        public static bool TryInt(object record, string name, out int value)
-        {
-            value = 0;
-            PropertyInfo p = record.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (p == null || p.PropertyType != typeof(int))
-            {
-                return false;
-            }
-            value = (int)p.GetValue(record, null);
-            return true;
-        }
     }
 
     public class StrategyMonitorPanel : UserControl
@@ -212,17 +199,14 @@ namespace O.BizControl.Spot
             {
                 return false;
             }
-            int assetId, combiId, operatorNo;
             if (CommFunc.OpenTradeCommonRights())
             {
-                if (StrategyFields.TryInt(strategy, "AssetId", out assetId) && StrategyFields.TryInt(strategy, "CombiId", out combiId)
-                    && !CommFunc.IsAssetCombiRightAvailable(assetId, combiId))
+                if (!CommFunc.IsAssetCombiRightAvailable(strategy.AssetId, strategy.CombiId))
                 {
                     return false;
                 }
             }
-            else if (!IsAdvice && StrategyFields.TryInt(strategy, "OperatorNo", out operatorNo)
-                && operatorNo != GContext.Get<IAppSession>().OperatorInfo.OperatorNo)
+            else if (!IsAdvice && strategy.OperatorNo != GContext.Get<IAppSession>().OperatorInfo.OperatorNo)
             {
                 return false;
             }

@@ -167,6 +167,9 @@ namespace AMF.Cache.EquityCache
     {
         string SchemeCode { get; }
         int TradeInterfaceType { get; }
+        int AssetId { get; }
+        int CombiId { get; }
+        int OperatorNo { get; }
     }
 
     /// <summary>Strategy pre-set (key: scheme code, a number).</summary>
