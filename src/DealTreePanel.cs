@@ -694,6 +694,11 @@ namespace O.Menu.Trade.StrategyMonitor
                 this.rbtReportCodeAndEntrustDirect.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
                 this.rbtEntrustBatchNo.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
                 this.rbtEntrustSerialNo.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
+                // A controller built before the tab was first shown is regrouped to the checked radio.
+                if ((this._entrustCacheView != null) || (this._rzrqDealCacheView != null))
+                {
+                    this.rbt_CheckedChanged(this, EventArgs.Empty);
+                }
                 this.pageControl1.PageLeftClicked += new EventHandler(this.pageControl1_PageLeftClicked);
                 this.pageControl1.PageRightClicked += new EventHandler(this.pageControl1_PageRightClicked);
                 this.pageControl1.PageHeadLinkClicked += new LinkLabelLinkClickedEventHandler(this.pageControl1_PageHeadLinkClicked);
@@ -1293,9 +1298,18 @@ namespace O.Menu.Trade.StrategyMonitor
                     controller.RefreshGroupViewNow(paramIn => (paramIn != null) && SpotDateFilter(paramIn), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
                 }
             }
+            else if (this._rzrqDealCacheView != null)
+            {
+                // The margin controller regroups the same way, with its own filter and grouping.
+                if (this._rzrqDealCacheView.DataMatchType != this._sumMode.ToString())
+                {
+                    this._rzrqDealCacheView.DataMatchType = this._sumMode.ToString();
+                    this._rzrqDealCacheView.RefreshGroupViewNow(paramIn => (paramIn != null) && SpotDateFilter(paramIn), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
+                }
+            }
             else
             {
-                // Without a spot controller, the current data source is built or refreshed.
+                // Without a controller, the current data source is built.
                 this.EntrustDataSource();
             }
         }

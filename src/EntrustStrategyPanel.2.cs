@@ -723,12 +723,24 @@ namespace O.Menu.Trade.StrategyMonitor
         }
 
         /// <summary>
-        /// Switches the grid to grouped rows. The detail views are disposed first so that only one
-        /// controller is bound to gcEntrust. The margin or spot source is picked by _isRzrq, which
-        /// is set in AsynInitStrategyEntrust.
+        /// Switches the grid to grouped rows. Every view, the one being replaced included, is
+        /// disposed first so that only one controller is bound to gcEntrust. The margin or spot
+        /// source is picked by _isRzrq, which is set in AsynInitStrategyEntrust.
         /// </summary>
         private void GetEntrustSumEntity()
         {
+            if (_entrustSumCacheView != null)
+            {
+                _entrustSumCacheView.Dispose();
+                _entrustSumCacheView = null;
+            }
+
+            if (_rzrqEntrustSumCacheView != null)
+            {
+                _rzrqEntrustSumCacheView.Dispose();
+                _rzrqEntrustSumCacheView = null;
+            }
+
             if (_entrustCacheView != null)
             {
                 _entrustCacheView.Dispose();

@@ -25,8 +25,9 @@ namespace O.Menu.Trade.StrategyMonitor
         /// </summary>
         private void GetEntrustEntity()
         {
-            // Dispose both summary views before the order views are rebuilt, so no stale
-            // controller keeps refreshing the grid.
+            // Dispose every view, the one being replaced included, before the order view is
+            // rebuilt, so only one controller ever drives gcEntrust. The filter handlers use a
+            // non-null _entrustCacheView as their sign that spot mode is active.
             if (_entrustSumCacheView != null)
             {
                 _entrustSumCacheView.Dispose();
@@ -37,16 +38,18 @@ namespace O.Menu.Trade.StrategyMonitor
                 _rzrqEntrustSumCacheView.Dispose();
                 _rzrqEntrustSumCacheView = null;
             }
+            if (_entrustCacheView != null)
+            {
+                _entrustCacheView.Dispose();
+                _entrustCacheView = null;
+            }
+            if (_rzrqEntrustCacheView != null)
+            {
+                _rzrqEntrustCacheView.Dispose();
+                _rzrqEntrustCacheView = null;
+            }
             if (_isRzrq)
             {
-                // Dispose the spot view in margin mode so only one controller ever drives
-                // gcEntrust. The filter handlers use a non-null _entrustCacheView as their sign
-                // that spot mode is active.
-                if (_entrustCacheView != null)
-                {
-                    _entrustCacheView.Dispose();
-                    _entrustCacheView = null;
-                }
                 // Keys are the radio buttons' display texts. The filter handlers later set
                 // DataMatchType to the same Text, so each key must match its button's text
                 // exactly. The five texts must also differ, or Dictionary.Add throws.
@@ -75,13 +78,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                // Dispose the margin view in spot mode, for the same reason the spot view is
-                // disposed in margin mode.
-                if (_rzrqEntrustCacheView != null)
-                {
-                    _rzrqEntrustCacheView.Dispose();
-                    _rzrqEntrustCacheView = null;
-                }
                 Dictionary<string, Predicate<EntrustEntity>> dictMatchCondition = new Dictionary<string, Predicate<EntrustEntity>>();
                 dictMatchCondition.Add(rbtAll.Text, MatchSpotAll);
                 dictMatchCondition.Add(rbtUnfinish.Text, MatchSpotUnfinished);

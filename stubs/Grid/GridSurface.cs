@@ -83,6 +83,10 @@ namespace Stubs.Grid
             set
             {
                 _visible = value;
+                if (Collection != null)
+                {
+                    Collection.Chosen(_fieldName, value);
+                }
                 if (value && _visibleIndex < 0)
                 {
                     _visibleIndex = Collection != null ? Collection.Count : 0;
@@ -126,12 +130,19 @@ namespace Stubs.Grid
         int Count { get; }
 
         void OnChanged();
+
+        void Chosen(string fieldName, bool visible);
     }
 
-    /// <summary>The columns of a grid view or a tree; the string indexer finds a column by FieldName.</summary>
+    /// <summary>
+    /// The columns of a grid view or a tree; the string indexer finds a column by FieldName. The
+    /// visibility the code sets on a column is kept by field name, as a view's layout keeps it, and
+    /// columns built again for the rows take it.
+    /// </summary>
     public class ColumnCollection<T> : IColumnList, IEnumerable<T> where T : ColumnBase, new()
     {
         private readonly List<T> _columns = new List<T>();
+        private readonly Dictionary<string, bool> _chosenVisible = new Dictionary<string, bool>();
         private readonly Action _changed;
 
         internal ColumnCollection(Action changed)
@@ -174,6 +185,11 @@ namespace Stubs.Grid
             OnChanged();
         }
 
+        void IColumnList.Chosen(string fieldName, bool visible)
+        {
+            _chosenVisible[fieldName] = visible;
+        }
+
         private void OnChanged()
         {
             if (_changed != null)
@@ -198,6 +214,11 @@ namespace Stubs.Grid
                     column.Width = width;
                 }
                 column.VisibleIndex = built.Count;
+                bool visible;
+                if (_chosenVisible.TryGetValue(property.Name, out visible))
+                {
+                    column.Visible = visible;
+                }
                 built.Add(column);
             }
             Clear();

@@ -126,7 +126,7 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>Cancels an order: null when done (status '9'), else the reason.</summary>
+        /// <summary>Cancels an order: null when done (status '9', '8' when part was filled), else the reason.</summary>
         public string Cancel(string table, int entrustSerialNo)
         {
             lock (_lock)
@@ -140,7 +140,7 @@ namespace Stubs.Server
                 // Basket orders carry their filled amount as BusinAmount, the others as TotalDealAmount.
                 double left = ReadDouble(row, "EntrustAmount") - Filled(row);
                 row["CancelAmount"] = Format(left < 0 ? 0 : left);
-                row["EntrustStatus"] = "9";
+                row["EntrustStatus"] = Filled(row) > 0 ? "8" : "9";
                 return null;
             }
         }

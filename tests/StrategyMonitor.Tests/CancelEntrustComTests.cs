@@ -50,7 +50,7 @@ namespace StrategyMonitor.Tests
             Assert.Equal(2, modal.Seen.Count); // confirm, then the result
             Assert.StartsWith("撤单结果信息", modal.Texts[1]);
             Assert.DoesNotContain("未成功", modal.Texts[1]);
-            Assert.All(cancelled, no => Assert.Equal('9', Statuses(table)[no]));
+            Assert.All(cancelled, no => Assert.Contains(Statuses(table)[no], "89")); // '8' where part was filled
             Assert.All(untouched, no => Assert.Equal(before[no], Statuses(table)[no]));
         }
 

@@ -73,9 +73,21 @@ namespace StrategyMonitor.Tests
                 Assert.Contains("委托撤单", m.Texts[0]);
                 Assert.Contains("撤单结果信息", m.Texts[1]);
                 Assert.Contains("数量: 3", m.Texts[1]);
-                Assert.Equal("999", Spot(3) + Spot(4) + Spot(6));
+                Assert.Equal("998", Spot(3) + Spot(4) + Spot(6)); // 6 was partly filled
                 Assert.Equal("12a", Spot(1) + Spot(2) + Spot(10));
                 Assert.Equal("34", Spot(13) + Spot(14));
+            }
+        }
+
+        [Fact]
+        public void PartlyFilledOrderEndsPartlyCancelledWithTheRestAsCancelAmount()
+        {
+            using (Screen s = Open("1004"))
+            {
+                Select(s, 36); // 900 ordered, 400 filled
+                Run(() => Click(s, "btnCancel"), Done("RzrqEntrust", 36), 2);
+                Assert.Equal("8", Field("RzrqEntrust", 36));
+                Assert.Equal("500", Field("RzrqEntrust", 36, "CancelAmount"));
             }
         }
 
@@ -302,7 +314,7 @@ namespace StrategyMonitor.Tests
             Screen.Invoke(Surface(s), "OnDoubleClick", EventArgs.Empty);
         }
 
-        private static Func<bool> Done(string table, int no) => () => Field(table, no) == "9";
+        private static Func<bool> Done(string table, int no) => () => Field(table, no) == "9" || Field(table, no) == "8";
 
         private static string Spot(int no, string field = "EntrustStatus") => Field("SpotEntrust", no, field);
 

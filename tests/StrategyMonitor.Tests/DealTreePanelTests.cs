@@ -52,6 +52,36 @@ namespace StrategyMonitor.Tests
         }
 
         [Fact]
+        public void FirstShowingAfterAStrategyClickIsGroupedAsTheCheckedRadio()
+        {
+            using (Screen screen = Screen.Open())
+            {
+                screen.ClickStrategy("1001");
+                screen.Panel.SrategyTabControl.SelectedIndex = 1;
+                Screen.Pump(100);
+                Assert.True(Screen.Get<RadioButton>(screen.Deals, "rbtEntrustSerialNo").Checked);
+                Assert.Equal(3, Groups(screen.Deals).Count);
+                Assert.All(Groups(screen.Deals), g => Assert.StartsWith("委托流水号:", g.Groupkey));
+            }
+        }
+
+        [Fact]
+        public void MarginTreeRegroupsOnARadioChange()
+        {
+            using (Screen screen = OpenDeals())
+            {
+                screen.ClickStrategy("1004");
+                Func<List<RzrqDealGroupViewEntity>> groups = () => Rows(screen.Deals).OfType<RzrqDealGroupViewEntity>().ToList();
+                Assert.Equal(3, groups().Count);
+                Screen.Get<RadioButton>(screen.Deals, "rbtNone").PerformClick();
+                Assert.Equal(9, groups().Count);
+                Screen.Get<RadioButton>(screen.Deals, "rbtReportCodeAndEntrustDirect").PerformClick();
+                Assert.Equal(3, groups().Count);
+                Assert.All(groups(), g => Assert.StartsWith("证券:", g.Groupkey));
+            }
+        }
+
+        [Fact]
         public void AlgoCheckboxShowsAlgoDealsAndIsSaved()
         {
             using (Screen screen = OpenDeals())

@@ -41,6 +41,27 @@ namespace StrategyMonitor.Tests
             }
         }
 
+        [Fact]
+        public void MarginOrdersStayBoundAfterSpotStrategiesWereClicked()
+        {
+            using (Screen screen = Screen.Open())
+            {
+                GridView grid = Grid(screen);
+                foreach (string scheme in new[] { "1001", "1002", "1003", "1004" })
+                {
+                    screen.ClickStrategy(scheme);
+                }
+                Screen.Pump(2500); // the controllers' timers run
+                Assert.Equal(10, grid.DataRowCount);
+                Assert.All(Rows(grid), r => Assert.IsType<RzrqEntrustEntity>(r));
+
+                screen.ClickStrategy("1002");
+                Screen.Pump(1500);
+                Assert.Equal(10, grid.DataRowCount);
+                Assert.All(Rows(grid), r => Assert.Equal("1002", ((EntrustEntity)r).CacheItem.SchemeCode));
+            }
+        }
+
         [Theory]
         [InlineData("rbtAll", "123456789a")]
         [InlineData("rbtUnfinish", "12346")]
@@ -77,6 +98,22 @@ namespace StrategyMonitor.Tests
 
                 Screen.Get<RadioButton>(screen.Entrusts, "rbtNoSum").Checked = true;
                 Assert.True(Screen.WaitFor(() => grid.DataRowCount == 10 && grid.GetRow(0) is EntrustEntity));
+            }
+        }
+
+        [Fact]
+        public void ColumnsThePanelHidesStayHiddenAfterSumModeAndBack()
+        {
+            using (Screen screen = Screen.Open())
+            {
+                screen.ClickStrategy("1001");
+                Screen.Get<RadioButton>(screen.Entrusts, "rbtSum").Checked = true;
+                Screen.Get<RadioButton>(screen.Entrusts, "rbtNoSum").Checked = true;
+                Assert.True(Screen.WaitFor(() => Grid(screen).GetRow(0) is EntrustEntity));
+                List<string> shown = Screen.Controls<DataGridView>(screen.Entrusts).First().Columns.Cast<DataGridViewColumn>().Select(c => c.Name).ToList();
+                Assert.Contains("EntrustNo", shown);
+                Assert.DoesNotContain("InsNo", shown);
+                Assert.DoesNotContain("EntrustBalance", shown);
             }
         }
 
