@@ -729,29 +729,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// </summary>
         private void GetEntrustSumEntity()
         {
-            if (_entrustSumCacheView != null)
-            {
-                _entrustSumCacheView.Dispose();
-                _entrustSumCacheView = null;
-            }
-
-            if (_rzrqEntrustSumCacheView != null)
-            {
-                _rzrqEntrustSumCacheView.Dispose();
-                _rzrqEntrustSumCacheView = null;
-            }
-
-            if (_entrustCacheView != null)
-            {
-                _entrustCacheView.Dispose();
-                _entrustCacheView = null;
-            }
-
-            if (_rzrqEntrustCacheView != null)
-            {
-                _rzrqEntrustCacheView.Dispose();
-                _rzrqEntrustCacheView = null;
-            }
+            DisposeCacheViews();
 
             if (_isRzrq)
             {

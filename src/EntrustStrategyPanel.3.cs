@@ -21,13 +21,12 @@ namespace O.Menu.Trade.StrategyMonitor
     public partial class EntrustStrategyPanel : OUserControl, IEntrustPanelView
     {
         /// <summary>
-        /// 获取委托数据
+        /// Disposes every view, the one being replaced included, before the next one is built, so
+        /// only one controller ever drives gcEntrust. The filter handlers use a non-null
+        /// _entrustCacheView as their sign that spot mode is active.
         /// </summary>
-        private void GetEntrustEntity()
+        private void DisposeCacheViews()
         {
-            // Dispose every view, the one being replaced included, before the order view is
-            // rebuilt, so only one controller ever drives gcEntrust. The filter handlers use a
-            // non-null _entrustCacheView as their sign that spot mode is active.
             if (_entrustSumCacheView != null)
             {
                 _entrustSumCacheView.Dispose();
@@ -48,6 +47,14 @@ namespace O.Menu.Trade.StrategyMonitor
                 _rzrqEntrustCacheView.Dispose();
                 _rzrqEntrustCacheView = null;
             }
+        }
+
+        /// <summary>
+        /// 获取委托数据
+        /// </summary>
+        private void GetEntrustEntity()
+        {
+            DisposeCacheViews();
             if (_isRzrq)
             {
                 // Keys are the radio buttons' display texts. The filter handlers later set
