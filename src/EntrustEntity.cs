@@ -338,7 +338,7 @@ namespace O.Menu.Trade.StrategyMonitor
 		{
 			// DealProcess is a fraction from 0 to 1 rounded to 2 places, so num lands on the 0–100
 			// scale of the progress bar. For example, 0.37 gives 37.
-			int num = (int)(DealProcess * 100);
+			int num = (int)Math.Round(DealProcess * 100);
 			// A small fill that rounds to 0% is bumped to 1 so the bar shows that something has
 			// filled. For example, 1,000 filled of 1,000,000 gives 0.001, which rounds to 0 and is
 			// then shown as 1.

@@ -27,7 +27,7 @@ namespace O.Menu.Trade.StrategyMonitor
 		}
 		/// <summary>
 		/// Same order as the fills reload: BeginUpdate, refresh both caches, then RefreshViewNow
-		/// and EndUpdate. Every stop point still calls EndUpdate.
+		/// and EndUpdate. Every stop point and a failed reload still call EndUpdate.
 		/// </summary>
 		private void DoReload(AMF.TaskWF.AsyncContext context)
 		{
@@ -59,6 +59,7 @@ namespace O.Menu.Trade.StrategyMonitor
 			catch (Exception ex)
 			{
 				this._asyncManager.CallView<Exception>(new Action<Exception>(this._entrustPanelView.OnError), new AMF.Common.OException(O.Menu.Trade.StrategyMonitor.Properties.Resources.AsyncReloadCacheFail, ex, false));
+				this._asyncManager.CallView(new Action(this._entrustPanelView.EndUpdate));
 			}
 		}
 		/// <summary>

@@ -628,8 +628,8 @@ namespace O.Menu.Trade.StrategyMonitor
         }
 
         /// <summary>
-        /// Reloads both the detail view and the summary view from cache; each is skipped when null,
-        /// since only the one for the current mode exists.
+        /// Reloads the detail and summary views, spot and margin, from cache; each is skipped when
+        /// null, since only the one for the current mode exists.
         /// </summary>
         public void ReLoadEntrustCache()
         {
@@ -640,6 +640,14 @@ namespace O.Menu.Trade.StrategyMonitor
             if (_entrustSumCacheView != null)
             {
                 _entrustSumCacheView.RefreshFromCache();
+            }
+            if (_rzrqEntrustCacheView != null)
+            {
+                _rzrqEntrustCacheView.RefreshFromCache();
+            }
+            if (_rzrqEntrustSumCacheView != null)
+            {
+                _rzrqEntrustSumCacheView.RefreshFromCache();
             }
         }
 
@@ -709,14 +717,14 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Controls that only apply to single orders are enabled only in no-sum mode.
                 this.SetEnable(true);
                 this.gvEntrust.Columns.Clear();
-                GetEntrustEntity();
+                GetCacheView();
             }
             else
             {
                 this.SumMode = EntrustSumMode.BUY_SELL;
                 this.SetEnable(false);
                 this.gvEntrust.Columns.Clear();
-                GetEntrustSumEntity();
+                GetCacheView();
             }
 
             RunHandlerNow(RefreshView);

@@ -22,8 +22,8 @@ namespace O.Menu.Trade.StrategyMonitor
     {
         /// <summary>
         /// Disposes every view, the one being replaced included, before the next one is built, so
-        /// only one controller ever drives gcEntrust. The filter handlers use a non-null
-        /// _entrustCacheView as their sign that spot mode is active.
+        /// only one controller ever drives gcEntrust. The filter handlers apply the status to
+        /// whichever detail view exists, spot or margin.
         /// </summary>
         private void DisposeCacheViews()
         {
@@ -171,6 +171,14 @@ namespace O.Menu.Trade.StrategyMonitor
                     //确保选中第一行
                     gvEntrust.FocusedRowHandle = 0;
                 }
+                else if (_rzrqEntrustCacheView != null)
+                {
+                    _rzrqEntrustCacheView.DataMatchType = rbtAll.Text;
+                    _statusFilter = EntustStatusFilter.All;
+                    _rzrqEntrustCacheView.RefreshViewNow();
+                    gvEntrust.RefreshData();
+                    gvEntrust.FocusedRowHandle = 0;
+                }
             }
         }
         private void rbtUnfinish_CheckedChanged(object sender, EventArgs e)
@@ -184,6 +192,14 @@ namespace O.Menu.Trade.StrategyMonitor
                     _entrustCacheView.RefreshViewNow();
                     gvEntrust.RefreshData();
                     //确保选中第一行
+                    gvEntrust.FocusedRowHandle = 0;
+                }
+                else if (_rzrqEntrustCacheView != null)
+                {
+                    _rzrqEntrustCacheView.DataMatchType = rbtUnfinish.Text;
+                    _statusFilter = EntustStatusFilter.Unfinish;
+                    _rzrqEntrustCacheView.RefreshViewNow();
+                    gvEntrust.RefreshData();
                     gvEntrust.FocusedRowHandle = 0;
                 }
             }
@@ -201,6 +217,14 @@ namespace O.Menu.Trade.StrategyMonitor
                     //确保选中第一行
                     gvEntrust.FocusedRowHandle = 0;
                 }
+                else if (_rzrqEntrustCacheView != null)
+                {
+                    _rzrqEntrustCacheView.DataMatchType = rbtFinish.Text;
+                    _statusFilter = EntustStatusFilter.Finish;
+                    _rzrqEntrustCacheView.RefreshViewNow();
+                    gvEntrust.RefreshData();
+                    gvEntrust.FocusedRowHandle = 0;
+                }
             }
         }
         private void rbtCancel_CheckedChanged(object sender, EventArgs e)
@@ -216,6 +240,14 @@ namespace O.Menu.Trade.StrategyMonitor
                     //确保选中第一行
                     gvEntrust.FocusedRowHandle = 0;
                 }
+                else if (_rzrqEntrustCacheView != null)
+                {
+                    _rzrqEntrustCacheView.DataMatchType = rbtCancel.Text;
+                    _statusFilter = EntustStatusFilter.Cancel;
+                    _rzrqEntrustCacheView.RefreshViewNow();
+                    gvEntrust.RefreshData();
+                    gvEntrust.FocusedRowHandle = 0;
+                }
             }
         }
         private void rbtAbolish_CheckedChanged(object sender, EventArgs e)
@@ -229,6 +261,14 @@ namespace O.Menu.Trade.StrategyMonitor
                     _entrustCacheView.RefreshViewNow();
                     gvEntrust.RefreshData();
                     //确保选中第一行
+                    gvEntrust.FocusedRowHandle = 0;
+                }
+                else if (_rzrqEntrustCacheView != null)
+                {
+                    _rzrqEntrustCacheView.DataMatchType = rbtAbolish.Text;
+                    _statusFilter = EntustStatusFilter.Abolish;
+                    _rzrqEntrustCacheView.RefreshViewNow();
+                    gvEntrust.RefreshData();
                     gvEntrust.FocusedRowHandle = 0;
                 }
             }

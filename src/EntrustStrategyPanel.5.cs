@@ -93,9 +93,9 @@ namespace O.Menu.Trade.StrategyMonitor
                 e.Handled = true;
                 return;
             }
-            // The filter receives a data-source index, so it is mapped to a row handle before the
-            // row object is read.
-            object row = this.gvEntrust.GetRow(this.gvEntrust.GetRowHandle(e.ListSourceRow));
+            // The filter receives a data-source index, and a row the last filter hid has no row
+            // handle, so the row object is read from the data source itself.
+            object row = ((System.Collections.IList)this.gcEntrust.DataSource)[e.ListSourceRow];
             if (row is EntrustEntity)
             {
                 var entity = (EntrustEntity)row;
@@ -302,12 +302,11 @@ namespace O.Menu.Trade.StrategyMonitor
                     var curEntity = (EntrustEntity)this.gvEntrust.GetRow(item);
                     if (curEntity != null)
                     {
-                        // A row with a non-blank SchemeNo ends the whole method, not just this
-                        // row, so rows already collected are dropped and no dialog or tip is
-                        // shown.
+                        // A row with a non-blank SchemeNo is skipped, like the other amend paths
+                        // skip it; the rows collected go on to the dialog.
                         if (curEntity.SchemeNo.Trim().Length > 0)
                         {
-                            return;
+                            continue;
                         }
                         // 只有委托状态为3，4,6的才能改单
                         if (curEntity.EntrustStatus == '3' || curEntity.EntrustStatus == '4' || curEntity.EntrustStatus == '6')

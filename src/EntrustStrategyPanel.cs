@@ -271,10 +271,10 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     // The list is split on commas and each item must match the current menu ID
                     // exactly. With a list of "12,13" and a current ID of "1", there is no match,
-                    // so the ID is appended.
+                    // so the ID is appended after a comma.
                     if (!_menuIdList.Split(',').Contains(Resources.CurrMenuID))
                     {
-                        _menuIdList = _menuIdList + Resources.CurrMenuID;
+                        _menuIdList = _menuIdList + (_menuIdList.Length > 0 ? "," : "") + Resources.CurrMenuID;
                     }
                 }
             }
@@ -525,8 +525,8 @@ namespace O.Menu.Trade.StrategyMonitor
                 条件撤单ToolStripMenuItem.Visible = isCommonShowBtnCondition;
                 opnlCondition.Visible = isCommonShowBtnCondition;
                 // The cancel-all button gets a right arrow only while the condition-cancel button
-                // is visible. Otherwise it shows the left point alone.
-                if (btnCondition.Visible)
+                // is shown. Otherwise it shows the left point alone.
+                if (isCommonShowBtnCondition)
                 {
                     btnCancelAll.RadioStyle = RadioStyle.LeftPoint | RadioStyle.RightArrow;
                 }

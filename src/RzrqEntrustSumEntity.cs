@@ -208,8 +208,8 @@ namespace O.Menu.Trade.StrategyMonitor
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				// Truncates to a whole percent, e.g. 0.456 gives 45.
-				int i = (int)(this.DealProcess * 100.0);
+				// Rounds to a whole percent, e.g. 0.29 gives 29.
+				int i = (int)Math.Round(this.DealProcess * 100.0);
 				// A group with any fill shows at least 1 so the progress bar never reads empty
 				// once trading has started.
 				if (i == 0 && this.DealNum > 0.0)

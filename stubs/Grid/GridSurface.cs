@@ -137,7 +137,7 @@ namespace Stubs.Grid
     /// <summary>
     /// The columns of a grid view or a tree; the string indexer finds a column by FieldName. The
     /// visibility the code sets on a column is kept by field name, as a view's layout keeps it, and
-    /// columns built again for the rows take it.
+    /// columns built again for rows of another type take it, until the code clears the columns.
     /// </summary>
     public class ColumnCollection<T> : IColumnList, IEnumerable<T> where T : ColumnBase, new()
     {
@@ -170,7 +170,14 @@ namespace Stubs.Grid
             OnChanged();
         }
 
+        /// <summary>Removes the columns; columns built again for the rows are all visible.</summary>
         public void Clear()
+        {
+            _chosenVisible.Clear();
+            RemoveAll();
+        }
+
+        private void RemoveAll()
         {
             foreach (T column in _columns)
             {
@@ -221,7 +228,7 @@ namespace Stubs.Grid
                 }
                 built.Add(column);
             }
-            Clear();
+            RemoveAll();
             AddRange(built.ToArray());
         }
 

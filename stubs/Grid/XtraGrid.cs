@@ -206,20 +206,16 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     /// <summary>
     /// The table view of a grid. Row handles 0..DataRowCount-1 are the rows that pass
-    /// CustomRowFilter, in DataSource order. A row the filter hides keeps a negative handle from
-    /// GetRowHandle that GetRow still resolves.
+    /// CustomRowFilter, in DataSource order; a row the filter hides has no handle.
     /// </summary>
     public class GridView : BaseView
     {
         private const int InvalidRowHandle = int.MinValue;
-        private const int HiddenRowHandleBase = int.MinValue / 2;
 
         private readonly ColumnCollection<GridColumn> _columns;
         private readonly GridOptionsView _optionsView = new GridOptionsView();
         private IList _source;
         private List<int> _visible = new List<int>();
-        private Dictionary<int, int> _handleOfSource = new Dictionary<int, int>();
-        private bool _filtering;
         private bool _reloading;
         private Type _autoColumnsType;
 
@@ -290,30 +286,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 int sourceRow = _visible[rowHandle];
                 return sourceRow < _source.Count ? _source[sourceRow] : null;
             }
-            if (rowHandle >= HiddenRowHandleBase && rowHandle < 0)
-            {
-                int sourceRow = rowHandle - HiddenRowHandleBase;
-                if (sourceRow >= 0 && sourceRow < _source.Count)
-                {
-                    return _source[sourceRow];
-                }
-            }
             return null;
-        }
-
-        /// <summary>The handle of a DataSource row.</summary>
-        public int GetRowHandle(int listSourceRow)
-        {
-            if (_source == null || listSourceRow < 0 || listSourceRow >= _source.Count)
-            {
-                return InvalidRowHandle;
-            }
-            int handle;
-            if (!_filtering && _handleOfSource.TryGetValue(listSourceRow, out handle))
-            {
-                return handle;
-            }
-            return HiddenRowHandleBase + listSourceRow;
         }
 
         /// <summary>The selected row handles, ascending.</summary>
@@ -457,33 +430,22 @@ namespace DevExpress.XtraGrid.Views.Grid
                 _reloading = false;
             }
             List<int> visible = new List<int>();
-            Dictionary<int, int> handleOfSource = new Dictionary<int, int>();
             if (_source != null)
             {
-                _filtering = true;
-                try
+                for (int i = 0; i < _source.Count; i++)
                 {
-                    for (int i = 0; i < _source.Count; i++)
+                    RowFilterEventArgs args = new RowFilterEventArgs(i);
+                    if (CustomRowFilter != null)
                     {
-                        RowFilterEventArgs args = new RowFilterEventArgs(i);
-                        if (CustomRowFilter != null)
-                        {
-                            CustomRowFilter(this, args);
-                        }
-                        if (!args.Handled || args.Visible)
-                        {
-                            handleOfSource[i] = visible.Count;
-                            visible.Add(i);
-                        }
+                        CustomRowFilter(this, args);
                     }
-                }
-                finally
-                {
-                    _filtering = false;
+                    if (!args.Handled || args.Visible)
+                    {
+                        visible.Add(i);
+                    }
                 }
             }
             _visible = visible;
-            _handleOfSource = handleOfSource;
         }
 
         /// <summary>

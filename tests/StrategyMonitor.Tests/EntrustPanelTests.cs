@@ -81,6 +81,20 @@ namespace StrategyMonitor.Tests
         }
 
         [Fact]
+        public void StatusRadioFiltersTheMarginView()
+        {
+            using (Screen screen = Screen.Open())
+            {
+                screen.ClickStrategy("1004");
+                GridView grid = Grid(screen);
+                Assert.True(Screen.WaitFor(() => grid.DataRowCount == 10 && grid.GetRow(0) is RzrqEntrustEntity));
+                Screen.Get<RadioButton>(screen.Entrusts, "rbtCancel").Checked = true;
+                Assert.Equal(EntustStatusFilter.Cancel, screen.Entrusts.StatusFilter);
+                Assert.Equal(new[] { '9' }, Rows(grid).Select(r => ((RzrqEntrustEntity)r).EntrustStatus));
+            }
+        }
+
+        [Fact]
         public void SumModeGroupsByCodeAndDirectionAndBackToDetail()
         {
             using (Screen screen = Screen.Open())
@@ -200,6 +214,9 @@ namespace StrategyMonitor.Tests
                 Assert.False(Filter(panel, 902));   // no right on asset 31
                 Assert.False(Filter(panel, 903));   // trade interface not in the menu list
                 Assert.False(Filter(panel, 11));    // strategy 1002
+                panel.MenuIdList = "62";            // the panel adds its own menu number after a comma
+                Assert.True(Filter(panel, 903));
+                Assert.True(Filter(panel, 1));
                 panel.MarketNo = 2;
                 Assert.False(Filter(panel, 1));     // market 1
                 Assert.True(Filter(panel, 4));      // market 2
