@@ -517,16 +517,13 @@ namespace O.Menu.Trade.StrategyMonitor
                 _stockName = "-";
                 return;
             }
-            // The name is looked up only while the field is still empty. Once it is filled, it is
-            // kept across later SetValue calls until a "-" or "多个" branch overwrites it.
+            // The name is looked up on every SetValue, as the group's deals (and so its code)
+            // can change between calls.
+            _stockName = DataHelper.GetStockName(DefaultValue.MarketNo, DefaultValue.ReportCode);
             if (string.IsNullOrEmpty(_stockName))
             {
-                _stockName = DataHelper.GetStockName(DefaultValue.MarketNo, DefaultValue.ReportCode);
-                if (string.IsNullOrEmpty(_stockName))
-                {
-                    // This normalises a null result from the lookup to an empty string.
-                    _stockName = string.Empty;
-                }
+                // This normalises a null result from the lookup to an empty string.
+                _stockName = string.Empty;
             }
         }
 

@@ -231,6 +231,15 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 this.components.Dispose();
             }
+            // The controllers follow the shared caches until they are disposed.
+            if (disposing && (this._entrustCacheView != null))
+            {
+                this._entrustCacheView.Dispose();
+            }
+            if (disposing && (this._rzrqDealCacheView != null))
+            {
+                this._rzrqDealCacheView.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -349,9 +358,9 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 return false;
             }
-            // MarketNoList is tested by text containment of the market number in the whole list
-            // string, not by splitting on commas.
-            if (!string.IsNullOrWhiteSpace(this._marketNoList) && !this._marketNoList.Contains(cache.MarketNo.ToString()))
+            // MarketNoList is compared as exact comma-separated tokens, so "11,12" does not hold
+            // market 1.
+            if (!string.IsNullOrWhiteSpace(this._marketNoList) && !this._marketNoList.Split(new char[] { ',' }).Contains(cache.MarketNo.ToString()))
             {
                 return false;
             }
@@ -556,7 +565,7 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 return false;
             }
-            if (!string.IsNullOrWhiteSpace(this._marketNoList) && !this._marketNoList.Contains(cache.MarketNo.ToString()))
+            if (!string.IsNullOrWhiteSpace(this._marketNoList) && !this._marketNoList.Split(new char[] { ',' }).Contains(cache.MarketNo.ToString()))
             {
                 return false;
             }
@@ -794,6 +803,8 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     this._entrustCacheView.Dispose();
                     this._entrustCacheView = null;
+                    // The pager pages the spot controller only, so it goes with it.
+                    this.pageControl1.Visible = false;
                 }
                 if (this._rzrqDealCacheView == null)
                 {

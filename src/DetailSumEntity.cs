@@ -187,12 +187,13 @@ namespace O.Menu.Trade.StrategyMonitor
                 double num = 0;
 
                 // The average is weighted by quantity over every fill of each entrust in the
-                // group, looked up by EntrustSerialNo, not over the summed rows. Example: 100 at
-                // 10.00 and 300 at 10.40 gives (1000 + 3120) / 400 = 10.30.
-                for (int i = 0; i < base.Detail.Count; i++)
+                // group, looked up by EntrustSerialNo (once per entrust, however many of its rows
+                // the group holds), not over the summed rows. Example: 100 at 10.00 and 300 at
+                // 10.40 gives (1000 + 3120) / 400 = 10.30.
+                foreach (int entrustSerialNo in base.Detail.Select(p => p.EntrustSerialNo).Distinct())
                 {
                     //成交均价=成交金额/成交数量=（成交数量1*成交价格1+成交数量2*成交价格2+……）/（成交数量1+成交数量2+……）
-                  var item = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal.Get4(Detail[i].EntrustSerialNo);
+                  var item = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal.Get4(entrustSerialNo);
                   for (int x = 0; x < item.Count; x++)
                   {
                       dealAmount += item[x].DealAmount*item[x].DealPrice;

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using AMF.BizControlWF.GridControls;
 using AMF.Cache.EquityCache;
+using AMF.GlobalContext;
 using O.BizControl.Spot;
 using O.Menu.Trade.StrategyMonitor;
 using Stubs.Cache;
@@ -126,18 +127,7 @@ namespace StrategyMonitor.Tests
         [Fact]
         public void PagesPastAThousandGroups()
         {
-            // 1001 more deals of strategy 1001, each on an order of its own: 1004 groups.
-            Stubs.Server.StubServices.Start(DataFile(doc =>
-            {
-                XElement deal = doc.Root.Elements("SpotRealdeal").First();
-                for (int i = 0; i < 1001; i++)
-                {
-                    XElement copy = new XElement(deal);
-                    copy.SetAttributeValue("RealdealSerialNo", 1000 + i);
-                    copy.SetAttributeValue("EntrustSerialNo", 10000 + i);
-                    doc.Root.Add(copy);
-                }
-            }));
+            StartWithTwoPages();
             using (Screen screen = OpenDeals(newServer: false))
             {
                 PageControl pager = Screen.Get<PageControl>(screen.Deals, "pageControl1");
@@ -153,6 +143,34 @@ namespace StrategyMonitor.Tests
                 Page(pager, "_head", "第1页");
                 Assert.Equal(1000, Groups(screen.Deals).Count);
             }
+        }
+
+        [Fact]
+        public void PagerHidesWhileAMarginStrategyIsShown()
+        {
+            StartWithTwoPages();
+            using (Screen screen = OpenDeals(newServer: false))
+            {
+                PageControl pager = Screen.Get<PageControl>(screen.Deals, "pageControl1");
+                Assert.True(Screen.WaitFor(() => pager.Visible));
+                screen.ClickStrategy("1004"); // margin: the spot tree and its pages are gone
+                Assert.False(pager.Visible);
+                screen.ClickStrategy("1001");
+                Assert.True(Screen.WaitFor(() => pager.Visible && pager.PageCount == "共2页"));
+            }
+        }
+
+        [Fact]
+        public void SumRowAveragesEachOrdersFillsOnce()
+        {
+            Screen.StartServer();
+            // Deals 1-3 are all of order 6 (300 for 56148.00), deal 4 is one of order 7's three
+            // (700 for 7096.00 in all).
+            DetailSumEntity sum = new DetailSumEntity
+            {
+                Detail = GContext.Get<IClientCacheReader>().SpotRealdeal.GetAll().Where(d => d.RealdealSerialNo <= 4).ToList()
+            };
+            Assert.Equal((56148 + 7096) / 1000.0, sum.DealAvgPrice, 6);
         }
 
         [Theory]
@@ -292,6 +310,22 @@ namespace StrategyMonitor.Tests
             DealGroupViewEntity group = new DealGroupViewEntity { Groupkey = "g", Detail = deals.ToList() };
             group.SetValue();
             return group;
+        }
+
+        /// <summary>1001 more deals of strategy 1001, each on an order of its own: 1004 groups.</summary>
+        private static void StartWithTwoPages()
+        {
+            Stubs.Server.StubServices.Start(DataFile(doc =>
+            {
+                XElement deal = doc.Root.Elements("SpotRealdeal").First();
+                for (int i = 0; i < 1001; i++)
+                {
+                    XElement copy = new XElement(deal);
+                    copy.SetAttributeValue("RealdealSerialNo", 1000 + i);
+                    copy.SetAttributeValue("EntrustSerialNo", 10000 + i);
+                    doc.Root.Add(copy);
+                }
+            }));
         }
 
         /// <summary>A data file changed from the sample, with a settings folder of its own.</summary>
