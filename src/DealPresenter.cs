@@ -27,8 +27,8 @@ namespace O.Menu.Trade.StrategyMonitor
 			this._asyncManager.BeginInvoke(new Action<AMF.TaskWF.AsyncContext>(this.DoReload));
 		}
 		/// <summary>
-		/// Each NeedStop check after BeginUpdate is paired with an EndUpdate, so a cancelled reload
-		/// never leaves the view stuck in update mode.
+		/// Each NeedStop check after BeginUpdate, and a failed reload, is paired with an EndUpdate,
+		/// so a cancelled or failed reload never leaves the view stuck in update mode.
 		/// </summary>
 		private void DoReload(AMF.TaskWF.AsyncContext context)
 		{
@@ -64,6 +64,7 @@ namespace O.Menu.Trade.StrategyMonitor
 				// Failures are wrapped with the reload-failed message and passed to the view's
 				// OnError instead of escaping the background task.
 				this._asyncManager.CallView<Exception>(new Action<Exception>(this._dealPanelView.OnError), new AMF.Common.OException(O.Menu.Trade.StrategyMonitor.Properties.Resources.AsyncReloadCacheFail, ex, false));
+				this._asyncManager.CallView(new Action(this._dealPanelView.EndUpdate));
 			}
 		}
 	}
