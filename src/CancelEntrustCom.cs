@@ -696,7 +696,7 @@ namespace O.Menu.Trade.StrategyMonitor
         )
         {
             // This overload leaves _isBasket as a previous call left it. With _isShsz false, that
-            // stale value decides whether anything is sent.
+            // value picks the basket path or the plain Shanghai/Shenzhen cancel.
             _isAdvice = Advice;
             _isShsz =  isShsz;
             isAllCancelOrder = isAllCancelOrders;
@@ -875,10 +875,9 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                    // The full cancelList is passed, including rejected orders. ShowConfirm reads
-                    // market, stock and direction from its first element, which may be an order
-                    // that failed Status.
-                    ShowConfirm(cancelList,showConfirm, listno);
+                    // Only the orders that passed Status are passed. ShowConfirm reads market,
+                    // stock and direction from the first of them.
+                    ShowConfirm(bList,showConfirm, listno);
             }
         }
 
@@ -959,7 +958,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                ShowConfirm(cancelList, showConfirm, listno);
+                ShowConfirm(bList, showConfirm, listno);
             }
         }
         /// <summary>
@@ -1038,7 +1037,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                ShowConfirm(cancelList, showConfirm, listno);
+                ShowConfirm(bList, showConfirm, listno);
             }
 
         }
@@ -1508,13 +1507,13 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <param name="listno">1</param>
         private void CancelEntrustInfo(List<int> listno,bool isHk)
         {
-            // Routing depends on flags the entry methods set earlier. With _isShsz set, orders go
-            // to the Shanghai/Shenzhen cancel, either the advice variant or the plain one.
-            // Otherwise they are sent only when _isBasket is set. If both flags are false, nothing
-            // is sent and no callback fires.
+            // Routing depends on flags the entry methods set earlier. With _isShsz set, or with
+            // neither flag set (a fresh instance, or the entry methods' defaults), orders go to
+            // the Shanghai/Shenzhen cancel, either the advice variant or the plain one. Only
+            // _isBasket alone sends them by the basket path.
             if (listno.Count != 0)
             {
-                if (_isShsz)
+                if (_isShsz || !_isBasket)
                 {
                     if (_isAdvice)
                     {
@@ -1668,10 +1667,10 @@ namespace O.Menu.Trade.StrategyMonitor
                     }
                     else
                     {
-                        // With tips turned off and every per-order code at zero, nothing is shown.
-                        // CancelEntrustAfter is then also never raised on this path.
+                        // With tips turned off and every per-order code at zero, no result is
+                        // shown, and the after-cancel event is raised without it.
                         if (isShowTip == false && retRetCancels.Exists(p => p.ErrorNo != 0) == false) //逻辑错误都为0时不弹提示框
-                        { }
+                        { _asynManager.CallView(CancelEntrustAfter); }
                         else
                             _asynManager.CallView<List<RetCancel>>(ResultDialogShow, retRetCancels);
                     }
@@ -1775,7 +1774,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     else
                     {
                         if (isShowTip == false && retRetCancels.Exists(p => p.ErrorNo != 0) == false) //逻辑错误都为0时不弹提示框
-                        { }
+                        { _asynManager.CallView(CancelEntrustAfter); }
                         else
                             _asynManager.CallView<List<RetCancel>>(ResultDialogShow, retRetCancels);
                         // The advice cache is refreshed from the server on the worker thread,
@@ -2161,10 +2160,9 @@ namespace O.Menu.Trade.StrategyMonitor
                     }
                     else
                     {
-                        // This is called directly on the worker thread, not through CallView.
-                        // Handlers of CancelEntrustDate must not touch controls without
-                        // marshalling.
-                        CancelEntrustAfter();
+                        // Raised through CallView, so handlers of CancelEntrustDate run on the UI
+                        // thread.
+                        _asynManager.CallView(CancelEntrustAfter);
                     }
 
                 }
@@ -2251,9 +2249,8 @@ namespace O.Menu.Trade.StrategyMonitor
                     }
                     else
                     {
-                        // Same as the basket path: raised on the worker thread, so handlers must
-                        // marshal to the UI themselves.
-                        CancelEntrustAfter();
+                        // Same as the basket path: raised on the UI thread through CallView.
+                        _asynManager.CallView(CancelEntrustAfter);
                     }
 
                 }
@@ -2340,8 +2337,8 @@ namespace O.Menu.Trade.StrategyMonitor
                     }
                     else
                     {
-                        // Raised directly from the worker thread, as in the other basket handlers.
-                        CancelEntrustAfter();
+                        // Raised on the UI thread, as in the other basket handlers.
+                        _asynManager.CallView(CancelEntrustAfter);
                     }
 
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using O.EquityCommon;
@@ -28,6 +29,7 @@ namespace StrategyMonitor.Tests
             { "Condition margin", c => c.ConditionRzrqCancelEntrust(Spot, 1001, "", 52, "1004") },
             { "EntrustNo basket advice", c => c.EntrustNoCancelEntrust(true, new List<int> { 4, 6, 7 }, Advice: true, isBasket: true) },
             { "EntrustNo bulk", c => c.EntrustNoCancelEntrust(true, new List<int> { 41, 42, 43 }, false, true) },
+            { "EntrustNo bulk, no flags", c => c.EntrustNoCancelEntrust(true, new List<int> { 41, 42, 43 }, false, false) },
             { "EntrustNo margin", c => c.EntrustNoRzrqCancelEntrust(true, new List<int> { 33, 34, 37 }) },
         };
 
@@ -41,6 +43,7 @@ namespace StrategyMonitor.Tests
         [InlineData("Condition margin", "RzrqEntrust", new[] { 34 }, new[] { 33 })]
         [InlineData("EntrustNo basket advice", "SpotEntrust", new[] { 4, 6 }, new[] { 7, 3 })]
         [InlineData("EntrustNo bulk", "BulkEntrust", new[] { 41, 42 }, new[] { 43 })]
+        [InlineData("EntrustNo bulk, no flags", "BulkEntrust", new[] { 41, 42 }, new[] { 43 })]
         [InlineData("EntrustNo margin", "RzrqEntrust", new[] { 33, 34 }, new[] { 37, 36 })]
         public void ConfirmedCancelReachesTheServer(string call, string table, int[] cancelled, int[] untouched)
         {
@@ -123,6 +126,64 @@ namespace StrategyMonitor.Tests
             }, Modal.Yes);
             Assert.Equal(resultShown ? 2 : 1, modal.Seen.Count);
             Assert.Equal('9', Statuses("SpotEntrust")[order]);
+        }
+
+        /// <summary>
+        /// A first picked order that cannot be cancelled (market 35, no cancel allowed there) gives
+        /// neither its units nor its Hong Kong route to the orders that are sent.
+        /// </summary>
+        [Theory]
+        [InlineData("SpotEntrust")]
+        [InlineData("BulkEntrust")]
+        public void RejectedFirstOrderPicksNeitherUnitsNorRoute(string table)
+        {
+            StubServices.Start(DataFile(doc =>
+            {
+                doc.Root.Add(new XElement("Stock", new XAttribute("MarketNo", 35), new XAttribute("ReportCode", "00700"),
+                    new XAttribute("StockName", "示例港股"), new XAttribute("StockType", 1), new XAttribute("BoardType", 1)));
+                XElement rule = new XElement(doc.Root.Elements("SpotCommBusiness").First());
+                rule.SetAttributeValue("MarketNo", 35);
+                rule.SetAttributeValue("SupportCancel", "false");
+                doc.Root.Add(rule);
+                doc.Root.Add(new XElement("SpotTradeStockType", new XAttribute("MarketNo", 35), new XAttribute("StockType", 1),
+                    new XAttribute("PriceUnit", "港元"), new XAttribute("QuantityUnit", "股")));
+                XElement first = doc.Root.Elements(table).First();
+                XElement hk = new XElement(first);
+                hk.SetAttributeValue("EntrustSerialNo", 50);
+                hk.SetAttributeValue("MarketNo", 35);
+                hk.SetAttributeValue("ReportCode", "00700");
+                first.AddBeforeSelf(hk);
+            }));
+            CommFunc.InitSpotParam();
+            Modal modal = Run(c =>
+            {
+                c.isShowTip = false; // only the Hong Kong call shows a result then
+                if (table == "SpotEntrust")
+                {
+                    c.EntrustNoCancelEntrust(true, new List<int> { 50, 4 }, isBasket: true);
+                }
+                else
+                {
+                    c.InsNoCancelEntrust(new List<int> { 300 }, true, false);
+                }
+            }, Modal.Yes);
+            Assert.Single(modal.Seen);
+            Assert.DoesNotContain("港元", modal.Texts[0]);
+        }
+
+        [Fact]
+        public void BasketCancelWithoutTipsRaisesTheAfterEventOnTheUiThread()
+        {
+            Screen.StartServer();
+            int thread = 0;
+            Run(c =>
+            {
+                c.isShowTip = false;
+                c.CancelEntrustOrder += (sender, mark) => thread = Thread.CurrentThread.ManagedThreadId;
+                c.EntrustNoCancelEntrust(true, new List<int> { 4 }, isBasket: true);
+            }, Modal.Yes);
+            Assert.True(Screen.WaitFor(() => thread != 0));
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
         }
 
         /// <summary>Runs a call with a shown form as owner, answering its dialogs; waits for the send to end.</summary>
