@@ -202,7 +202,7 @@ namespace StrategyMonitor.Tests
                     Assert.Single(m.Texts);
                     Assert.Contains("所选委托不支持改单！", m.AllText);
                 }
-                Assert.Empty(Modal.Run(() => Click(s, "btnChangeOne"), Modal.Yes).Texts);
+                Assert.Contains("所选委托不支持改单！", Modal.Run(() => Click(s, "btnChangeOne"), Modal.Yes).AllText);
                 Assert.Equal(1, raised);
                 Assert.Equal("8.71|400", PriceAmount(4));
             }
