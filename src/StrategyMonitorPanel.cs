@@ -86,14 +86,14 @@ namespace O.Menu.Trade.StrategyMonitor
             gcDeal.AsynInitStrategyDeal(e);
 
             var item = SpotstrategyMonitorPanel.FocusedStrategy;
-            List<ISpotStrategyCache> param = new List<ISpotStrategyCache>();
+            List<ISpotStrategyCache> strategies = new List<ISpotStrategyCache>();
             if (item != null)
             {
-                param.Add(item.CacheItem);
+                strategies.Add(item.CacheItem);
             }
             
 
-            strategyParamPanel1.DataInit(param);
+            strategyParamPanel1.DataInit(strategies);
         }
 
         protected override void OnLoad(EventArgs e)

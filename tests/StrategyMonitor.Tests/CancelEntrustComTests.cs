@@ -12,7 +12,7 @@ using Xunit;
 
 namespace StrategyMonitor.Tests
 {
-    /// <summary>Job 19: CancelEntrustCom's public calls, as another screen calls them with its form.</summary>
+    /// <summary>CancelEntrustCom's public calls, as another screen calls them with its form.</summary>
     public class CancelEntrustComTests
     {
         private static readonly List<int> Spot = new List<int> { 61 };

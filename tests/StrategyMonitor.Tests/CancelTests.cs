@@ -208,7 +208,7 @@ namespace StrategyMonitor.Tests
             }
         }
 
-        // Jobs 8-10: the screen hides the amend buttons and refuses strategy orders (SchemeNo set):
+        // Amending: the screen hides the amend buttons and refuses strategy orders (SchemeNo set):
         // run on orders without a scheme (1003's made so), shown by the panel's all-orders entry.
         [Fact]
         public void AmendDialogChangesPriceAndAmount()

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace StrategyMonitor.Tests
 {
-    /// <summary>Jobs 13-16 (deals tab) and the rules they rest on.</summary>
+    /// <summary>The Deals tab (grouping, algo-order checkbox, query, paging) and the rules they rest on.</summary>
     public class DealTreePanelTests
     {
         private const string SettingsKey = "Menu/Guest/StrategyMonitor.Trade.StrategyMonitor.DealTreePanel";

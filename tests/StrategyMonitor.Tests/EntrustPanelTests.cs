@@ -19,7 +19,7 @@ using Xunit;
 
 namespace StrategyMonitor.Tests
 {
-    /// <summary>Jobs 2-4, 11, 12 and 17 (the Entrusts tab) and the cache filter they rest on.</summary>
+    /// <summary>The Entrusts tab (strategy click, status filter, sum mode, query, pending layout, refresh) and the cache filter they rest on.</summary>
     public class EntrustPanelTests
     {
         [Fact]
