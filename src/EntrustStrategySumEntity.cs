@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using AMF.BizControlWF.GridControls;
 using AMF.Cache;
 using AMF.Cache.EquityCache;
@@ -28,7 +27,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(true)]
 		public string ReportCode
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				if (this.DefaultValue != null)
@@ -44,7 +42,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("证券名称")]
 		public string StockName
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// An empty name is looked up again on each read, so a name that arrives in the
@@ -66,7 +63,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("市场")]
 		public int MarketCode
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				if (this.DefaultValue == null)
@@ -83,7 +79,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[CellDictionary(610403, new string[] { }, new string[] { })]
 		public int EntrustDirect
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				if (this.DefaultValue == null)
@@ -101,7 +96,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("委托数量")]
 		public double EntrustNum
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				double entrustAmountSum;
@@ -141,7 +135,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[CellNumberDisplayFormat(NumberDisplayFormat.KHMillionYuanFormat_Decimal2Point, "{0:N2}", RoundMode.None)]
 		public double EntrustBalance
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				double entrustBalanceSum;
@@ -174,7 +167,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[ColumnColor(OSkinManager.ColorSetEnum.DefaultForeColor)]
 		public double DealNum
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return base.Detail.Sum(p => p.TotalDealAmount);
@@ -187,7 +179,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("成交进度")]
 		public double DealProcess
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Guards the division; a group with fills but zero counted quantity shows no
@@ -208,7 +199,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("成交进度")]
 		public int DealRatio
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Rounds to a whole percent, e.g. 0.29 gives 29.
@@ -230,7 +220,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("成交金额")]
 		public double DealAmount
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return base.Detail.Sum(p => p.TotalDealBalance);
@@ -244,7 +233,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(true)]
 		public double DealAvgPrice
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				double dealBalanceSum = 0.0;
@@ -271,7 +259,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(false)]
 		public IStockCache StockCache
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Looks the stock up again while the cached copy is missing or null-valued, and
@@ -288,7 +275,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(true)]
 		public string BoardBlockType
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Falls back to the Hold board label when the stock is not in the cache.
@@ -302,7 +288,6 @@ namespace O.Menu.Trade.StrategyMonitor
 
 		private ISpotEntrustCache DefaultValue
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Caches the first order of the group; all code, market and direction columns come
@@ -315,7 +300,6 @@ namespace O.Menu.Trade.StrategyMonitor
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetValue()
 		{
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
-using System.Runtime.CompilerServices;
 
 using AMF.BizControlWF.GridControls;
 using AMF.Cache;
@@ -29,7 +28,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [DisplayName("委托批号")]
         [ColumnFont(true)]
-        public int EntrustBatchNo { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public int EntrustBatchNo { get
 		{ return CacheItem.BatchSerialNo; } }
 
 		/// <summary>
@@ -39,7 +38,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(80)]
         [DisplayName("委托序号")]
         [ColumnFont(true)]
-        public int EntrustNo { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustSerialNo; } }
+        public int EntrustNo { get { return CacheItem.EntrustSerialNo; } }
 
 		/// <summary>
 		/// 指令序号
@@ -48,7 +47,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnFont(true)]
         [Browsable(true)]
         public int InsNo
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// This reads the current cache entry by serial number rather than CacheItem. If the
 			// entry is no longer in the cache, 0 is shown.
@@ -66,7 +65,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("指令证券序号")]
         [Browsable(false)]
         public int InsStockId
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			IRzrqEntrustCache temp = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().RzrqEntrust.GetPK(this.CacheItem.EntrustSerialNo);
 			if (temp != null) {
@@ -84,7 +83,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnFont(true)]
         [DisplayName("证券代码")]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_110)]
-        public string StockCode { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.ReportCode; } }
+        public string StockCode { get { return CacheItem.ReportCode; } }
 
 		/// <summary>
 		/// 证券名称 
@@ -94,7 +93,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_111)]
         public string StockName
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 	    {
             // An empty name is treated as not loaded yet, so a security without a name is looked
             // up again on every read. A null from the lookup is returned as an empty string.
@@ -115,7 +114,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(false)]
         [DisplayName("ETF基本信息缓存类")]
         public IEtfBaseInfoCache EtfBase
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// The record is fetched again whenever the held one reports IsNull, so a placeholder
 			// returned before the data arrived is replaced on a later read.
@@ -131,7 +130,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("ETF基本信息缓存类")]
         [Browsable(false)]
         public IEtfBaseInfoQueryCache EtfBase2
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			string strETFReportCode = "";
 			// db matches ETF records whose EtfCode1 is this row's code, so an order placed under
@@ -165,7 +164,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("证券资料缓存类")]
         [Browsable(false)]
         public IStockCache Stock
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// As with EtfBase, a held null-object record is replaced on the next read.
 			if (this._stock == null || this._stock.IsNull())
@@ -184,7 +183,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [CellDictionary(610403, new string[0])]
         public int EntrustDirect
-        { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustDirection; } }
+        { get { return CacheItem.EntrustDirection; } }
 
 		/// <summary>
 		/// 委托价格
@@ -195,7 +194,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [CellNumberDisplayFormat(NumberDisplayFormat.Custom, "{0:N3}")]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_Value1)]
-        public double EntrustPrice { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustPrice; } }
+        public double EntrustPrice { get { return CacheItem.EntrustPrice; } }
 
 		/// <summary>
 		/// 委托数量
@@ -206,7 +205,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [CellNumberDisplayFormat(NumberDisplayFormat.Custom, "{0:N0}")]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_Value2)]
-        public double EntrustNum { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public double EntrustNum { get
 		{
 			// 如果是ETF产品，必须按ETF申购赎回单位申报而非按份额申报，按ETF申报数量显示
 			if (((Stock.StockType == 55) || (Stock.StockType == 58)) || (((Stock.StockType == 57) || (Stock.StockType == 82)) || (Stock.StockType == 83)) || (Stock.StockType == 84))
@@ -237,7 +236,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [CellNumberDisplayFormat(NumberDisplayFormat.Custom, "{0:N2}")]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_Value3)]
-        public double EntrustBalance { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustBalance; } }
+        public double EntrustBalance { get { return CacheItem.EntrustBalance; } }
 
 		/// <summary>
 		/// 挂单数量
@@ -249,7 +248,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [CellNumberDisplayFormat(NumberDisplayFormat.Custom, "{0:N0}")]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_Value2)]
         public double PendingNum
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// Ordered minus cancelled minus filled. For example, 1,000,000 ordered, 300,000
 			// cancelled and 200,000 filled leaves 500,000 pending. The result is not clamped, so
@@ -287,7 +286,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [CellNumberDisplayFormat(NumberDisplayFormat.Custom, "{0:N0}")]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_Value2)]
         [ColumnFont(true)]
-        public double DealNum { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public double DealNum { get
 		{
 			// ETF产品，按ETF申报数量显示
 			if (((Stock.StockType == 55) || (Stock.StockType == 58)) || (((Stock.StockType == 57) || (Stock.StockType == 82)) || (Stock.StockType == 83)) || (Stock.StockType == 84))
@@ -312,7 +311,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("成交进度")]
         [Browsable(false)]
         public double DealProcess
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// A zero ordered amount gives 0 progress instead of dividing by zero. The ratio uses
 			// raw shares, not creation units, so it is the same for ETF and non-ETF rows.
@@ -330,7 +329,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("成交进度")]
         [ColumnProgressBar(true,0,100)]
         [Browsable(true)]
-        public int DealRatio { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public int DealRatio { get
 		{
 			// DealProcess is a fraction from 0 to 1 rounded to 2 places, so num lands on the 0–100
 			// scale of the progress bar. For example, 0.37 gives 37.
@@ -350,7 +349,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [CellCustomImage()]
         [Browsable(false)]
         [DisplayName("委托状态")]
-        public char EntrustStatus { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustStatus; } }
+        public char EntrustStatus { get { return CacheItem.EntrustStatus; } }
 
 		/// <summary>
 		/// 委托状态
@@ -359,7 +358,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(80)]
         [DisplayName("委托状态")]
         public string EntrustStatusName
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// This assumes every status code has an entry in dictionary 40102, because the result
 			// of GetPK is dereferenced without a check.
@@ -373,7 +372,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(80)]
         [CellDictionary(610088, new string[0])]
         [DisplayName("价格类型")]
-        public char PriceType { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustPriceType; } }
+        public char PriceType { get { return CacheItem.EntrustPriceType; } }
 
 		/// <summary>
 		/// 成交金额
@@ -384,7 +383,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(100)]
         [ColumnFont(true)]
         [ColumnColor(OSkinManager.ColorSetEnum.ColorSet_Value3)]
-        public double DealAmount { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.TotalDealBalance; } }
+        public double DealAmount { get { return CacheItem.TotalDealBalance; } }
 
 		/// <summary>
 		/// 成交均价
@@ -396,7 +395,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("成交均价")]
         [CellNumberDisplayFormat(NumberDisplayFormat.Custom, "{0:N3}")]
         public double DealAvgPrice
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 		{
 			// The fresh cache entry is used so the average reflects the latest fills. A near-zero
 			// filled amount gives 0 instead of an unbounded quotient.
@@ -425,7 +424,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         [CellNumberDisplayFormat(NumberDisplayFormat.Time)]
         [ColumnWidth(80)]
-        public int EntrustTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.EntrustTime; } }
+        public int EntrustTime { get { return CacheItem.EntrustTime; } }
 
 		/// <summary>
 		/// 基金号
@@ -434,7 +433,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(150)]
         [DisplayName("产品")]
         [CellTranslate(typeof(global::AMF.Cache.IFundCacheTable), "FundName", new string[] { "FundId" }, new Type[] { })]
-        public int FundId { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public int FundId { get
         { return this.CacheItem.FundId; } }
 
 		/// <summary>
@@ -445,7 +444,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(150)]
         [ColumnShowSupportComboFloor(false)]
         [CellTranslate(typeof(global::AMF.Cache.IAssetCacheTable), "AssetName", new string[] { "AssetId" }, new Type[] { })]
-        public int AssetId { [MethodImpl(MethodImplOptions.NoInlining)] get { return this.CacheItem.AssetId; } }
+        public int AssetId { get { return this.CacheItem.AssetId; } }
 
 		/// <summary>
 		/// 组合Id
@@ -455,7 +454,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnShowSupportComboFloor(true)]
         [DisplayName("组合")]
         [CellTranslate(typeof(global::AMF.Cache.ICombiCacheTable), "CombiName", new string[] { "ComboId" }, new Type[] { })]
-        public int ComboId { [MethodImpl(MethodImplOptions.NoInlining)] get { return this.CacheItem.CombiId; } }
+        public int ComboId { get { return this.CacheItem.CombiId; } }
 
 		/// <summary>
 		/// 委托备注
@@ -463,7 +462,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [ColumnWidth(80)]
         [DisplayName("备注")]
         [Browsable(true)]
-        public string RevokeCause { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public string RevokeCause { get
         { return CacheItem.RevokeCause; } }
 
 		/// <summary>
@@ -471,14 +470,14 @@ namespace O.Menu.Trade.StrategyMonitor
 		/// </summary>
         [DisplayName("撤单量")]
         [Browsable(false)]
-        public double CancelAmount { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.CancelAmount; } }
+        public double CancelAmount { get { return CacheItem.CancelAmount; } }
 
 		/// <summary>
 		/// 已成交总块数
 		/// </summary>
         [Browsable(false)]
         [DisplayName("总成交量")]
-        public double TotalDealAmount { [MethodImpl(MethodImplOptions.NoInlining)] get
+        public double TotalDealAmount { get
         { return CacheItem.TotalDealAmount; } }
 
 		/// <summary>
@@ -486,7 +485,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// </summary>
         [DisplayName("市场代码")]
         [Browsable(false)]
-        public int MarketNo { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.MarketNo; } }
+        public int MarketNo { get { return CacheItem.MarketNo; } }
 
 		/// <summary>
 		/// 指令序号
@@ -494,7 +493,7 @@ namespace O.Menu.Trade.StrategyMonitor
 		[ColumnWidth(80)]
         [Browsable(false)]
         [DisplayName("指令序号")]
-        public int InsId { [MethodImpl(MethodImplOptions.NoInlining)] get { return CacheItem.InsId; } }
+        public int InsId { get { return CacheItem.InsId; } }
 
 		/// <summary>
 		/// 策略方案编号
@@ -502,7 +501,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(false)]
         [DisplayName("策略方案号")]
         public string SchemeNo
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
 	    {
             // A null is returned when the entry is gone, unlike the int lookups above, which
             // return 0.
@@ -521,7 +520,7 @@ namespace O.Menu.Trade.StrategyMonitor
         [DisplayName("板块类型")]
         [Browsable(true)]
         public string BoardBlockType
-        { [MethodImpl(MethodImplOptions.NoInlining)] get
+        { get
         {
             // Without security data, the row shows the NA board type instead of calling into
             // CommFunc.
@@ -533,7 +532,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		/// <summary>
 		/// 设置单元格式
 		/// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetValue()
         {
         }
@@ -542,7 +540,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// This is the predicate passed to EtfBaseInfo.Find in EtfBase2. It matches on both the
         /// market and the first ETF code.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool db(IEtfBaseInfoCache p)
         {
             return ((p.MarketNo == this.CacheItem.MarketNo) && (p.EtfCode1 == this.CacheItem.ReportCode));

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using AMF.BizControlWF.GridControls;
 using AMF.Cache;
 using AMF.Cache.EquityCache;
@@ -25,7 +24,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(true)]
 		public string ReportCode
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				if (this.DefaultValue != null)
@@ -41,7 +39,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("证券名称")]
 		public string StockName
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// An empty name is looked up again on each read, so a name that arrives in the
@@ -63,7 +60,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("市场")]
 		public int MarketCode
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				if (this.DefaultValue == null)
@@ -80,7 +76,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[CellDictionary(610403, new string[] { }, new string[] { })]
 		public int EntrustDirect
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				if (this.DefaultValue == null)
@@ -98,7 +93,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("委托数量")]
 		public double EntrustNum
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				double entrustAmountSum;
@@ -138,7 +132,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[CellNumberDisplayFormat(NumberDisplayFormat.KHMillionYuanFormat_Decimal2Point, "{0:N2}", RoundMode.None)]
 		public double EntrustBalance
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				double entrustBalanceSum;
@@ -171,7 +164,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[ColumnColor(OSkinManager.ColorSetEnum.DefaultForeColor)]
 		public double DealNum
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return base.Detail.Sum(p => p.TotalDealAmount);
@@ -184,7 +176,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("成交进度")]
 		public double DealProcess
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Guards the division; a group with fills but zero counted quantity shows no
@@ -205,7 +196,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("成交进度")]
 		public int DealRatio
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Rounds to a whole percent, e.g. 0.29 gives 29.
@@ -227,7 +217,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[DisplayName("成交金额")]
 		public double DealAmount
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				return base.Detail.Sum(p => p.TotalDealBalance);
@@ -241,7 +230,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(true)]
 		public double DealAvgPrice
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				double dealBalanceSum = 0.0;
@@ -268,7 +256,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(false)]
 		public IStockCache StockCache
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Looks the stock up again while the cached copy is missing or null-valued, and
@@ -285,7 +272,6 @@ namespace O.Menu.Trade.StrategyMonitor
 		[Browsable(true)]
 		public string BoardBlockType
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Falls back to the Hold board label when the stock is not in the cache.
@@ -299,7 +285,6 @@ namespace O.Menu.Trade.StrategyMonitor
 
 		private IRzrqEntrustCache DefaultValue
 		{
-			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
 				// Caches the first order of the group; all code, market and direction columns come
@@ -312,7 +297,6 @@ namespace O.Menu.Trade.StrategyMonitor
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetValue()
 		{
 		}
