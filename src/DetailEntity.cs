@@ -141,7 +141,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Looks for an ETF entry whose EtfCode1 equals this trade's code on the same
                 // market, and uses that entry's own code. When none matches, the trade's code is
                 // used directly.
-                IEtfBaseInfoCache etfBaseInfo = GContext.Get<IClientCacheReader>().EtfBaseInfo.Find(bs);
+                IEtfBaseInfoCache etfBaseInfo = GContext.Get<IClientCacheReader>().EtfBaseInfo.Find(IsEtfForThisCode);
 
                 if (etfBaseInfo == null || etfBaseInfo.IsNull())
                 {
@@ -169,7 +169,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        bool  bs(IEtfBaseInfoCache p)
+        bool  IsEtfForThisCode(IEtfBaseInfoCache p)
         {
             // Match predicate for the search above: same market and EtfCode1 equal to the trade's
             // report code.

@@ -127,7 +127,7 @@ namespace O.Menu.Trade.StrategyMonitor
             get
             {
                 // Raw total quantity over the group, before any creation-unit conversion.
-                double num = base.Detail.Sum(p => p.DealAmount);
+                double dealNum = base.Detail.Sum(p => p.DealAmount);
                 // These StockType codes pick the securities whose quantity may be counted in
                 // creation units. Stock comes from the cache, and nothing here checks it for null
                 // before reading StockType.
@@ -146,10 +146,10 @@ namespace O.Menu.Trade.StrategyMonitor
                         // Creation-unit conversion: a summed quantity of 1,800,000 with
                         // EtfReportUnit 900,000 shows as 2. When the unit is 0 the cell shows 0
                         // instead of dividing by zero.
-                        num = EtfBaseInfo2.EtfReportUnit == 0 ? 0 : num / EtfBaseInfo2.EtfReportUnit;
+                        dealNum = EtfBaseInfo2.EtfReportUnit == 0 ? 0 : dealNum / EtfBaseInfo2.EtfReportUnit;
                     }
                 }
-                return num;
+                return dealNum;
 
             }
         }
@@ -183,8 +183,8 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             get
             {
-                double dealAmount = 0;
-                double num = 0;
+                double dealBalanceSum = 0;
+                double dealAmountSum = 0;
 
                 // The average is weighted by quantity over every fill of each entrust in the
                 // group, looked up by EntrustSerialNo (once per entrust, however many of its rows
@@ -193,17 +193,17 @@ namespace O.Menu.Trade.StrategyMonitor
                 foreach (int entrustSerialNo in base.Detail.Select(p => p.EntrustSerialNo).Distinct())
                 {
                     //成交均价=成交金额/成交数量=（成交数量1*成交价格1+成交数量2*成交价格2+……）/（成交数量1+成交数量2+……）
-                  var item = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal.Get4(entrustSerialNo);
-                  for (int x = 0; x < item.Count; x++)
+                  var deals = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal.Get4(entrustSerialNo);
+                  for (int x = 0; x < deals.Count; x++)
                   {
-                      dealAmount += item[x].DealAmount*item[x].DealPrice;
-                      num+= item[x].DealAmount;
+                      dealBalanceSum += deals[x].DealAmount*deals[x].DealPrice;
+                      dealAmountSum+= deals[x].DealAmount;
                   }
                 }
                 // No filled quantity gives an average of 0 instead of a division by zero.
-                if(InsComm.DoubleEqualZero(num))
+                if(InsComm.DoubleEqualZero(dealAmountSum))
                     return 0;
-                return dealAmount / num;
+                return dealBalanceSum / dealAmountSum;
             }
         }
         ISpotRealdealCache _defaultValue = null;

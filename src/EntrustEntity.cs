@@ -55,9 +55,9 @@ namespace O.Menu.Trade.StrategyMonitor
 		{
 			// This reads the current cache entry by serial number rather than CacheItem. If the
 			// entry is no longer in the cache, 0 is shown.
-			ISpotEntrustCache temp = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
-			if (temp != null && !temp.IsNull()) {
-				return temp.InsId;
+			ISpotEntrustCache entrust = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
+			if (entrust != null && !entrust.IsNull()) {
+				return entrust.InsId;
 			} else {
 				return 0;
 			}
@@ -71,9 +71,9 @@ namespace O.Menu.Trade.StrategyMonitor
         public int InsStockId
         { get
 		{
-			ISpotEntrustCache temp = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
-			if (temp != null && !temp.IsNull()) {
-				return temp.InsStockId;
+			ISpotEntrustCache entrust = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
+			if (entrust != null && !entrust.IsNull()) {
+				return entrust.InsStockId;
 			} else {
 				return 0;
 			}
@@ -137,10 +137,10 @@ namespace O.Menu.Trade.StrategyMonitor
         { get
 		{
 			string strETFReportCode = "";
-			// db matches ETF records whose EtfCode1 is this row's code, so an order placed under
+			// IsEtfForThisCode matches ETF records whose EtfCode1 is this row's code, so an order placed under
 			// that code is mapped to the ETF's own ReportCode. If nothing matches, the row's code
 			// is used as is.
-			IEtfBaseInfoCache etfBaseInfo = GContext.Get<AMF.Cache.IClientCacheReader>().EtfBaseInfo.Find(db);
+			IEtfBaseInfoCache etfBaseInfo = GContext.Get<AMF.Cache.IClientCacheReader>().EtfBaseInfo.Find(IsEtfForThisCode);
 			if ((null == etfBaseInfo) || etfBaseInfo.IsNull())
 			{
 				strETFReportCode = this.CacheItem.ReportCode;              
@@ -257,7 +257,7 @@ namespace O.Menu.Trade.StrategyMonitor
 			// Ordered minus cancelled minus filled. For example, 1,000,000 ordered, 300,000
 			// cancelled and 200,000 filled leaves 500,000 pending. The result is not clamped, so
 			// inconsistent cache values can make it negative.
-			double tempAmount = CacheItem.EntrustAmount - CacheItem.CancelAmount - CacheItem.TotalDealAmount;
+			double pendingAmount = CacheItem.EntrustAmount - CacheItem.CancelAmount - CacheItem.TotalDealAmount;
 			// A cancelled order always shows 0 pending, whatever the amounts give. This check runs
 			// before the ETF conversion, so it also covers ETF rows.
 			if (this.EntrustStatus == '5')// 已撤单的，挂单数量一定为0
@@ -273,12 +273,12 @@ namespace O.Menu.Trade.StrategyMonitor
 					// units. The value is left fractional, and the N0 format rounds it for
 					// display.
 					if (EtfBase2.EtfReportUnit != 0)
-						return tempAmount / EtfBase2.EtfReportUnit;
+						return pendingAmount / EtfBase2.EtfReportUnit;
 					else
 						return 0;
 				}
 			}
-			return tempAmount;
+			return pendingAmount;
 		} }
 
 		/// <summary>
@@ -335,15 +335,15 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true)]
         public int DealRatio { get
 		{
-			// DealProcess is a fraction from 0 to 1 rounded to 2 places, so num lands on the 0–100
+			// DealProcess is a fraction from 0 to 1 rounded to 2 places, so percent lands on the 0–100
 			// scale of the progress bar. For example, 0.37 gives 37.
-			int num = (int)Math.Round(DealProcess * 100);
+			int percent = (int)Math.Round(DealProcess * 100);
 			// A small fill that rounds to 0% is bumped to 1 so the bar shows that something has
 			// filled. For example, 1,000 filled of 1,000,000 gives 0.001, which rounds to 0 and is
 			// then shown as 1.
-			if ((num == 0) && (CacheItem.TotalDealAmount > 0))
-				num = 1;
-			return num;
+			if ((percent == 0) && (CacheItem.TotalDealAmount > 0))
+				percent = 1;
+			return percent;
 		} }
 
 		/// <summary>
@@ -405,11 +405,11 @@ namespace O.Menu.Trade.StrategyMonitor
 		{
 			// The fresh cache entry is used so the average reflects the latest fills. A near-zero
 			// filled amount gives 0 instead of an unbounded quotient.
-			ISpotEntrustCache resp = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
-			if (resp != null && !resp.IsNull())
+			ISpotEntrustCache entrust = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
+			if (entrust != null && !entrust.IsNull())
 			{
-				double totalBalance = resp.TotalDealBalance;
-				double totalAmount = resp.TotalDealAmount;
+				double totalBalance = entrust.TotalDealBalance;
+				double totalAmount = entrust.TotalDealAmount;
 				if (InsComm.DoubleEqualZero(totalAmount))
 				{
 					return 0;
@@ -511,10 +511,10 @@ namespace O.Menu.Trade.StrategyMonitor
 	    {
             // When the entry is gone the row's own scheme code is shown. Never null, because the
             // amend paths trim it.
-            ISpotEntrustCache temp = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
-            if (temp != null && !temp.IsNull())
+            ISpotEntrustCache entrust = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotEntrust.GetPK(this.CacheItem.EntrustSerialNo, false);
+            if (entrust != null && !entrust.IsNull())
             {
-                return temp.SchemeCode ?? string.Empty;
+                return entrust.SchemeCode ?? string.Empty;
             }
             else
                 return this.CacheItem.SchemeCode ?? string.Empty;
@@ -560,7 +560,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// This is the predicate passed to EtfBaseInfo.Find in EtfBase2. It matches on both the
         /// market and the first ETF code.
         /// </summary>
-        private bool db(IEtfBaseInfoCache p)
+        private bool IsEtfForThisCode(IEtfBaseInfoCache p)
         {
             return ((p.MarketNo == this.CacheItem.MarketNo) && (p.EtfCode1 == this.CacheItem.ReportCode));
         }

@@ -202,14 +202,14 @@ namespace O.Menu.Trade.StrategyMonitor
 			get
 			{
 				// Rounds to a whole percent, e.g. 0.29 gives 29.
-				int i = (int)Math.Round(this.DealProcess * 100.0);
+				int percent = (int)Math.Round(this.DealProcess * 100.0);
 				// A group with any fill shows at least 1 so the progress bar never reads empty
 				// once trading has started.
-				if (i == 0 && this.DealNum > 0.0)
+				if (percent == 0 && this.DealNum > 0.0)
 				{
-					i = 1;
+					percent = 1;
 				}
-				return i;
+				return percent;
 			}
 		}
 
