@@ -1660,7 +1660,7 @@ namespace O.Menu.Trade.StrategyMonitor
                         // The exception is marshalled to the UI thread first, then the
                         // after-cancel event, so listeners refresh only after the error box was
                         // raised.
-                        _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("底层返回消息：", retRetCancels[0].ErrorMsg,true));
+                        _asynManager.CallView<Exception>(this.Exception, new OException("底层返回消息：", retRetCancels[0].ErrorMsg,true));
                         // On the success path the event is raised by ResultDialogShow instead. It
                         // is raised here only because that dialog is skipped on this path.
                         _asynManager.CallView(CancelEntrustAfter);
@@ -1681,7 +1681,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Any exception, including a missing diclist key raised later on the UI thread by
                 // ResultDialogShow, does not land here. Only failures in building, calling or
                 // parsing the request do.
-                _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("业务异常:", ex, true));
+                _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
                 _asynManager.CallView(CancelEntrustAfter);
 
             }
@@ -1768,7 +1768,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     if (retRetCancels[0].ErrorMsg.Contains("底层返回消息："))
                     {
-                        _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
+                        _asynManager.CallView<Exception>(this.Exception, new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
                         _asynManager.CallView(CancelEntrustAfter);
                     }
                     else
@@ -1786,7 +1786,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             catch (Exception ex)
             {
-                _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("业务异常:", ex, true));
+                _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
                 _asynManager.CallView(CancelEntrustAfter);
 
             }
@@ -2065,7 +2065,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     if (retRetCancels[0].ErrorMsg.Contains("底层返回消息："))
                     {
-                        _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
+                        _asynManager.CallView<Exception>(this.Exception, new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
                         _asynManager.CallView(CancelEntrustAfter);
                     }
                     else
@@ -2079,7 +2079,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             catch (Exception ex)
             {
-                _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("业务异常:", ex, true));
+                _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
                 _asynManager.CallView(CancelEntrustAfter);
 
             }
@@ -2151,7 +2151,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     if (retRetCancels[0].ErrorMsg.Contains("底层返回消息："))
                     {
-                        _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
+                        _asynManager.CallView<Exception>(this.Exception, new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
                         _asynManager.CallView(CancelEntrustAfter);
                     }
                     else if (retRetCancels[0].ErrorMsg.Contains("委托撤单未成功，原因如下：")|| _isShowTip)
@@ -2169,7 +2169,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             catch (Exception ex)
             {
-                _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("业务异常:", ex, true));
+                _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
                 _asynManager.CallView(CancelEntrustAfter);
 
             }
@@ -2240,7 +2240,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     if (retRetCancels[0].ErrorMsg.Contains("底层返回消息："))
                     {
-                        _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
+                        _asynManager.CallView<Exception>(this.Exception, new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
                         _asynManager.CallView(CancelEntrustAfter);
                     }
                     else if (retRetCancels[0].ErrorMsg.Contains("委托撤单未成功，原因如下：") || _isShowTip)
@@ -2257,7 +2257,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             catch (Exception ex)
             {
-                _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("业务异常:", ex, true));
+                _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
                 _asynManager.CallView(CancelEntrustAfter);
 
             }
@@ -2328,7 +2328,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     if (retRetCancels[0].ErrorMsg.Contains("底层返回消息："))
                     {
-                        _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
+                        _asynManager.CallView<Exception>(this.Exception, new OException("底层返回消息：", retRetCancels[0].ErrorMsg, true));
                         _asynManager.CallView(CancelEntrustAfter);
                     }
                     else if (retRetCancels[0].ErrorMsg.Contains("委托撤单未成功，原因如下：")|| _isShowTip)
@@ -2345,7 +2345,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             catch (Exception ex)
             {
-                _asynManager.CallView<Exception>(this.Exception, (Exception)new OException("业务异常:", ex, true));
+                _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
                 _asynManager.CallView(CancelEntrustAfter);
 
             }
