@@ -101,7 +101,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <summary>
         /// 撤单状态
         /// </summary>
-        private Dictionary<int, string> diclist = new Dictionary<int, string>();
+        private Dictionary<int, string> entrustRecords = new Dictionary<int, string>();
         private List<char> cancelStatus = new List<char>();   //存储委托状态
         /// <summary>
         /// Chooses between the "nothing to cancel" and "not supported" tips when no picked order
@@ -235,12 +235,12 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 // Orders are gathered per instruction number. An instruction with no live orders
                 // just adds nothing.
-                List<ISpotEntrustCache> geList = GContext.Get<IClientCacheReader>().SpotEntrust.Get4(listInsNo[i]);
-                List<ISpotEntrustCache> isList = geList.FindAll(delegate(ISpotEntrustCache temp)
+                List<ISpotEntrustCache> insOrders = GContext.Get<IClientCacheReader>().SpotEntrust.Get4(listInsNo[i]);
+                List<ISpotEntrustCache> unblockedOrders = insOrders.FindAll(delegate(ISpotEntrustCache temp)
                 {
                     return !cancelStatus.Contains(temp.EntrustStatus);
                 });
-                cancelList.AddRange(isList);
+                cancelList.AddRange(unblockedOrders);
 
             }
             if (cancelList != null && cancelList.Count > 0)
@@ -276,12 +276,12 @@ namespace O.Menu.Trade.StrategyMonitor
                 // The closure captures the loop variable i, but FindAll runs inside the same
                 // iteration, so each pass reads its own instruction number.
                 isFind = delegate (IBulkEntrustCache p) { return p.InsId == listInsNo[i]; };
-                List<IBulkEntrustCache> geList = iBulk.FindAll(isFind);
-                List<IBulkEntrustCache> isList = geList.FindAll(delegate(IBulkEntrustCache temp)
+                List<IBulkEntrustCache> insOrders = iBulk.FindAll(isFind);
+                List<IBulkEntrustCache> unblockedOrders = insOrders.FindAll(delegate(IBulkEntrustCache temp)
                 {
                     return !cancelStatus.Contains(temp.EntrustStatus);
                 });
-                cancelList.AddRange(isList);
+                cancelList.AddRange(unblockedOrders);
             }
             if (cancelList != null && cancelList.Count > 0)
             {
@@ -311,12 +311,12 @@ namespace O.Menu.Trade.StrategyMonitor
             for (int i = 0; i < listInsNo.Count; i++)
             {
                 // Margin orders are looked up through Get1, not the Get4 used for spot.
-                List<IRzrqEntrustCache> geList = GContext.Get<IClientCacheReader>().RzrqEntrust.Get1(listInsNo[i]);
-                List<IRzrqEntrustCache> isList = geList.FindAll(delegate(IRzrqEntrustCache temp)
+                List<IRzrqEntrustCache> insOrders = GContext.Get<IClientCacheReader>().RzrqEntrust.Get1(listInsNo[i]);
+                List<IRzrqEntrustCache> unblockedOrders = insOrders.FindAll(delegate(IRzrqEntrustCache temp)
                 {
                     return !cancelStatus.Contains(temp.EntrustStatus);
                 });
-                cancelList.AddRange(isList);
+                cancelList.AddRange(unblockedOrders);
             }
             if (cancelList != null && cancelList.Count > 0)
             {
@@ -796,7 +796,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <param name="listNo"></param>
         public void CancelEntrust(List<IBulkEntrustCache> cancelList, bool isConditionCancel = false)
         {
-            List<IBulkEntrustCache> bList = new List<IBulkEntrustCache>();
+            List<IBulkEntrustCache> cancellableList = new List<IBulkEntrustCache>();
             List<CancelEntrustEntity> showConfirm = new List<CancelEntrustEntity>();
             List<int> listno = new List<int>();
             // 撤单确认信息
@@ -835,7 +835,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 }
                 else
                 {
-                    bList.Add(temp);
+                    cancellableList.Add(temp);
                     listno.Add(temp.EntrustSerialNo);
                     int key = temp.EntrustSerialNo;
                     // This pipe-joined record is what ResultDialogShow later splits by position,
@@ -844,10 +844,10 @@ namespace O.Menu.Trade.StrategyMonitor
                     string value = temp.BatchSerialNo + "|" + temp.ReportCode + "|" + stockEntity.StockName
                                   + "|" + temp.EntrustDirection + "|" + temp.EntrustAmount + "|" + temp.EntrustPrice+ "|" + temp.AssetId                        
                                   + "|" + temp.FundId+ "|" + temp.CombiId + "|" + temp.BusinAmount;
-                    // diclist is never cleared. Entries from earlier calls stay, and a repeated
+                    // entrustRecords is never cleared. Entries from earlier calls stay, and a repeated
                     // serial number is overwritten with the newest data, so the result dialog
                     // always reads the latest snapshot.
-                    diclist[key] = value;
+                    entrustRecords[key] = value;
                     showConfirm.Add(ce);
                 }
 
@@ -877,7 +877,7 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                     // Only the orders that passed Status are passed. ShowConfirm reads market,
                     // stock and direction from the first of them.
-                    ShowConfirm(bList,showConfirm, listno);
+                    ShowConfirm(cancellableList,showConfirm, listno);
             }
         }
 
@@ -887,7 +887,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <param name="listNo"></param>
         public void CancelEntrust(List<ISpotEntrustCache> cancelList, bool isConditionCancel = false)
         {
-            List<ISpotEntrustCache> bList = new List<ISpotEntrustCache>();
+            List<ISpotEntrustCache> cancellableList = new List<ISpotEntrustCache>();
             List<CancelEntrustEntity> showConfirm = new List<CancelEntrustEntity>();
             List<int> listno = new List<int>();
             // 撤单确认信息
@@ -924,7 +924,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 }
                 else
                 {
-                    bList.Add(temp);
+                    cancellableList.Add(temp);
                     listno.Add(temp.EntrustSerialNo);
                     int key = temp.EntrustSerialNo;
                     // Same positional record as the bulk overload. Here the last field holds
@@ -932,7 +932,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     string value = temp.BatchSerialNo + "|" + temp.ReportCode + "|" + stockEntity.StockName
                                   + "|" + temp.EntrustDirection + "|" + temp.EntrustAmount + "|" + temp.EntrustPrice + "|" + temp.AssetId
                                   + "|" + temp.FundId + "|" + temp.CombiId + "|" + temp.TotalDealAmount;
-                    diclist[key] = value;
+                    entrustRecords[key] = value;
                     showConfirm.Add(ce);
                 }
 
@@ -958,7 +958,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                ShowConfirm(bList, showConfirm, listno);
+                ShowConfirm(cancellableList, showConfirm, listno);
             }
         }
         /// <summary>
@@ -967,7 +967,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <param name="listNo"></param>
         public void CancelEntrust(List<IRzrqEntrustCache> cancelList, bool isConditionCancel = false)
         {
-            List<IRzrqEntrustCache> bList = new List<IRzrqEntrustCache>();
+            List<IRzrqEntrustCache> cancellableList = new List<IRzrqEntrustCache>();
             List<CancelEntrustEntity> showConfirm = new List<CancelEntrustEntity>();
             List<int> listno = new List<int>();
             // 撤单确认信息
@@ -1004,15 +1004,15 @@ namespace O.Menu.Trade.StrategyMonitor
                 }
                 else
                 {
-                    bList.Add(temp);
+                    cancellableList.Add(temp);
                     listno.Add(temp.EntrustSerialNo);
                     int key = temp.EntrustSerialNo;
                     // Same positional record. The margin path fills the result dialog from the
-                    // same diclist.
+                    // same entrustRecords.
                     string value = temp.BatchSerialNo + "|" + temp.ReportCode + "|" + stockEntity.StockName
                                   + "|" + temp.EntrustDirection + "|" + temp.EntrustAmount + "|" + temp.EntrustPrice + "|" + temp.AssetId
                                   + "|" + temp.FundId + "|" + temp.CombiId + "|" + temp.TotalDealAmount;
-                    diclist[key] = value;
+                    entrustRecords[key] = value;
                     showConfirm.Add(ce);
                 }
 
@@ -1037,7 +1037,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                ShowConfirm(bList, showConfirm, listno);
+                ShowConfirm(cancellableList, showConfirm, listno);
             }
 
         }
@@ -1131,11 +1131,11 @@ namespace O.Menu.Trade.StrategyMonitor
                 }
                 // The dialog's check state is read before Dispose. The callback fires only when
                 // the user turned further prompts off, passing false.
-                bool ConfirmType = confirmDialog.NeedConfrim;
+                bool needConfirm = confirmDialog.NeedConfrim;
                 confirmDialog.Dispose();
-                if (!ConfirmType && _noMoreTipChanged != null)
+                if (!needConfirm && _noMoreTipChanged != null)
                 {
-                    _noMoreTipChanged("BeforCancelOrder", ConfirmType);
+                    _noMoreTipChanged("BeforCancelOrder", needConfirm);
                 }
             }
             else
@@ -1223,11 +1223,11 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     CancelEntrustInfo(listno, isHk);
                 }
-                bool ConfirmType = confirmDialog.NeedConfrim;
+                bool needConfirm = confirmDialog.NeedConfrim;
                 confirmDialog.Dispose();
-                if (!ConfirmType && _noMoreTipChanged != null)
+                if (!needConfirm && _noMoreTipChanged != null)
                 {
-                    _noMoreTipChanged("BeforCancelOrder", ConfirmType);
+                    _noMoreTipChanged("BeforCancelOrder", needConfirm);
                 }
             }
             else
@@ -1311,11 +1311,11 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     CancelRzrqEntrustInfo(listno);
                 }
-                bool ConfirmType = confirmDialog.NeedConfrim;
+                bool needConfirm = confirmDialog.NeedConfrim;
                 confirmDialog.Dispose();
-                if (!ConfirmType && _noMoreTipChanged != null)
+                if (!needConfirm && _noMoreTipChanged != null)
                 {
-                    _noMoreTipChanged("BeforCancelOrder", ConfirmType);
+                    _noMoreTipChanged("BeforCancelOrder", needConfirm);
                 }
             }
             else
@@ -1678,7 +1678,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             catch (Exception ex)
             {
-                // Any exception, including a missing diclist key raised later on the UI thread by
+                // Any exception, including a missing entrustRecords key raised later on the UI thread by
                 // ResultDialogShow, does not land here. Only failures in building, calling or
                 // parsing the request do.
                 _asynManager.CallView<Exception>(this.Exception, new OException("业务异常:", ex, true));
@@ -1804,21 +1804,21 @@ namespace O.Menu.Trade.StrategyMonitor
             CancelEntrustStatus();
             // The order must not be in a blocked status and its trade business must allow
             // cancelling. With no matching business entry the answer is false.
-            bool status1 = !cancelStatus.Contains(entity.EntrustStatus);
-            // This is the stock type, despite the variable name. It is used with market, direction
+            bool notBlocked = !cancelStatus.Contains(entity.EntrustStatus);
+            // This is the stock type. It is used with market, direction
             // and block type as the key for the business lookup. A stock missing from the cache
             // throws here.
-            int marketNo = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
+            int stockType = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
             string blockType = CommFunc.getBlockType(entity.ReportCode, entity.MarketNo);
             // The bulk and spot overloads share the spot business table. The margin overload uses
             // its own table.
-            SpotEntrustEntity entrustBusiness = BusinessComm.GetTradeBusiness(entity.MarketNo, marketNo, entity.EntrustDirection, blockType);
+            SpotEntrustEntity entrustBusiness = BusinessComm.GetTradeBusiness(entity.MarketNo, stockType, entity.EntrustDirection, blockType);
             if (entrustBusiness != null)
             {
                 status = entrustBusiness.SupportCancel;
             }
 
-            if (status1 == true)
+            if (notBlocked == true)
             {
                 return status;
             }
@@ -1833,17 +1833,17 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             bool status = false;
             CancelEntrustStatus();
-            bool status1 = !cancelStatus.Contains(entity.EntrustStatus);
-            int marketNo = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
+            bool notBlocked = !cancelStatus.Contains(entity.EntrustStatus);
+            int stockType = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
             string blockType = CommFunc.getBlockType(entity.ReportCode, entity.MarketNo);
             // Margin orders look up their business rules in the Rzrq table.
-            O.BizControl.Rzrq.RzrqEntrustEntity entrustBusiness = RzrqComm.GetBusiness(entity.MarketNo, marketNo, entity.EntrustDirection, blockType);
+            O.BizControl.Rzrq.RzrqEntrustEntity entrustBusiness = RzrqComm.GetBusiness(entity.MarketNo, stockType, entity.EntrustDirection, blockType);
             if (entrustBusiness != null)
             {
                 status = entrustBusiness.SupportCancel;
             }
 
-            if (status1 == true)
+            if (notBlocked == true)
             {
                 return status;
             }
@@ -1858,16 +1858,16 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             bool status = false;
             CancelEntrustStatus();
-            bool status1 = !cancelStatus.Contains(entity.EntrustStatus);
-            int marketNo = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
+            bool notBlocked = !cancelStatus.Contains(entity.EntrustStatus);
+            int stockType = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entity.ReportCode, entity.MarketNo, false).StockType;
             string blockType = CommFunc.getBlockType(entity.ReportCode, entity.MarketNo);
-            SpotEntrustEntity entrustBusiness = BusinessComm.GetTradeBusiness(entity.MarketNo, marketNo, entity.EntrustDirection, blockType);
+            SpotEntrustEntity entrustBusiness = BusinessComm.GetTradeBusiness(entity.MarketNo, stockType, entity.EntrustDirection, blockType);
             if (entrustBusiness != null)
             {
                 status = entrustBusiness.SupportCancel;
             }
 
-            if (status1 == true)
+            if (notBlocked == true)
             {
                 return status;
             }
@@ -1890,7 +1890,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // The lookup needs an entry written by CancelEntrust for every serial number the
                 // service returns. A serial number that never passed the Status check has no
                 // entry, and the indexer throws KeyNotFoundException.
-                string value = diclist[rc[i].EntrustSerialNo];
+                string value = entrustRecords[rc[i].EntrustSerialNo];
 
                 // The fields follow the order CancelEntrust joined them in: batch, code, name,
                 // direction, entrust amount, price, asset, fund, combi, dealt amount. Adding a
@@ -1921,10 +1921,10 @@ namespace O.Menu.Trade.StrategyMonitor
                 );
             // The value is inverted, so the callback receives false only when the user chose not
             // to be asked again.
-            bool is_NoTipsAgain = !ResultForm.IsNoTipsAgain;
-            if (!is_NoTipsAgain && _noMoreTipChanged != null)
+            bool needTips = !ResultForm.IsNoTipsAgain;
+            if (!needTips && _noMoreTipChanged != null)
             {
-                _noMoreTipChanged("SuccessCanceOrderNeedTips", is_NoTipsAgain);
+                _noMoreTipChanged("SuccessCanceOrderNeedTips", needTips);
             }
             // This runs after the modal result form closes, so listeners refresh only after the
             // user has dismissed the results.
