@@ -1896,9 +1896,8 @@ namespace O.Menu.Trade.StrategyMonitor
                 // direction, entrust amount, price, asset, fund, combi, dealt amount. Adding a
                 // field in the middle of that join shifts every index here.
                 ed.EntrustBatchNo = Convert.ToInt32(value.Split('|')[0]);
-                string code = value.Split('|')[1];
-                ed.ReportCode = code;
-                ed.StockName = Convert.ToString(value.Split('|')[2]);
+                ed.ReportCode = value.Split('|')[1];
+                ed.StockName = value.Split('|')[2];
                 ed.EntrustDirection = Convert.ToInt32(value.Split('|')[3]);
                 // Value is the part still open. For example, entrust amount 1000 with 300 dealt
                 // shows 700.
