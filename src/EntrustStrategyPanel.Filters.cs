@@ -545,7 +545,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// matching no button leaves match null, and the foreach then throws
         /// NullReferenceException, so callers must pass one of the button texts.
         /// </summary>
-        private bool matchFunc(string type, ISpotEntrustCache cache)
+        private bool MatchStatusType(string type, ISpotEntrustCache cache)
         {
             char[] match = null;
             if (type == rbtAll.Text)
@@ -578,7 +578,7 @@ namespace O.Menu.Trade.StrategyMonitor
             return false;
         }
 
-        private bool matchFunc(string type, IRzrqEntrustCache cache)
+        private bool MatchStatusType(string type, IRzrqEntrustCache cache)
         {
             char[] match = null;
             if (type == rbtAll.Text)

@@ -10,7 +10,6 @@ namespace O.Menu.Trade.StrategyMonitor
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
 
     public partial class EntrustStrategyPanel : OUserControl, IEntrustPanelView
@@ -21,88 +20,72 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <summary>
         /// A null cache entry is rejected here before EntrustCacheFilter sees it.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool FilterRzrqCache(IRzrqEntrustCache paramIn) =>
-            (paramIn != null) && this.EntrustCacheFilter(paramIn);
+        private bool FilterRzrqCache(IRzrqEntrustCache cache) =>
+            (cache != null) && this.EntrustCacheFilter(cache);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool FilterSpotCache(ISpotEntrustCache paramIn) =>
-            (paramIn != null) && this.EntrustCacheFilter(paramIn);
+        private bool FilterSpotCache(ISpotEntrustCache cache) =>
+            (cache != null) && this.EntrustCacheFilter(cache);
 
         /// <summary>
-        /// Every status filter first applies the shared cache filter, then asks matchFunc with the
+        /// Every status filter first applies the shared cache filter, then asks MatchStatusType with the
         /// radio button's Text. The status is therefore identified by the button caption, and
         /// changing a caption changes which orders match.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchRzrqAll(RzrqEntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtAll.Text, param.CacheItem);
+        private bool MatchRzrqAll(RzrqEntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtAll.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchRzrqUnfinished(RzrqEntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtUnfinish.Text, param.CacheItem);
+        private bool MatchRzrqUnfinished(RzrqEntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtUnfinish.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchRzrqFinished(RzrqEntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtFinish.Text, param.CacheItem);
+        private bool MatchRzrqFinished(RzrqEntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtFinish.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchRzrqCancel(RzrqEntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtCancel.Text, param.CacheItem);
+        private bool MatchRzrqCancel(RzrqEntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtCancel.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchRzrqAbolish(RzrqEntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtAbolish.Text, param.CacheItem);
+        private bool MatchRzrqAbolish(RzrqEntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtAbolish.Text, entity.CacheItem);
 
         /// <summary>
         /// Reports Less for the larger batch number, so a sort using this puts higher batch numbers
         /// first. It never returns an equal result: with batch 7 against 7 it gives Greater both
         /// ways round, so rows with the same batch number have no fixed order.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static SortResult CompareRzrqBatchNo(RzrqEntrustEntity param1, RzrqEntrustEntity param2) =>
-            ((param1.EntrustBatchNo > param2.EntrustBatchNo) ? SortResult.Less : SortResult.Greater);
+        private static SortResult CompareRzrqBatchNo(RzrqEntrustEntity left, RzrqEntrustEntity right) =>
+            ((left.EntrustBatchNo > right.EntrustBatchNo) ? SortResult.Less : SortResult.Greater);
 
         /// <summary>
         /// The cash-account filters follow the same rule as the margin ones: the shared cache
-        /// filter first, then matchFunc with the radio button caption.
+        /// filter first, then MatchStatusType with the radio button caption.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchSpotAll(EntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtAll.Text, param.CacheItem);
+        private bool MatchSpotAll(EntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtAll.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchSpotUnfinished(EntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtUnfinish.Text, param.CacheItem);
+        private bool MatchSpotUnfinished(EntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtUnfinish.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchSpotFinished(EntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtFinish.Text, param.CacheItem);
+        private bool MatchSpotFinished(EntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtFinish.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchSpotCancel(EntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtCancel.Text, param.CacheItem);
+        private bool MatchSpotCancel(EntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtCancel.Text, entity.CacheItem);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool MatchSpotAbolish(EntrustEntity param) =>
-            this.EntrustCacheFilter(param.CacheItem) && this.matchFunc(this.rbtAbolish.Text, param.CacheItem);
+        private bool MatchSpotAbolish(EntrustEntity entity) =>
+            this.EntrustCacheFilter(entity.CacheItem) && this.MatchStatusType(this.rbtAbolish.Text, entity.CacheItem);
 
         /// <summary>
         /// Same ordering as the margin comparer: larger batch number first, and equal batch numbers
         /// never compare as equal.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static SortResult CompareSpotBatchNo(EntrustEntity param1, EntrustEntity param2) =>
-            ((param1.EntrustBatchNo > param2.EntrustBatchNo) ? SortResult.Less : SortResult.Greater);
+        private static SortResult CompareSpotBatchNo(EntrustEntity left, EntrustEntity right) =>
+            ((left.EntrustBatchNo > right.EntrustBatchNo) ? SortResult.Less : SortResult.Greater);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool MatchSchemeCode(ISpotStrategyCache p) =>
             p.SchemeCode == ShcemeCode;
 
         /// <summary>
         /// Any nonzero ErrorNo counts as a failed cancel. Only zero means success.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsCancelFailed(CancelResultEntity p) =>
             p.ErrorNo != 0;
 
@@ -115,7 +98,6 @@ namespace O.Menu.Trade.StrategyMonitor
             /// Convert.ToInt32 parses SchemeCode on every call, so a code that is not a whole
             /// number throws instead of failing to match. A null code converts to 0.
             /// </summary>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchSchemeSerial(IAdviseCache p) =>
                 (p.SchemeSerialNo == Convert.ToInt32(this.cache.SchemeCode));
 
@@ -125,7 +107,6 @@ namespace O.Menu.Trade.StrategyMonitor
             /// split on commas and compared as exact strings, so "1, 2" keeps the space and " 2"
             /// will not match 2.
             /// </summary>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchBatchAndMenu(IAdviseCache p)
             {
                 if (p.BatchSerialNo == this.cache.BatchSerialNo)
@@ -150,14 +131,12 @@ namespace O.Menu.Trade.StrategyMonitor
             /// Same parse as the cash version: a non-numeric SchemeCode throws, and a null one
             /// becomes 0.
             /// </summary>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchSchemeSerial(IAdviseCache p) =>
                 (p.SchemeSerialNo == Convert.ToInt32(this.cache.SchemeCode));
 
             /// <summary>
             /// Same batch and menu rule as the cash context, applied to margin orders.
             /// </summary>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchBatchAndMenu(IAdviseCache p)
             {
                 if (p.BatchSerialNo == this.cache.BatchSerialNo)
@@ -180,7 +159,6 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             public EntrustEntity pendingentity;
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchEntrustNo(EntrustChangeEntity p) =>
                 (p.EntrustId == this.pendingentity.EntrustNo);
         }
@@ -193,7 +171,6 @@ namespace O.Menu.Trade.StrategyMonitor
             public EntrustStrategyPanel.PendingSpotEntrustContext Context;
             public RzrqEntrustEntity rzrqEntrustEntity;
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchEntrustNo(EntrustChangeEntity p) =>
                 (p.EntrustId == this.rzrqEntrustEntity.EntrustNo);
         }
@@ -207,7 +184,6 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             public List<int> listno;
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void Collect(EntrustChangeEntity x)
             {
                 this.listno.Add(x.EntrustId);
@@ -219,7 +195,6 @@ namespace O.Menu.Trade.StrategyMonitor
             public EntrustStrategyPanel.EntrustIdCollector Collector;
             public EntrustEntity pendingentity;
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchEntrustNo(EntrustChangeEntity p) =>
                 (p.EntrustId == this.pendingentity.EntrustNo);
         }
@@ -230,7 +205,6 @@ namespace O.Menu.Trade.StrategyMonitor
             public EntrustStrategyPanel.EntrustIdCollector Collector;
             public RzrqEntrustEntity rzrqEntrustEntity;
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchEntrustNo(EntrustChangeEntity p) =>
                 (p.EntrustId == this.rzrqEntrustEntity.EntrustNo);
         }
@@ -244,7 +218,6 @@ namespace O.Menu.Trade.StrategyMonitor
             /// A trade stock type applies only when both the market number and the stock type of
             /// the order's security match.
             /// </summary>
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool MatchMarketAndStockType(IRzrqTradeStockTypeCache o)
             {
                 if (o.MarketNo == this.cache.MarketNo)
