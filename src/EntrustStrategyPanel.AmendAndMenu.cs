@@ -480,7 +480,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     _cancelEntrust.isShowConfirm = BeforeCancelOrder;
                     _cancelEntrust.isShowTip = SuccessCanceOrderNeedTips;
                     _cancelEntrust.ConditionRzrqCancelEntrust(menuIdList, GContext.Get<IAppSession>().OperatorInfo.OperatorNo, stockCode, direct,
-                      _shcemeCode, isAdvice);
+                      _schemeCode, isAdvice);
                 }
                 _conditionCancelOrder.Dispose();
                 return;
@@ -516,7 +516,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Passes the same operator number, scheme code and advice flag as the margin path,
                 // plus a final true that the margin call does not take.
                 _cancelEntrust.ConditionCancelEntrust(menuIdList, GContext.Get<IAppSession>().OperatorInfo.OperatorNo, stockCode, direct,
-                    _shcemeCode, isAdvice, true);
+                    _schemeCode, isAdvice, true);
             }
             // The dialog is disposed whether or not the user pressed OK.
             conditionCancelOrder.Dispose();
@@ -541,7 +541,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <param name="e"></param>
         private void 重置查询ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ResetSelectCondiction();
+            ResetSelectCondition();
         }
 
         /// <summary>

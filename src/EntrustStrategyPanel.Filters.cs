@@ -54,8 +54,8 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string ShcemeCode
         {
-            get { return this._shcemeCode; }
-            set { this._shcemeCode = value; }
+            get { return this._schemeCode; }
+            set { this._schemeCode = value; }
         }
 
         public string ReportCode
@@ -304,7 +304,7 @@ namespace O.Menu.Trade.StrategyMonitor
             // empty until AsynInitStrategyEntrust supplies a scheme.
             if (_strategyFilter == StrategyFilter.OnlyStrategy)
             {
-                if (string.IsNullOrWhiteSpace(this._shcemeCode) == true)
+                if (string.IsNullOrWhiteSpace(this._schemeCode) == true)
                 {
                     return false;
                 }
@@ -317,9 +317,9 @@ namespace O.Menu.Trade.StrategyMonitor
                 return false;
             }
 
-            // A null _shcemeCode is not equal to "", so every row whose SchemeCode is not null
+            // A null _schemeCode is not equal to "", so every row whose SchemeCode is not null
             // would be dropped; the empty string is the value that means no scheme filter.
-            if (_shcemeCode != "" && _shcemeCode != cache.SchemeCode)
+            if (_schemeCode != "" && _schemeCode != cache.SchemeCode)
             {
                 return false;
             }
@@ -449,7 +449,7 @@ namespace O.Menu.Trade.StrategyMonitor
 
             if (_strategyFilter == StrategyFilter.OnlyStrategy)
             {
-                if (string.IsNullOrWhiteSpace(this._shcemeCode) == true)
+                if (string.IsNullOrWhiteSpace(this._schemeCode) == true)
                 {
                     return false;
                 }
@@ -461,7 +461,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 return false;
             }
 
-            if (_shcemeCode != "" && _shcemeCode != cache.SchemeCode)
+            if (_schemeCode != "" && _schemeCode != cache.SchemeCode)
             {
                 return false;
             }

@@ -300,7 +300,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// Clears every query condition. A space character stands for "no price type" and market 0
         /// for "no market".
         /// </summary>
-        private void ResetSelectCondiction()
+        private void ResetSelectCondition()
         {
             _reportCode = string.Empty;
             _entrustDirect = string.Empty;

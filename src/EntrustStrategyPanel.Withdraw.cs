@@ -65,7 +65,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <summary>
         /// 挂单界面布局
         /// </summary>
-        private void isPengding()
+        private void ApplyPendingLayout()
         {
             // Padding is only reset when pending fields are hidden; otherwise the designer padding
             // is left as it is.
@@ -99,9 +99,9 @@ namespace O.Menu.Trade.StrategyMonitor
             if (row is EntrustEntity)
             {
                 var entity = (EntrustEntity)row;
-                // Statuses in _statusCancle are hidden before any radio or field filter is
+                // Statuses in _statusCancel are hidden before any radio or field filter is
                 // checked, so no option can bring them back except the sum view.
-                if (_statusCancle.Contains(entity.EntrustStatus))
+                if (_statusCancel.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -116,7 +116,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     return;
                 }
                 //未完成
-                if (rbtUnfinish.Checked && !_entruststatus.Contains(entity.EntrustStatus))
+                if (rbtUnfinish.Checked && !_unfinishedStatus.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -186,7 +186,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Margin-trading rows run the same filter chain as spot rows; a change to one
                 // branch must be copied to the other or the two lists filter differently.
                 var entity = (RzrqEntrustEntity)row;
-                if (_statusCancle.Contains(entity.EntrustStatus))
+                if (_statusCancel.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -200,7 +200,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     return;
                 }
                 //未完成
-                if (rbtUnfinish.Checked && !_entruststatus.Contains(entity.EntrustStatus))
+                if (rbtUnfinish.Checked && !_unfinishedStatus.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -476,7 +476,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             // The confirmation is shown only when confirm-before-cancel is on; declining it sends
             // nothing.
-            if (_isBeforeCanceOrder && !ShowWithdrawConfirm(confirmList))
+            if (_isBeforeCancelOrder && !ShowWithdrawConfirm(confirmList))
                 return ;
             _entrustPresenter.AsyncCancel(listNo, _tradeMode);
         }
@@ -644,7 +644,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 resultList.Add(resultEntity);
             }
             //资金客户端撤单不需要进行弹框提示
-            if(resultList.Exists(x=>x.ErrorNo != 0)||_successCanceOrderNeedTips)
+            if(resultList.Exists(x=>x.ErrorNo != 0)||_successCancelOrderNeedTips)
             {
                 ResultForm.ShowCustomInfo(this.FindForm(), resultList,
                     Resources.ChdTitle, false,

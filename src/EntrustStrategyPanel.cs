@@ -64,10 +64,10 @@ namespace O.Menu.Trade.StrategyMonitor
         /// These are the status codes that count as unfinished orders. The list does not include
         /// 'a', which is shown by default.
         /// </summary>
-        private char[] _entruststatus = new char[] {'1', '2', '3', '4', '6'};
+        private char[] _unfinishedStatus = new char[] {'1', '2', '3', '4', '6'};
 
         // 可撤销状态
-        private char[] _statusCancle = new char[] {'A', 'B', 'C', 'E', 'F'};
+        private char[] _statusCancel = new char[] {'A', 'B', 'C', 'E', 'F'};
 
         // 现货委托缓存视图
         private OCacheViewController<EntrustEntity, ISpotEntrustCache> _entrustCacheView;
@@ -122,12 +122,12 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <summary>
         /// By default the user is asked before a status choice or a batch operation is carried out.
         /// </summary>
-        private bool _isBeforeCanceOrder = true; //默认选择委托状态前进行确认；
+        private bool _isBeforeCancelOrder = true; //默认选择委托状态前进行确认；
 
         /// <summary>
         /// By default a successful cancel shows a prompt.
         /// </summary>
-        private bool _successCanceOrderNeedTips = true;
+        private bool _successCancelOrderNeedTips = true;
         /// <summary>
         /// By default a successful change shows a prompt.
         /// </summary>
@@ -171,7 +171,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // change made while the panel was hidden.
                 SkinName = AMF.ThemeWF.Skin.OSkinManager.SkinName;
             }
-            // These are the statuses shown by default. The set is the same as _entruststatus plus
+            // These are the statuses shown by default. The set is the same as _unfinishedStatus plus
             // 'a', so the two lists are not interchangeable.
             showStatus.Add('1');
             showStatus.Add('2');
@@ -234,12 +234,12 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <summary>
         /// 选择委托状态前是否询问（含批量操作的委托列表确认）
         /// </summary>
-        public bool BeforeCancelOrder { get => _isBeforeCanceOrder; set => _isBeforeCanceOrder = value; }
+        public bool BeforeCancelOrder { get => _isBeforeCancelOrder; set => _isBeforeCancelOrder = value; }
 
         /// <summary>
         /// TTS提示 撤单成功是否弹框提示
         /// </summary>
-        public bool SuccessCanceOrderNeedTips { get => _successCanceOrderNeedTips; set => _successCanceOrderNeedTips = value; }
+        public bool SuccessCanceOrderNeedTips { get => _successCancelOrderNeedTips; set => _successCancelOrderNeedTips = value; }
 
         /// <summary>
         /// TTS提示 改单成功是否弹框提示
@@ -387,7 +387,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // changes.
                 if (!FormHelper.IsDesignMode())
                 {
-                    isPengding();
+                    ApplyPendingLayout();
                 }
             }
         }
@@ -630,7 +630,7 @@ namespace O.Menu.Trade.StrategyMonitor
         #endregion 属性
 
         private int _insId;
-        private string _shcemeCode = string.Empty;
+        private string _schemeCode = string.Empty;
         private string _reportCode = string.Empty;
         private int _marketNo;
         private string _entrustDirect = string.Empty;
