@@ -68,27 +68,27 @@ namespace O.Menu.Trade.StrategyMonitor
 		/// </summary>
 		public void AsyncCancel(List<int> list, O.BizControl.Rzrq.OrderMode orderMode)
 		{
-			if (this._asyncManager.IsRunning<List<int>, O.BizControl.Rzrq.OrderMode>(new Action<AMF.TaskWF.AsyncContext, List<int>, O.BizControl.Rzrq.OrderMode>(this.asyncCancel)))
+			if (this._asyncManager.IsRunning<List<int>, O.BizControl.Rzrq.OrderMode>(new Action<AMF.TaskWF.AsyncContext, List<int>, O.BizControl.Rzrq.OrderMode>(this.DoCancel)))
 			{
-				this._asyncManager.StopInvoke<List<int>, O.BizControl.Rzrq.OrderMode>(new Action<AMF.TaskWF.AsyncContext, List<int>, O.BizControl.Rzrq.OrderMode>(this.asyncCancel));
+				this._asyncManager.StopInvoke<List<int>, O.BizControl.Rzrq.OrderMode>(new Action<AMF.TaskWF.AsyncContext, List<int>, O.BizControl.Rzrq.OrderMode>(this.DoCancel));
 			}
-			this._asyncManager.BeginInvoke<List<int>, O.BizControl.Rzrq.OrderMode>(new Action<AMF.TaskWF.AsyncContext, List<int>, O.BizControl.Rzrq.OrderMode>(this.asyncCancel), list, orderMode);
+			this._asyncManager.BeginInvoke<List<int>, O.BizControl.Rzrq.OrderMode>(new Action<AMF.TaskWF.AsyncContext, List<int>, O.BizControl.Rzrq.OrderMode>(this.DoCancel), list, orderMode);
 		}
 		/// <summary>
 		/// Advisory orders (limit and conditional) go through the advisory cancel service and the
 		/// CancelAdvResult callback. Every other mode uses the regular cancel and CancelResult.
 		/// Exceptions here are not caught locally.
 		/// </summary>
-		private void asyncCancel(AMF.TaskWF.AsyncContext context, List<int> list, O.BizControl.Rzrq.OrderMode orderMode)
+		private void DoCancel(AMF.TaskWF.AsyncContext context, List<int> list, O.BizControl.Rzrq.OrderMode orderMode)
 		{
 			if (orderMode == O.BizControl.Rzrq.OrderMode.投资建议_限价委托 || orderMode == O.BizControl.Rzrq.OrderMode.投资建议_条件单)
 			{
-				AMF.Service.EQ.LSOUTPUT_融资融券公共_投资建议按委托序号撤单 lsoutput = this._service.CancelAdvByEntrustSerialNo(list);
-				this._asyncManager.CallView<AMF.Service.EQ.LSOUTPUT_融资融券公共_投资建议按委托序号撤单>(new Action<AMF.Service.EQ.LSOUTPUT_融资融券公共_投资建议按委托序号撤单>(this._entrustPanelView.CancelAdvResult), lsoutput);
+				AMF.Service.EQ.LSOUTPUT_融资融券公共_投资建议按委托序号撤单 adviceCancelOutput = this._service.CancelAdvByEntrustSerialNo(list);
+				this._asyncManager.CallView<AMF.Service.EQ.LSOUTPUT_融资融券公共_投资建议按委托序号撤单>(new Action<AMF.Service.EQ.LSOUTPUT_融资融券公共_投资建议按委托序号撤单>(this._entrustPanelView.CancelAdvResult), adviceCancelOutput);
 				return;
 			}
-			AMF.Service.EQ.LSOUTPUT_融资融券公共_融资融券按委托序号撤单 lsoutput2 = this._service.CancelByEntrustSerialNo(list);
-			this._asyncManager.CallView<AMF.Service.EQ.LSOUTPUT_融资融券公共_融资融券按委托序号撤单>(new Action<AMF.Service.EQ.LSOUTPUT_融资融券公共_融资融券按委托序号撤单>(this._entrustPanelView.CancelResult), lsoutput2);
+			AMF.Service.EQ.LSOUTPUT_融资融券公共_融资融券按委托序号撤单 cancelOutput = this._service.CancelByEntrustSerialNo(list);
+			this._asyncManager.CallView<AMF.Service.EQ.LSOUTPUT_融资融券公共_融资融券按委托序号撤单>(new Action<AMF.Service.EQ.LSOUTPUT_融资融券公共_融资融券按委托序号撤单>(this._entrustPanelView.CancelResult), cancelOutput);
 		}
 	}
 }
