@@ -74,12 +74,12 @@ namespace O.Menu.Trade.StrategyMonitor
                     {
                         int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                             .Stock.GetPK(pendingentity.StockCode, pendingentity.MarketNo, false).StockType;
-                        var stockType1 = stockType.ToString();
+                        var stockTypeText = stockType.ToString();
                         // The raw block type is used for the entrust lookup, but only "G" survives
                         // into the business-rule lookup below; every other value is blanked first.
                         var blockType = CommFunc.getBlockType(pendingentity.StockCode, pendingentity.MarketNo);
                         var market = pendingentity.MarketNo;
-                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockType1,
+                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockTypeText,
                             pendingentity.EntrustDirect.ToString(), blockType);
                         if (!(sce is null))
                         {
@@ -162,10 +162,10 @@ namespace O.Menu.Trade.StrategyMonitor
                             {
                                 int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                                     .Stock.GetPK(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo, false).StockType;
-                                var stockType1 = stockType.ToString();
+                                var stockTypeText = stockType.ToString();
                                 var blockType = CommFunc.getBlockType(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo);
                                 var market = rzrqEntrustEntity.MarketNo;
-                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
+                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockTypeText, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
                                 if (!(sce is null))
                                 {
                                     if (blockType != "G")
@@ -283,10 +283,10 @@ namespace O.Menu.Trade.StrategyMonitor
                     {
                         int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                             .Stock.GetPK(pendingentity.StockCode, pendingentity.MarketNo, false).StockType;
-                        var stockType1 = stockType.ToString();
+                        var stockTypeText = stockType.ToString();
                         var blockType = CommFunc.getBlockType(pendingentity.StockCode, pendingentity.MarketNo);
                         var market = pendingentity.MarketNo;
-                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockType1,
+                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockTypeText,
                             pendingentity.EntrustDirect.ToString(), blockType);
                         if (!(sce is null))
                         {
@@ -351,10 +351,10 @@ namespace O.Menu.Trade.StrategyMonitor
                             {
                                 int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                                     .Stock.GetPK(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo, false).StockType;
-                                var stockType1 = stockType.ToString();
+                                var stockTypeText = stockType.ToString();
                                 var blockType = CommFunc.getBlockType(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo);
                                 var market = rzrqEntrustEntity.MarketNo;
-                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
+                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockTypeText, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
                                 if (!(sce is null))
                                 {
                                     if (blockType != "G")

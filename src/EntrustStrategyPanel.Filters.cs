@@ -252,8 +252,8 @@ namespace O.Menu.Trade.StrategyMonitor
             // _menuIdList is a comma-separated list of trade interface types. The string is split
             // on every call, so each cache row pays for one split; an entry with spaces will not
             // match, because entries are not trimmed.
-            List<string> MenuIdList = _menuIdList.Split(',').ToList();
-            if (!MenuIdList.Contains(cache.TradeInterfaceType.ToString()))
+            List<string> menuIds = _menuIdList.Split(',').ToList();
+            if (!menuIds.Contains(cache.TradeInterfaceType.ToString()))
             {
                 return false;
             }
@@ -408,8 +408,8 @@ namespace O.Menu.Trade.StrategyMonitor
                 return false;
             }
 
-            List<string> MenuIdList = _menuIdList.Split(',').ToList();
-            if (!MenuIdList.Contains(cache.TradeInterfaceType.ToString()))
+            List<string> menuIds = _menuIdList.Split(',').ToList();
+            if (!menuIds.Contains(cache.TradeInterfaceType.ToString()))
             {
                 return false;
             }

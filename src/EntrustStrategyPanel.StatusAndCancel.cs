@@ -276,11 +276,11 @@ namespace O.Menu.Trade.StrategyMonitor
 
         private void btnRightQuery_Click(object sender, EventArgs e)
         {
-            bool f = false;
+            bool isShowMarket = false;
             // The dialog's third flag is true only when the strategy filter is All.
             if (_strategyFilter == StrategyFilter.All)
-                f = true;
-            QueryPending p = new QueryPending(isPendingFieldShow, false, f);
+                isShowMarket = true;
+            QueryPending p = new QueryPending(isPendingFieldShow, false, isShowMarket);
             p.MenuIdList = _menuIdList ;
             DialogResult result = p.ShowDialog(this.FindForm());
             if (result == DialogResult.OK)
@@ -315,8 +315,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            Keys keyCode = keyData;
-            switch (keyCode)
+            switch (keyData)
             {
                 case Keys.Delete:
                     btnCancel_Click(this, EventArgs.Empty);
@@ -356,7 +355,7 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             if (cancelList.Count > 0)
             {
-                List<int> temp = new List<int>();
+                List<int> entrustNos = new List<int>();
                 foreach (int rowIndex in cancelList)
                 {
                     object row = gvEntrust.GetRow(rowIndex);
@@ -366,7 +365,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     {
                         // Rows are either margin or spot entities. Anything that is not a margin
                         // entity is cast as spot.
-                        temp.Add(row is RzrqEntrustEntity ? ((RzrqEntrustEntity)row).EntrustNo : ((EntrustEntity)row).EntrustNo);
+                        entrustNos.Add(row is RzrqEntrustEntity ? ((RzrqEntrustEntity)row).EntrustNo : ((EntrustEntity)row).EntrustNo);
                     }
                 }
                 // Create the cancel component lazily, the first time it is needed. Subscribing
@@ -380,7 +379,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // component was created still apply.
                 _cancelEntrust.isShowConfirm = this.BeforeCancelOrder;
                 _cancelEntrust.isShowTip = this.SuccessCanceOrderNeedTips;
-                _cancelEntrust.EntrustNoCancelEntrust(_isAllCancelOrder, temp, this.isAdvice, false, "", true);
+                _cancelEntrust.EntrustNoCancelEntrust(_isAllCancelOrder, entrustNos, this.isAdvice, false, "", true);
             }
         }
 

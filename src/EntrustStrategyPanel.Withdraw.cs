@@ -533,16 +533,16 @@ namespace O.Menu.Trade.StrategyMonitor
                               + "证券名称:" + item.StockName + Environment.NewLine
                               + "买卖方向:" + GContext.Get<AMF.Cache.IClientCacheReader>().EntrustDirectionDefine.GetPK(item.EntrustDirection, false).EntrustDirectionName;
                 //将提示标签元素替换为实体的对应属性
-                var row1 = GContext.Get<IClientCacheReader>().RzrqEntrust.GetPK(item.EntrustNo, false);
+                var entrustRow = GContext.Get<IClientCacheReader>().RzrqEntrust.GetPK(item.EntrustNo, false);
 
-                var row2 = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(row1.ReportCode, row1.MarketNo, false);
-                var list1 = GContext.Get<IClientCacheReader>().RzrqTradeStockType.GetAll().Find(x => x.MarketNo == row1.MarketNo&&x.StockType==row2.StockType);
+                var stockRow = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entrustRow.ReportCode, entrustRow.MarketNo, false);
+                var tradeStockType = GContext.Get<IClientCacheReader>().RzrqTradeStockType.GetAll().Find(x => x.MarketNo == entrustRow.MarketNo&&x.StockType==stockRow.StockType);
                 string priceUnit = string.Empty;
                 string entrustNumUnit = string.Empty;
-                if (list1 != null)
+                if (tradeStockType != null)
                 {
-                    priceUnit = list1.PriceUnit;
-                    entrustNumUnit = list1.QuantityUnit;
+                    priceUnit = tradeStockType.PriceUnit;
+                    entrustNumUnit = tradeStockType.QuantityUnit;
                 }
 
                 // Price is only shown for directions in SingleAllDirectionsLst; quantity is always
@@ -583,11 +583,11 @@ namespace O.Menu.Trade.StrategyMonitor
         private bool IsCanWithdraw(RzrqEntrustEntity entity)
         {
             //拒绝撤单
-            bool b1 = !_statusRefuseWithdraw.Contains(entity.EntrustStatus);
+            bool statusAllowsCancel = !_statusRefuseWithdraw.Contains(entity.EntrustStatus);
 
             // Cancel is refused for statuses in _statusRefuseWithdraw and for any repay direction.
-            bool b4 = !ConstParam.RepayAllDirectionsLst.Contains(entity.EntrustDirect);
-            return b1 && b4;
+            bool directionAllowsCancel = !ConstParam.RepayAllDirectionsLst.Contains(entity.EntrustDirect);
+            return statusAllowsCancel && directionAllowsCancel;
         }
 
 
