@@ -74,12 +74,12 @@ namespace O.Menu.Trade.StrategyMonitor
                     {
                         int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                             .Stock.GetPK(pendingentity.StockCode, pendingentity.MarketNo, false).StockType;
-                        var stockType1 = stockType.ToString();
+                        var stockTypeText = stockType.ToString();
                         // The raw block type is used for the entrust lookup, but only "G" survives
                         // into the business-rule lookup below; every other value is blanked first.
                         var blockType = CommFunc.getBlockType(pendingentity.StockCode, pendingentity.MarketNo);
                         var market = pendingentity.MarketNo;
-                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockType1,
+                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockTypeText,
                             pendingentity.EntrustDirect.ToString(), blockType);
                         if (!(sce is null))
                         {
@@ -162,10 +162,10 @@ namespace O.Menu.Trade.StrategyMonitor
                             {
                                 int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                                     .Stock.GetPK(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo, false).StockType;
-                                var stockType1 = stockType.ToString();
+                                var stockTypeText = stockType.ToString();
                                 var blockType = CommFunc.getBlockType(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo);
                                 var market = rzrqEntrustEntity.MarketNo;
-                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
+                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockTypeText, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
                                 if (!(sce is null))
                                 {
                                     if (blockType != "G")
@@ -283,10 +283,10 @@ namespace O.Menu.Trade.StrategyMonitor
                     {
                         int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                             .Stock.GetPK(pendingentity.StockCode, pendingentity.MarketNo, false).StockType;
-                        var stockType1 = stockType.ToString();
+                        var stockTypeText = stockType.ToString();
                         var blockType = CommFunc.getBlockType(pendingentity.StockCode, pendingentity.MarketNo);
                         var market = pendingentity.MarketNo;
-                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockType1,
+                        SpotEntrustEntity sce = CommFunc.GetEntrustInfo(market.ToString(), stockTypeText,
                             pendingentity.EntrustDirect.ToString(), blockType);
                         if (!(sce is null))
                         {
@@ -351,10 +351,10 @@ namespace O.Menu.Trade.StrategyMonitor
                             {
                                 int stockType = GContext.Get<AMF.Cache.IClientCacheReader>()
                                     .Stock.GetPK(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo, false).StockType;
-                                var stockType1 = stockType.ToString();
+                                var stockTypeText = stockType.ToString();
                                 var blockType = CommFunc.getBlockType(rzrqEntrustEntity.StockCode, rzrqEntrustEntity.MarketNo);
                                 var market = rzrqEntrustEntity.MarketNo;
-                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockType1, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
+                                O.BizControl.Rzrq.RzrqEntrustEntity sce = RzrqCommFunc.GetEntrustInfo(market.ToString(), stockTypeText, rzrqEntrustEntity.EntrustDirect.ToString(), blockType);
                                 if (!(sce is null))
                                 {
                                     if (blockType != "G")
@@ -480,7 +480,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     _cancelEntrust.isShowConfirm = BeforeCancelOrder;
                     _cancelEntrust.isShowTip = SuccessCanceOrderNeedTips;
                     _cancelEntrust.ConditionRzrqCancelEntrust(menuIdList, GContext.Get<IAppSession>().OperatorInfo.OperatorNo, stockCode, direct,
-                      _shcemeCode, isAdvice);
+                      _schemeCode, isAdvice);
                 }
                 _conditionCancelOrder.Dispose();
                 return;
@@ -516,7 +516,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Passes the same operator number, scheme code and advice flag as the margin path,
                 // plus a final true that the margin call does not take.
                 _cancelEntrust.ConditionCancelEntrust(menuIdList, GContext.Get<IAppSession>().OperatorInfo.OperatorNo, stockCode, direct,
-                    _shcemeCode, isAdvice, true);
+                    _schemeCode, isAdvice, true);
             }
             // The dialog is disposed whether or not the user pressed OK.
             conditionCancelOrder.Dispose();
@@ -541,7 +541,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <param name="e"></param>
         private void 重置查询ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ResetSelectCondiction();
+            ResetSelectCondition();
         }
 
         /// <summary>

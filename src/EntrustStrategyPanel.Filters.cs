@@ -54,8 +54,8 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string ShcemeCode
         {
-            get { return this._shcemeCode; }
-            set { this._shcemeCode = value; }
+            get { return this._schemeCode; }
+            set { this._schemeCode = value; }
         }
 
         public string ReportCode
@@ -252,8 +252,8 @@ namespace O.Menu.Trade.StrategyMonitor
             // _menuIdList is a comma-separated list of trade interface types. The string is split
             // on every call, so each cache row pays for one split; an entry with spaces will not
             // match, because entries are not trimmed.
-            List<string> MenuIdList = _menuIdList.Split(',').ToList();
-            if (!MenuIdList.Contains(cache.TradeInterfaceType.ToString()))
+            List<string> menuIds = _menuIdList.Split(',').ToList();
+            if (!menuIds.Contains(cache.TradeInterfaceType.ToString()))
             {
                 return false;
             }
@@ -304,7 +304,7 @@ namespace O.Menu.Trade.StrategyMonitor
             // empty until AsynInitStrategyEntrust supplies a scheme.
             if (_strategyFilter == StrategyFilter.OnlyStrategy)
             {
-                if (string.IsNullOrWhiteSpace(this._shcemeCode) == true)
+                if (string.IsNullOrWhiteSpace(this._schemeCode) == true)
                 {
                     return false;
                 }
@@ -317,9 +317,9 @@ namespace O.Menu.Trade.StrategyMonitor
                 return false;
             }
 
-            // A null _shcemeCode is not equal to "", so every row whose SchemeCode is not null
+            // A null _schemeCode is not equal to "", so every row whose SchemeCode is not null
             // would be dropped; the empty string is the value that means no scheme filter.
-            if (_shcemeCode != "" && _shcemeCode != cache.SchemeCode)
+            if (_schemeCode != "" && _schemeCode != cache.SchemeCode)
             {
                 return false;
             }
@@ -408,8 +408,8 @@ namespace O.Menu.Trade.StrategyMonitor
                 return false;
             }
 
-            List<string> MenuIdList = _menuIdList.Split(',').ToList();
-            if (!MenuIdList.Contains(cache.TradeInterfaceType.ToString()))
+            List<string> menuIds = _menuIdList.Split(',').ToList();
+            if (!menuIds.Contains(cache.TradeInterfaceType.ToString()))
             {
                 return false;
             }
@@ -449,7 +449,7 @@ namespace O.Menu.Trade.StrategyMonitor
 
             if (_strategyFilter == StrategyFilter.OnlyStrategy)
             {
-                if (string.IsNullOrWhiteSpace(this._shcemeCode) == true)
+                if (string.IsNullOrWhiteSpace(this._schemeCode) == true)
                 {
                     return false;
                 }
@@ -461,7 +461,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 return false;
             }
 
-            if (_shcemeCode != "" && _shcemeCode != cache.SchemeCode)
+            if (_schemeCode != "" && _schemeCode != cache.SchemeCode)
             {
                 return false;
             }
@@ -545,7 +545,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// matching no button leaves match null, and the foreach then throws
         /// NullReferenceException, so callers must pass one of the button texts.
         /// </summary>
-        private bool matchFunc(string type, ISpotEntrustCache cache)
+        private bool MatchStatusType(string type, ISpotEntrustCache cache)
         {
             char[] match = null;
             if (type == rbtAll.Text)
@@ -578,7 +578,7 @@ namespace O.Menu.Trade.StrategyMonitor
             return false;
         }
 
-        private bool matchFunc(string type, IRzrqEntrustCache cache)
+        private bool MatchStatusType(string type, IRzrqEntrustCache cache)
         {
             char[] match = null;
             if (type == rbtAll.Text)

@@ -65,7 +65,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// <summary>
         /// 挂单界面布局
         /// </summary>
-        private void isPengding()
+        private void ApplyPendingLayout()
         {
             // Padding is only reset when pending fields are hidden; otherwise the designer padding
             // is left as it is.
@@ -99,9 +99,9 @@ namespace O.Menu.Trade.StrategyMonitor
             if (row is EntrustEntity)
             {
                 var entity = (EntrustEntity)row;
-                // Statuses in _statusCancle are hidden before any radio or field filter is
+                // Statuses in _statusCancel are hidden before any radio or field filter is
                 // checked, so no option can bring them back except the sum view.
-                if (_statusCancle.Contains(entity.EntrustStatus))
+                if (_statusCancel.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -116,7 +116,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     return;
                 }
                 //未完成
-                if (rbtUnfinish.Checked && !_entruststatus.Contains(entity.EntrustStatus))
+                if (rbtUnfinish.Checked && !_unfinishedStatus.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -186,7 +186,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 // Margin-trading rows run the same filter chain as spot rows; a change to one
                 // branch must be copied to the other or the two lists filter differently.
                 var entity = (RzrqEntrustEntity)row;
-                if (_statusCancle.Contains(entity.EntrustStatus))
+                if (_statusCancel.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -200,7 +200,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     return;
                 }
                 //未完成
-                if (rbtUnfinish.Checked && !_entruststatus.Contains(entity.EntrustStatus))
+                if (rbtUnfinish.Checked && !_unfinishedStatus.Contains(entity.EntrustStatus))
                 {
                     e.Visible = false;
                     e.Handled = true;
@@ -476,7 +476,7 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             // The confirmation is shown only when confirm-before-cancel is on; declining it sends
             // nothing.
-            if (_isBeforeCanceOrder && !ShowWithdrawConfirm(confirmList))
+            if (_isBeforeCancelOrder && !ShowWithdrawConfirm(confirmList))
                 return ;
             _entrustPresenter.AsyncCancel(listNo, _tradeMode);
         }
@@ -533,16 +533,16 @@ namespace O.Menu.Trade.StrategyMonitor
                               + "证券名称:" + item.StockName + Environment.NewLine
                               + "买卖方向:" + GContext.Get<AMF.Cache.IClientCacheReader>().EntrustDirectionDefine.GetPK(item.EntrustDirection, false).EntrustDirectionName;
                 //将提示标签元素替换为实体的对应属性
-                var row1 = GContext.Get<IClientCacheReader>().RzrqEntrust.GetPK(item.EntrustNo, false);
+                var entrustRow = GContext.Get<IClientCacheReader>().RzrqEntrust.GetPK(item.EntrustNo, false);
 
-                var row2 = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(row1.ReportCode, row1.MarketNo, false);
-                var list1 = GContext.Get<IClientCacheReader>().RzrqTradeStockType.GetAll().Find(x => x.MarketNo == row1.MarketNo&&x.StockType==row2.StockType);
+                var stockRow = GContext.Get<AMF.Cache.IClientCacheReader>().Stock.GetPK(entrustRow.ReportCode, entrustRow.MarketNo, false);
+                var tradeStockType = GContext.Get<IClientCacheReader>().RzrqTradeStockType.GetAll().Find(x => x.MarketNo == entrustRow.MarketNo&&x.StockType==stockRow.StockType);
                 string priceUnit = string.Empty;
                 string entrustNumUnit = string.Empty;
-                if (list1 != null)
+                if (tradeStockType != null)
                 {
-                    priceUnit = list1.PriceUnit;
-                    entrustNumUnit = list1.QuantityUnit;
+                    priceUnit = tradeStockType.PriceUnit;
+                    entrustNumUnit = tradeStockType.QuantityUnit;
                 }
 
                 // Price is only shown for directions in SingleAllDirectionsLst; quantity is always
@@ -583,11 +583,11 @@ namespace O.Menu.Trade.StrategyMonitor
         private bool IsCanWithdraw(RzrqEntrustEntity entity)
         {
             //拒绝撤单
-            bool b1 = !_statusRefuseWithdraw.Contains(entity.EntrustStatus);
+            bool statusAllowsCancel = !_statusRefuseWithdraw.Contains(entity.EntrustStatus);
 
             // Cancel is refused for statuses in _statusRefuseWithdraw and for any repay direction.
-            bool b4 = !ConstParam.RepayAllDirectionsLst.Contains(entity.EntrustDirect);
-            return b1 && b4;
+            bool directionAllowsCancel = !ConstParam.RepayAllDirectionsLst.Contains(entity.EntrustDirect);
+            return statusAllowsCancel && directionAllowsCancel;
         }
 
 
@@ -644,7 +644,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 resultList.Add(resultEntity);
             }
             //资金客户端撤单不需要进行弹框提示
-            if(resultList.Exists(x=>x.ErrorNo != 0)||_successCanceOrderNeedTips)
+            if(resultList.Exists(x=>x.ErrorNo != 0)||_successCancelOrderNeedTips)
             {
                 ResultForm.ShowCustomInfo(this.FindForm(), resultList,
                     Resources.ChdTitle, false,
