@@ -18,7 +18,6 @@ namespace O.Menu.Trade.StrategyMonitor
     using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
 
     [DesignTimeVisible(true), ToolboxItem(true)]
@@ -103,7 +102,6 @@ namespace O.Menu.Trade.StrategyMonitor
         private bool ec;
         private bool ed;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DealTreePanel()
         {
             // The presenter and skin snapshot are created only at run time, before the
@@ -135,7 +133,6 @@ namespace O.Menu.Trade.StrategyMonitor
             this.localAutoRun.RegisterHandler(new AutoRunHandler(new Action(this.RefreshPageView), true, 500));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
@@ -148,7 +145,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetColumsName()
         {
             // With no spot controller yet, an empty list is bound so the tree has a data source
@@ -163,7 +159,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnRightQuery_Click(object sender, EventArgs e)
         {
             QueryDeal deal = new QueryDeal();
@@ -185,7 +180,6 @@ namespace O.Menu.Trade.StrategyMonitor
             deal.Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnReset_Click(object sender, EventArgs e)
         {
             // An empty string and 0 are the "no condition" values checked in SpotDateFilter, so
@@ -197,7 +191,6 @@ namespace O.Menu.Trade.StrategyMonitor
             this.EntrustDataSource();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void chkAlgo_CheckedChanged(object sender, EventArgs e)
         {
             // The rows are re-filtered first, because SpotDateFilter reads chkAlgo.Checked, and
@@ -243,7 +236,6 @@ namespace O.Menu.Trade.StrategyMonitor
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReLoadDealCache()
         {
             this.GetCacheView();
@@ -254,7 +246,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// row is kept when it passes all of them. Empty strings, 0 and values of -1 or below mean
         /// "no condition" for the matching filter.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SpotDateFilter(ISpotRealdealCache cache)
         {
             // With common trade rights on, visibility is decided by asset/combi rights; otherwise
@@ -485,7 +476,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// Same rules as the spot overload, applied to margin-trading deals; both overloads must be
         /// changed together to keep the two views consistent.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SpotDateFilter(IRzrqRealdealCache cache)
         {
             if (CommFunc.OpenTradeCommonRights())
@@ -670,14 +660,13 @@ namespace O.Menu.Trade.StrategyMonitor
             return true;
         }
 
-        [AutoRunGroup(AMF.TaskWF.AutoRunGroup.F), MethodImpl(MethodImplOptions.NoInlining)]
+        [AutoRunGroup(AMF.TaskWF.AutoRunGroup.F)]
         public void RefreshView()
         {
             // Only redraws the bound tree; it neither reloads nor re-filters the cache.
             this.tlsEntrust.RefreshDataSource();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DealTreePanel_Load(object sender, EventArgs e)
         {
             if (!AMF.Common.FormHelper.IsDesignMode())
@@ -715,7 +704,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetCacheView()
         {
             // The tree's own filter panel is kept hidden; filtering is done by SpotDateFilter
@@ -724,13 +712,11 @@ namespace O.Menu.Trade.StrategyMonitor
             this.EntrustDataSource();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AsynInitAllDeal()
         {
             this.GetCacheView();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AsynInitInsDeal(List<int> insNoList)
         {
             // A null list is replaced by an empty one so the comparison below can run on the first
@@ -749,7 +735,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AsynInitStrategyDeal(string schemeCode)
         {
             // The margin-trading flag is recomputed only when the scheme changes, because it
@@ -762,13 +747,11 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DealCursor(bool loading)
         {
             this.Cursor = loading ? Cursors.WaitCursor : Cursors.Default;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshData()
         {
             // The server reload is started first and the local views are then refreshed from the
@@ -791,7 +774,6 @@ namespace O.Menu.Trade.StrategyMonitor
             this._param.AllAlgo = this.chkAlgo.Checked;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EntrustDataSource()
         {
             // Only one controller lives at a time: switching between margin-trading and spot
@@ -862,7 +844,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// mode. Deals with equal keys share a parent node; e.g. report code 600000 and direction 1
         /// give "证券:600000 方向:1".
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GroupEvent(string groupType, ISpotRealdealCache cache)
         {
             if (groupType == EntrustSumMode.EntrustSerialNo.ToString())
@@ -890,7 +871,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// Margin-trading counterpart of the spot overload; the keys must stay identical so both
         /// views group the same way.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GroupEvent(string groupType, IRzrqRealdealCache cache)
         {
             if (groupType == EntrustSumMode.EntrustSerialNo.ToString())
@@ -912,7 +892,6 @@ namespace O.Menu.Trade.StrategyMonitor
             return ("成交流水号:" + cache.RealdealSerialNo.ToString());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.components = new Container();
@@ -1268,7 +1247,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// All five radio buttons share this handler and it fires for the button being unchecked as
         /// well as the one being checked; if none is checked yet, nothing changes.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void rbt_CheckedChanged(object sender, EventArgs e)
         {
             if (this.rbtEntrustSerialNo.Checked)
@@ -1354,7 +1332,6 @@ namespace O.Menu.Trade.StrategyMonitor
             this._sumMode = summode;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RefreshPageView()
         {
             // The pager follows only the spot controller; without one it keeps its last state.
@@ -1377,13 +1354,11 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageHeadLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             this._entrustCacheView.PageIndex = 1;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageLeftClicked(object sender, EventArgs e)
         {
             // The left button stops at page 1, the first page.
@@ -1393,7 +1368,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageRightClicked(object sender, EventArgs e)
         {
             // The right button stops at the last page, computed the same way as in
@@ -1405,7 +1379,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageTailLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // With zero groups the computed tail page is 0.
@@ -1413,7 +1386,6 @@ namespace O.Menu.Trade.StrategyMonitor
             this._entrustCacheView.PageIndex = num;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDisplayName(string fundName, string assetName, string combiName)
         {
             if (this.tlsEntrust.Columns["FundName"] != null)
@@ -1430,7 +1402,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsRzrq()
         {
             // The strategy is looked up by ShcemeCode; when none is found the panel uses the spot
@@ -1495,12 +1466,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public bool ShowAlgorDeal
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showAlgorDealCheckbox;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showAlgorDealCheckbox = value;
@@ -1510,12 +1479,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("获取或设置委托面板的市场编号，多个市场编号以逗号隔开，如1,2表示上交所和深交所")]
         public string MarketNoList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._marketNoList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._marketNoList = value;
@@ -1525,12 +1492,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), DefaultValue(""), Description("获取或设置加载数据过滤 菜单编号")]
         public string MenuIdList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._menuIdList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Unless the panel is in fix-order mode, the two-sided quote type is always
@@ -1550,12 +1515,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("获取或设置委托面板的类型编号，多个市场编号以逗号隔开，如1,2表示上交所和深交所")]
         public string SockTypeList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._sockTypeList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._sockTypeList = value;
@@ -1565,12 +1528,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Description(" TreeListName名称，必须全局唯一。命名规则：模块名_表格名，不能出现文件名不支持的字符。如期货自由交易下的合约行情，命名为：FutureTrade_ContractQuote")]
         public string TreeListName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.tlsEntrust.TreeListName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // TreeListName is also the settings key prefix, so it must be set before the panel
@@ -1585,12 +1546,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true), Category("业务控件扩展属性"), Description("是否显示汇总面板-按委托批号汇总")]
         public bool ShowrbtEntrustBatchNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showrbtEntrustBatchNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showrbtEntrustBatchNo = value;
@@ -1603,12 +1562,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("是否显示汇总面板"), Browsable(true)]
         public bool CommonShowPnlSum
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.commonShowPanelSum;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.commonShowPanelSum = value;
@@ -1621,12 +1578,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("是否绘制表格头部横线")]
         public bool IsDrawHeaderLine
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.ec;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.ec = value;
@@ -1636,12 +1591,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("是否绘制表格头部两边渐变线条")]
         public bool IsDrawHeaderLine2
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.ed;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.ed = value;
@@ -1651,12 +1604,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(false)]
         public bool IsAdvice
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isAdvice;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isAdvice = value;
@@ -1666,12 +1617,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(false)]
         public bool IsFixOrder
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isFixOrder;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isFixOrder = value;
@@ -1681,12 +1630,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(false)]
         public bool IsAdviceDecide
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isAdviceDecide;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isAdviceDecide = value;
@@ -1695,12 +1642,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public bool IsShowInsNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isShowInsNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isShowInsNo = value;
@@ -1715,12 +1660,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public bool IsShowEntrustBatchNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isShowEntrustBatchNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isShowEntrustBatchNo = value;
@@ -1735,12 +1678,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(ShowIns.All), Description("是否显示包含带指令序号的数据"), Category("业务控件扩展属性")]
         public ShowIns ShowInsType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showIns;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showIns = value;
@@ -1750,12 +1691,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(ShowScheme.All), Description("是否显示包含带策略序号的数据"), Category("业务控件扩展属性")]
         public ShowScheme ShowSchemeType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showScheme;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showScheme = value;
@@ -1765,12 +1704,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("指令过滤方式：不过滤，仅显示有指令的委托，仅显示无指令的委托")]
         public InsFilter InsFilter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._insFilter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._insFilter = value;
@@ -1780,12 +1717,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("策略过滤方式：不过滤，仅显示策略下达的委托，仅显示非策略下达的委托")]
         public StrategyFilter StrategyFilter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._strategyFilter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._strategyFilter = value;
@@ -1798,12 +1733,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("按照下单板所选的单元进行过滤")]
         public int FilterByAsset
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.filterByAsset;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.filterByAsset = value;
@@ -1813,12 +1746,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("按照下单板所选的组合进行过滤")]
         public int FilterByCombi
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.filterByCombi;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.filterByCombi = value;
@@ -1832,12 +1763,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Description("按照下单板所选的投资组进行过滤"), Category("业务控件扩展属性")]
         public List<FundAssetEntity> FilterFundAssetIdList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._filterFundAssetIdList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._filterFundAssetIdList = value;
@@ -1846,12 +1775,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public int InsId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._insId;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._insId = value;
@@ -1865,12 +1792,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue((object)null)]
         public List<int> InsIdList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._insIdList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._insIdList = value;
@@ -1879,12 +1804,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string ShcemeCode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._shcemeCode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._shcemeCode = value;
@@ -1893,12 +1816,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string ReportCode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._reportCode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._reportCode = value;
@@ -1907,12 +1828,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public int MarketNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._marketNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._marketNo = value;
@@ -1921,12 +1840,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string EntrustDirect
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._entrustDirect;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._entrustDirect = value;
@@ -1935,12 +1852,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string Status
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._status;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._status = value;
@@ -1949,12 +1864,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public EntrustSumMode SumMode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._sumMode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._sumMode = value;
@@ -1963,12 +1876,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public EntustStatusFilter StatusFilter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._statusFilter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._statusFilter = value;
@@ -1982,12 +1893,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Description("是否显示算法过滤"), DefaultValue(true), Browsable(true)]
         public bool IsShowChkAlgo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isShowChkAlgo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isShowChkAlgo = value;
