@@ -25,7 +25,7 @@ namespace O.Menu.Trade.StrategyMonitor
     {
         private const string CNS_COMMON_CATEGORY_PROPERTY = "业务控件扩展属性";
         private IDealPresenter _dealPresenter;
-        private EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> _entrustCacheView;
+        private EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> _spotDealCacheView;
         private EquityCacheTreeController<IDealViewEntity, RzrqDealViewEntity, RzrqDealGroupViewEntity, IRzrqRealdealCache> _rzrqDealCacheView;
         private DealTreeParamConfig _param = new DealTreeParamConfig();
         private SkinNameEnum SkinName;
@@ -56,7 +56,7 @@ namespace O.Menu.Trade.StrategyMonitor
         private List<FundAssetEntity> _filterFundAssetIdList = new List<FundAssetEntity>();
         private int _insId;
         private List<int> _insIdList;
-        private string _shcemeCode = string.Empty;
+        private string _schemeCode = string.Empty;
         private string _reportCode = string.Empty;
         private int _marketNo;
         private string _entrustDirect = string.Empty;
@@ -99,8 +99,8 @@ namespace O.Menu.Trade.StrategyMonitor
         private PageControl pageControl1;
         private OPanel oPanel2;
         private OCheckBox chkAlgo;
-        private bool ec;
-        private bool ed;
+        private bool isDrawHeaderLine;
+        private bool isDrawHeaderLine2;
 
         public DealTreePanel()
         {
@@ -149,7 +149,7 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             // With no spot controller yet, an empty list is bound so the tree has a data source
             // and its columns exist before any data arrives.
-            if (this._entrustCacheView == null)
+            if (this._spotDealCacheView == null)
             {
                 this.tlsEntrust.DataSource = new List<DetailEntity>();
             }
@@ -161,23 +161,23 @@ namespace O.Menu.Trade.StrategyMonitor
 
         private void btnRightQuery_Click(object sender, EventArgs e)
         {
-            QueryDeal deal = new QueryDeal();
-            deal.MenuIdList = this.MenuIdList;
-            deal.MarketNoList = this.MarketNoList;
-            deal.SockTypeList = this.SockTypeList;
+            QueryDeal dialog = new QueryDeal();
+            dialog.MenuIdList = this.MenuIdList;
+            dialog.MarketNoList = this.MarketNoList;
+            dialog.SockTypeList = this.SockTypeList;
             // Query conditions change only on OK; the dialog is disposed whichever way it is
             // closed.
-            if (deal.ShowDialog(base.FindForm()) == DialogResult.OK)
+            if (dialog.ShowDialog(base.FindForm()) == DialogResult.OK)
             {
-                this._reportCode = deal.ReportCode;
-                this._marketNo = deal.MarketNo;
-                this._entrustDirect = deal.EntrustDirection;
+                this._reportCode = dialog.ReportCode;
+                this._marketNo = dialog.MarketNo;
+                this._entrustDirect = dialog.EntrustDirection;
                 // The tree is redrawn first and the controller then refreshed or rebuilt, so the
                 // new report code, market and direction take effect in SpotDateFilter.
                 this.tlsEntrust.RefreshDataSource();
                 this.EntrustDataSource();
             }
-            deal.Dispose();
+            dialog.Dispose();
         }
 
         private void btnReset_Click(object sender, EventArgs e)
@@ -195,9 +195,9 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             // The rows are re-filtered first, because SpotDateFilter reads chkAlgo.Checked, and
             // only then is the new state stored for Close to save.
-            if (this._entrustCacheView != null)
+            if (this._spotDealCacheView != null)
             {
-                this._entrustCacheView.RefreshFromCache();
+                this._spotDealCacheView.RefreshFromCache();
             }
             else
             {
@@ -225,9 +225,9 @@ namespace O.Menu.Trade.StrategyMonitor
                 this.components.Dispose();
             }
             // The controllers follow the shared caches until they are disposed.
-            if (disposing && (this._entrustCacheView != null))
+            if (disposing && (this._spotDealCacheView != null))
             {
-                this._entrustCacheView.Dispose();
+                this._spotDealCacheView.Dispose();
             }
             if (disposing && (this._rzrqDealCacheView != null))
             {
@@ -262,12 +262,12 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 return false;
             }
-            List<string> list = (from var in this._menuIdList.Split(new char[] { ',' })
-                                 select var).ToList<string>();
+            List<string> menuIds = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                 select menuId).ToList<string>();
             // A deal with this trade interface type is shown only when that type's number is
             // listed in MenuIdList; all other types are checked against the list in the else
             // branch below.
-            if (!(list.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
+            if (!(menuIds.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
             {
                 return false;
             }
@@ -286,20 +286,20 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                List<string> list2 = (from var in this._menuIdList.Split(new char[] { ',' })
-                                      select var).ToList<string>();
+                List<string> menuIdTokens = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                      select menuId).ToList<string>();
                 // The menu list is compared as exact comma-separated tokens, so "1,23" contains
                 // "23" but not "2".
-                if (!list2.Contains(cache.TradeInterfaceType.ToString()))
+                if (!menuIdTokens.Contains(cache.TradeInterfaceType.ToString()))
                 {
                     return false;
                 }
             }
             // When MenuIdList names either of these two types, the panel shows nothing until an
             // instruction list is supplied, for example through AsynInitInsDeal.
-            if (((from var in this._menuIdList.Split(new char[] { ',' })
-                  select var).ToList<string>().Contains(0xa7.ToString()) || (from var in this._menuIdList.Split(new char[] { ',' })
-                                                                              select var).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
+            if (((from menuId in this._menuIdList.Split(new char[] { ',' })
+                  select menuId).ToList<string>().Contains(0xa7.ToString()) || (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                                                              select menuId).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
             {
                 return false;
             }
@@ -338,14 +338,14 @@ namespace O.Menu.Trade.StrategyMonitor
                 }
                 // Under Filter_NoIns a deal is kept only if both the panel's scheme code and the
                 // deal's scheme code are non-blank.
-                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._shcemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
+                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._schemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
                 {
                     return false;
                 }
             }
             // The scheme code is an exact match when set; report code accepts both null and empty
             // as "no condition"; market 0 means any market.
-            if (((this._shcemeCode != "") && (this._shcemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
+            if (((this._schemeCode != "") && (this._schemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
             {
                 return false;
             }
@@ -370,13 +370,13 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     return false;
                 }
-                IFundCache entity = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
-                if ((entity == null) || entity.IsNull())
+                IFundCache fund = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
+                if ((fund == null) || fund.IsNull())
                 {
                     return false;
                 }
-                IAssetCache entity2 = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
-                if ((entity2 == null) || entity2.IsNull())
+                IAssetCache asset = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
+                if ((asset == null) || asset.IsNull())
                 {
                     return false;
                 }
@@ -385,22 +385,22 @@ namespace O.Menu.Trade.StrategyMonitor
                     // Decide mode and plain advice mode use mirrored rules: decide rejects what
                     // plain advice accepts for fund manage type '0' and for MOM assets with manage
                     // type '0', and the reverse.
-                    if ((entity.FundManageType == '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType == '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType == '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType == '0'))
                     {
                         return false;
                     }
                 }
                 else
                 {
-                    if ((entity.FundManageType != '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType != '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType != '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType != '0'))
                     {
                         return false;
                     }
@@ -408,23 +408,23 @@ namespace O.Menu.Trade.StrategyMonitor
                 // The advise record is found by the first rule that applies: by instruction when
                 // the menu list holds that type, else by a positive numeric scheme code, else by
                 // batch number with the advise's trade type in the menu list.
-                IAdviseCache e = null;
-                if ((from var in this._menuIdList.Split(new char[] { ',' })
-                     select var).ToList<string>().Contains(0xab.ToString()))
+                IAdviseCache advise = null;
+                if ((from menuId in this._menuIdList.Split(new char[] { ',' })
+                     select menuId).ToList<string>().Contains(0xab.ToString()))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.InsId == cache.InsId;
                     });
                 }
                 else if ((cache.SchemeCode.Trim() != "") && (Convert.ToInt32(cache.SchemeCode) > 0))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.SchemeSerialNo == Convert.ToInt32(cache.SchemeCode);
                     });
                 }
                 else
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         if (p.BatchSerialNo != cache.BatchSerialNo)
                         {
                             return false;
@@ -439,7 +439,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     });
                 }
                 // A missing advise record and one directed to another operator both hide the deal.
-                if (((e == null) || e.IsNull()) || (e.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
+                if (((advise == null) || advise.IsNull()) || (advise.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
                 {
                     return false;
                 }
@@ -489,9 +489,9 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 return false;
             }
-            List<string> list = (from var in this._menuIdList.Split(new char[] { ',' })
-                                 select var).ToList<string>();
-            if (!(list.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
+            List<string> menuIds = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                 select menuId).ToList<string>();
+            if (!(menuIds.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
             {
                 return false;
             }
@@ -508,16 +508,16 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                List<string> list2 = (from var in this._menuIdList.Split(new char[] { ',' })
-                                      select var).ToList<string>();
-                if (!list2.Contains(cache.TradeInterfaceType.ToString()))
+                List<string> menuIdTokens = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                      select menuId).ToList<string>();
+                if (!menuIdTokens.Contains(cache.TradeInterfaceType.ToString()))
                 {
                     return false;
                 }
             }
-            if (((from var in this._menuIdList.Split(new char[] { ',' })
-                  select var).ToList<string>().Contains(0xa7.ToString()) || (from var in this._menuIdList.Split(new char[] { ',' })
-                                                                              select var).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
+            if (((from menuId in this._menuIdList.Split(new char[] { ',' })
+                  select menuId).ToList<string>().Contains(0xa7.ToString()) || (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                                                              select menuId).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
             {
                 return false;
             }
@@ -546,12 +546,12 @@ namespace O.Menu.Trade.StrategyMonitor
                         return false;
                     }
                 }
-                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._shcemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
+                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._schemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
                 {
                     return false;
                 }
             }
-            if (((this._shcemeCode != "") && (this._shcemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
+            if (((this._schemeCode != "") && (this._schemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
             {
                 return false;
             }
@@ -569,55 +569,55 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     return false;
                 }
-                IFundCache entity = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
-                if ((entity == null) || entity.IsNull())
+                IFundCache fund = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
+                if ((fund == null) || fund.IsNull())
                 {
                     return false;
                 }
-                IAssetCache entity2 = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
-                if ((entity2 == null) || entity2.IsNull())
+                IAssetCache asset = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
+                if ((asset == null) || asset.IsNull())
                 {
                     return false;
                 }
                 if (this.isAdviceDecide)
                 {
-                    if ((entity.FundManageType == '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType == '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType == '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType == '0'))
                     {
                         return false;
                     }
                 }
                 else
                 {
-                    if ((entity.FundManageType != '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType != '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType != '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType != '0'))
                     {
                         return false;
                     }
                 }
-                IAdviseCache e = null;
-                if ((from var in this._menuIdList.Split(new char[] { ',' })
-                     select var).ToList<string>().Contains(0xab.ToString()))
+                IAdviseCache advise = null;
+                if ((from menuId in this._menuIdList.Split(new char[] { ',' })
+                     select menuId).ToList<string>().Contains(0xab.ToString()))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.InsId == cache.InsId;
                     });
                 }
                 else if ((cache.SchemeCode.Trim() != "") && (Convert.ToInt32(cache.SchemeCode) > 0))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.SchemeSerialNo == Convert.ToInt32(cache.SchemeCode);
                     });
                 }
                 else
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         if (p.BatchSerialNo != cache.BatchSerialNo)
                         {
                             return false;
@@ -630,7 +630,7 @@ namespace O.Menu.Trade.StrategyMonitor
                         return true;
                     });
                 }
-                if (((e == null) || e.IsNull()) || (e.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
+                if (((advise == null) || advise.IsNull()) || (advise.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
                 {
                     return false;
                 }
@@ -693,7 +693,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 this.rbtEntrustBatchNo.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
                 this.rbtEntrustSerialNo.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
                 // A controller built before the tab was first shown is regrouped to the checked radio.
-                if ((this._entrustCacheView != null) || (this._rzrqDealCacheView != null))
+                if ((this._spotDealCacheView != null) || (this._rzrqDealCacheView != null))
                 {
                     this.rbt_CheckedChanged(this, EventArgs.Empty);
                 }
@@ -758,16 +758,16 @@ namespace O.Menu.Trade.StrategyMonitor
             // cache as it stands; data arriving later reaches the view through the presenter
             // callbacks.
             this._dealPresenter.AsyncReloadFromServer();
-            if (this._entrustCacheView != null)
+            if (this._spotDealCacheView != null)
             {
-                this._entrustCacheView.RefreshFromCache();
+                this._spotDealCacheView.RefreshFromCache();
             }
             if (this._rzrqDealCacheView != null)
             {
                 this._rzrqDealCacheView.RefreshFromCache();
             }
             // When no controller exists yet, one is built instead of refreshed.
-            if ((this._entrustCacheView == null) && (this._rzrqDealCacheView == null))
+            if ((this._spotDealCacheView == null) && (this._rzrqDealCacheView == null))
             {
                 this.EntrustDataSource();
             }
@@ -781,10 +781,10 @@ namespace O.Menu.Trade.StrategyMonitor
             // the same tree.
             if (this._isRzrq)
             {
-                if (this._entrustCacheView != null)
+                if (this._spotDealCacheView != null)
                 {
-                    this._entrustCacheView.Dispose();
-                    this._entrustCacheView = null;
+                    this._spotDealCacheView.Dispose();
+                    this._spotDealCacheView = null;
                     // The pager pages the spot controller only, so it goes with it.
                     this.pageControl1.Visible = false;
                 }
@@ -794,7 +794,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     // mode's name; the controller chooses them by that name, so DataMatchType must
                     // match one of these keys.
                     this._rzrqDealCacheView = new EquityCacheTreeController<IDealViewEntity, RzrqDealViewEntity, RzrqDealGroupViewEntity, IRzrqRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().RzrqRealdeal, new Dictionary<string, Predicate<IRzrqRealdealCache>> { { 
-            this._sumMode.ToString(), paramIn => (paramIn != null) && SpotDateFilter(paramIn)
+            this._sumMode.ToString(), deal => (deal != null) && SpotDateFilter(deal)
          } }, new Dictionary<string, Func<string, IRzrqRealdealCache, string>> { { this._sumMode.ToString(), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent) } }, null, 0x3e8, true)
                     {
                         // New deals are inserted in reverse order, so the latest appear first, and
@@ -816,20 +816,20 @@ namespace O.Menu.Trade.StrategyMonitor
                     this._rzrqDealCacheView.Dispose();
                     this._rzrqDealCacheView = null;
                 }
-                if (this._entrustCacheView == null)
+                if (this._spotDealCacheView == null)
                 {
-                    this._entrustCacheView = new EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal, new Dictionary<string, Predicate<ISpotRealdealCache>> { { 
-            this._sumMode.ToString(), paramIn => (paramIn != null) && SpotDateFilter(paramIn)
+                    this._spotDealCacheView = new EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal, new Dictionary<string, Predicate<ISpotRealdealCache>> { { 
+            this._sumMode.ToString(), deal => (deal != null) && SpotDateFilter(deal)
          } }, new Dictionary<string, Func<string, ISpotRealdealCache, string>> { { this._sumMode.ToString(), new Func<string, ISpotRealdealCache, string>(this.GroupEvent) } }, null, 0x3e8, true)
                     {
                         InsertDataReverse = true,
                         FixSelectedRow = true
                     };
-                    this._entrustCacheView.CacheViewLoad();
+                    this._spotDealCacheView.CacheViewLoad();
                 }
                 else
                 {
-                    this._entrustCacheView.RefreshFromCache();
+                    this._spotDealCacheView.RefreshFromCache();
                 }
             }
             // Column visibility is reapplied after every load because rebinding can reset it.
@@ -1276,15 +1276,15 @@ namespace O.Menu.Trade.StrategyMonitor
             // The mode is stored in the settings before the view is touched, so Close saves it
             // even if regrouping is skipped.
             this._param.SumMode = this._sumMode;
-            if (this._entrustCacheView != null)
+            if (this._spotDealCacheView != null)
             {
                 // Regrouping is done only when the mode really changes, which avoids a second
                 // rebuild from the unchecked button's event.
-                if (this._entrustCacheView.DataMatchType != this._sumMode.ToString())
+                if (this._spotDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
-                    this._entrustCacheView.DataMatchType = this._sumMode.ToString();
-                    EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> controller = this._entrustCacheView;
-                    controller.RefreshGroupViewNow(paramIn => (paramIn != null) && SpotDateFilter(paramIn), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
+                    this._spotDealCacheView.DataMatchType = this._sumMode.ToString();
+                    EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> controller = this._spotDealCacheView;
+                    controller.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
                 }
             }
             else if (this._rzrqDealCacheView != null)
@@ -1293,7 +1293,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 if (this._rzrqDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
                     this._rzrqDealCacheView.DataMatchType = this._sumMode.ToString();
-                    this._rzrqDealCacheView.RefreshGroupViewNow(paramIn => (paramIn != null) && SpotDateFilter(paramIn), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
+                    this._rzrqDealCacheView.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
                 }
             }
             else
@@ -1335,18 +1335,18 @@ namespace O.Menu.Trade.StrategyMonitor
         private void RefreshPageView()
         {
             // The pager follows only the spot controller; without one it keeps its last state.
-            if (this._entrustCacheView == null)
+            if (this._spotDealCacheView == null)
             {
                 return;
             }
-            if (this._entrustCacheView.IsPageSliced)
+            if (this._spotDealCacheView.IsPageSliced)
             {
                 this.pageControl1.Visible = true;
-                this.pageControl1.PageCurrent = string.Format("第{0}页", this._entrustCacheView.PageIndex);
+                this.pageControl1.PageCurrent = string.Format("第{0}页", this._spotDealCacheView.PageIndex);
                 // Page count is the group count divided by page size, rounded up: 2,501 groups at
                 // 1,000 per page give 3 pages.
-                int num = (int)decimal.Ceiling((decimal)this._entrustCacheView.GroupDataCount / (decimal)this._entrustCacheView.PageSize);
-                this.pageControl1.PageCount = string.Format("共{0}页", num);
+                int pageCount = (int)decimal.Ceiling((decimal)this._spotDealCacheView.GroupDataCount / (decimal)this._spotDealCacheView.PageSize);
+                this.pageControl1.PageCount = string.Format("共{0}页", pageCount);
             }
             else
             {
@@ -1356,15 +1356,15 @@ namespace O.Menu.Trade.StrategyMonitor
 
         private void pageControl1_PageHeadLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            this._entrustCacheView.PageIndex = 1;
+            this._spotDealCacheView.PageIndex = 1;
         }
 
         private void pageControl1_PageLeftClicked(object sender, EventArgs e)
         {
             // The left button stops at page 1, the first page.
-            if (this._entrustCacheView.PageIndex > 1)
+            if (this._spotDealCacheView.PageIndex > 1)
             {
-                this._entrustCacheView.PageIndex -= 1;
+                this._spotDealCacheView.PageIndex -= 1;
             }
         }
 
@@ -1372,18 +1372,18 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             // The right button stops at the last page, computed the same way as in
             // RefreshPageView.
-            int num = (int)decimal.Ceiling((decimal)this._entrustCacheView.GroupDataCount / (decimal)this._entrustCacheView.PageSize);
-            if (this._entrustCacheView.PageIndex < num)
+            int pageCount = (int)decimal.Ceiling((decimal)this._spotDealCacheView.GroupDataCount / (decimal)this._spotDealCacheView.PageSize);
+            if (this._spotDealCacheView.PageIndex < pageCount)
             {
-                this._entrustCacheView.PageIndex += 1;
+                this._spotDealCacheView.PageIndex += 1;
             }
         }
 
         private void pageControl1_PageTailLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // With zero groups the computed tail page is 0.
-            int num = (int)decimal.Ceiling((decimal)this._entrustCacheView.GroupDataCount / (decimal)this._entrustCacheView.PageSize);
-            this._entrustCacheView.PageIndex = num;
+            int pageCount = (int)decimal.Ceiling((decimal)this._spotDealCacheView.GroupDataCount / (decimal)this._spotDealCacheView.PageSize);
+            this._spotDealCacheView.PageIndex = pageCount;
         }
 
         public void SetDisplayName(string fundName, string assetName, string combiName)
@@ -1406,12 +1406,12 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             // The strategy is looked up by ShcemeCode; when none is found the panel uses the spot
             // view.
-            ISpotStrategyCache rc = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotStrategy.GetAll().Find(p => p.SchemeCode == ShcemeCode);
-            if (rc != null && !rc.IsNull())
+            ISpotStrategyCache strategy = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotStrategy.GetAll().Find(p => p.SchemeCode == ShcemeCode);
+            if (strategy != null && !strategy.IsNull())
             {
                 // Only these two trade interface types switch the panel to the margin-trading
                 // view.
-                if (rc.TradeInterfaceType == 13 || rc.TradeInterfaceType == 127)
+                if (strategy.TradeInterfaceType == 13 || strategy.TradeInterfaceType == 127)
                 {
                     return true;
                 }
@@ -1580,11 +1580,11 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             get
             {
-                return this.ec;
+                return this.isDrawHeaderLine;
             }
             set
             {
-                this.ec = value;
+                this.isDrawHeaderLine = value;
             }
         }
 
@@ -1593,11 +1593,11 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             get
             {
-                return this.ed;
+                return this.isDrawHeaderLine2;
             }
             set
             {
-                this.ed = value;
+                this.isDrawHeaderLine2 = value;
             }
         }
 
@@ -1806,11 +1806,11 @@ namespace O.Menu.Trade.StrategyMonitor
         {
             get
             {
-                return this._shcemeCode;
+                return this._schemeCode;
             }
             set
             {
-                this._shcemeCode = value;
+                this._schemeCode = value;
             }
         }
 
