@@ -1283,8 +1283,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 if (this._spotDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
                     this._spotDealCacheView.DataMatchType = this._sumMode.ToString();
-                    EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> controller = this._spotDealCacheView;
-                    controller.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
+                    this._spotDealCacheView.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
                 }
             }
             else if (this._rzrqDealCacheView != null)
