@@ -18,7 +18,6 @@ namespace O.Menu.Trade.StrategyMonitor
     using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
 
     [DesignTimeVisible(true), ToolboxItem(true)]
@@ -26,7 +25,7 @@ namespace O.Menu.Trade.StrategyMonitor
     {
         private const string CNS_COMMON_CATEGORY_PROPERTY = "业务控件扩展属性";
         private IDealPresenter _dealPresenter;
-        private EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> _entrustCacheView;
+        private EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> _spotDealCacheView;
         private EquityCacheTreeController<IDealViewEntity, RzrqDealViewEntity, RzrqDealGroupViewEntity, IRzrqRealdealCache> _rzrqDealCacheView;
         private DealTreeParamConfig _param = new DealTreeParamConfig();
         private SkinNameEnum SkinName;
@@ -57,7 +56,7 @@ namespace O.Menu.Trade.StrategyMonitor
         private List<FundAssetEntity> _filterFundAssetIdList = new List<FundAssetEntity>();
         private int _insId;
         private List<int> _insIdList;
-        private string _shcemeCode = string.Empty;
+        private string _schemeCode = string.Empty;
         private string _reportCode = string.Empty;
         private int _marketNo;
         private string _entrustDirect = string.Empty;
@@ -100,10 +99,9 @@ namespace O.Menu.Trade.StrategyMonitor
         private PageControl pageControl1;
         private OPanel oPanel2;
         private OCheckBox chkAlgo;
-        private bool ec;
-        private bool ed;
+        private bool isDrawHeaderLine;
+        private bool isDrawHeaderLine2;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DealTreePanel()
         {
             // The presenter and skin snapshot are created only at run time, before the
@@ -135,7 +133,6 @@ namespace O.Menu.Trade.StrategyMonitor
             this.localAutoRun.RegisterHandler(new AutoRunHandler(new Action(this.RefreshPageView), true, 500));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
@@ -148,12 +145,11 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetColumsName()
         {
             // With no spot controller yet, an empty list is bound so the tree has a data source
             // and its columns exist before any data arrives.
-            if (this._entrustCacheView == null)
+            if (this._spotDealCacheView == null)
             {
                 this.tlsEntrust.DataSource = new List<DetailEntity>();
             }
@@ -163,29 +159,27 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnRightQuery_Click(object sender, EventArgs e)
         {
-            QueryDeal deal = new QueryDeal();
-            deal.MenuIdList = this.MenuIdList;
-            deal.MarketNoList = this.MarketNoList;
-            deal.SockTypeList = this.SockTypeList;
+            QueryDeal dialog = new QueryDeal();
+            dialog.MenuIdList = this.MenuIdList;
+            dialog.MarketNoList = this.MarketNoList;
+            dialog.SockTypeList = this.SockTypeList;
             // Query conditions change only on OK; the dialog is disposed whichever way it is
             // closed.
-            if (deal.ShowDialog(base.FindForm()) == DialogResult.OK)
+            if (dialog.ShowDialog(base.FindForm()) == DialogResult.OK)
             {
-                this._reportCode = deal.ReportCode;
-                this._marketNo = deal.MarketNo;
-                this._entrustDirect = deal.EntrustDirection;
+                this._reportCode = dialog.ReportCode;
+                this._marketNo = dialog.MarketNo;
+                this._entrustDirect = dialog.EntrustDirection;
                 // The tree is redrawn first and the controller then refreshed or rebuilt, so the
                 // new report code, market and direction take effect in SpotDateFilter.
                 this.tlsEntrust.RefreshDataSource();
                 this.EntrustDataSource();
             }
-            deal.Dispose();
+            dialog.Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnReset_Click(object sender, EventArgs e)
         {
             // An empty string and 0 are the "no condition" values checked in SpotDateFilter, so
@@ -197,14 +191,13 @@ namespace O.Menu.Trade.StrategyMonitor
             this.EntrustDataSource();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void chkAlgo_CheckedChanged(object sender, EventArgs e)
         {
             // The rows are re-filtered first, because SpotDateFilter reads chkAlgo.Checked, and
             // only then is the new state stored for Close to save.
-            if (this._entrustCacheView != null)
+            if (this._spotDealCacheView != null)
             {
-                this._entrustCacheView.RefreshFromCache();
+                this._spotDealCacheView.RefreshFromCache();
             }
             else
             {
@@ -232,9 +225,9 @@ namespace O.Menu.Trade.StrategyMonitor
                 this.components.Dispose();
             }
             // The controllers follow the shared caches until they are disposed.
-            if (disposing && (this._entrustCacheView != null))
+            if (disposing && (this._spotDealCacheView != null))
             {
-                this._entrustCacheView.Dispose();
+                this._spotDealCacheView.Dispose();
             }
             if (disposing && (this._rzrqDealCacheView != null))
             {
@@ -243,7 +236,6 @@ namespace O.Menu.Trade.StrategyMonitor
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReLoadDealCache()
         {
             this.GetCacheView();
@@ -254,7 +246,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// row is kept when it passes all of them. Empty strings, 0 and values of -1 or below mean
         /// "no condition" for the matching filter.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SpotDateFilter(ISpotRealdealCache cache)
         {
             // With common trade rights on, visibility is decided by asset/combi rights; otherwise
@@ -271,12 +262,12 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 return false;
             }
-            List<string> list = (from var in this._menuIdList.Split(new char[] { ',' })
-                                 select var).ToList<string>();
+            List<string> menuIds = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                 select menuId).ToList<string>();
             // A deal with this trade interface type is shown only when that type's number is
             // listed in MenuIdList; all other types are checked against the list in the else
             // branch below.
-            if (!(list.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
+            if (!(menuIds.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
             {
                 return false;
             }
@@ -295,20 +286,20 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                List<string> list2 = (from var in this._menuIdList.Split(new char[] { ',' })
-                                      select var).ToList<string>();
+                List<string> menuIdTokens = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                      select menuId).ToList<string>();
                 // The menu list is compared as exact comma-separated tokens, so "1,23" contains
                 // "23" but not "2".
-                if (!list2.Contains(cache.TradeInterfaceType.ToString()))
+                if (!menuIdTokens.Contains(cache.TradeInterfaceType.ToString()))
                 {
                     return false;
                 }
             }
             // When MenuIdList names either of these two types, the panel shows nothing until an
             // instruction list is supplied, for example through AsynInitInsDeal.
-            if (((from var in this._menuIdList.Split(new char[] { ',' })
-                  select var).ToList<string>().Contains(0xa7.ToString()) || (from var in this._menuIdList.Split(new char[] { ',' })
-                                                                              select var).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
+            if (((from menuId in this._menuIdList.Split(new char[] { ',' })
+                  select menuId).ToList<string>().Contains(0xa7.ToString()) || (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                                                              select menuId).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
             {
                 return false;
             }
@@ -347,14 +338,14 @@ namespace O.Menu.Trade.StrategyMonitor
                 }
                 // Under Filter_NoIns a deal is kept only if both the panel's scheme code and the
                 // deal's scheme code are non-blank.
-                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._shcemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
+                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._schemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
                 {
                     return false;
                 }
             }
             // The scheme code is an exact match when set; report code accepts both null and empty
             // as "no condition"; market 0 means any market.
-            if (((this._shcemeCode != "") && (this._shcemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
+            if (((this._schemeCode != "") && (this._schemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
             {
                 return false;
             }
@@ -379,13 +370,13 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     return false;
                 }
-                IFundCache entity = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
-                if ((entity == null) || entity.IsNull())
+                IFundCache fund = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
+                if ((fund == null) || fund.IsNull())
                 {
                     return false;
                 }
-                IAssetCache entity2 = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
-                if ((entity2 == null) || entity2.IsNull())
+                IAssetCache asset = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
+                if ((asset == null) || asset.IsNull())
                 {
                     return false;
                 }
@@ -394,22 +385,22 @@ namespace O.Menu.Trade.StrategyMonitor
                     // Decide mode and plain advice mode use mirrored rules: decide rejects what
                     // plain advice accepts for fund manage type '0' and for MOM assets with manage
                     // type '0', and the reverse.
-                    if ((entity.FundManageType == '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType == '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType == '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType == '0'))
                     {
                         return false;
                     }
                 }
                 else
                 {
-                    if ((entity.FundManageType != '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType != '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType != '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType != '0'))
                     {
                         return false;
                     }
@@ -417,23 +408,23 @@ namespace O.Menu.Trade.StrategyMonitor
                 // The advise record is found by the first rule that applies: by instruction when
                 // the menu list holds that type, else by a positive numeric scheme code, else by
                 // batch number with the advise's trade type in the menu list.
-                IAdviseCache e = null;
-                if ((from var in this._menuIdList.Split(new char[] { ',' })
-                     select var).ToList<string>().Contains(0xab.ToString()))
+                IAdviseCache advise = null;
+                if ((from menuId in this._menuIdList.Split(new char[] { ',' })
+                     select menuId).ToList<string>().Contains(0xab.ToString()))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.InsId == cache.InsId;
                     });
                 }
                 else if ((cache.SchemeCode.Trim() != "") && (Convert.ToInt32(cache.SchemeCode) > 0))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.SchemeSerialNo == Convert.ToInt32(cache.SchemeCode);
                     });
                 }
                 else
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         if (p.BatchSerialNo != cache.BatchSerialNo)
                         {
                             return false;
@@ -448,7 +439,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     });
                 }
                 // A missing advise record and one directed to another operator both hide the deal.
-                if (((e == null) || e.IsNull()) || (e.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
+                if (((advise == null) || advise.IsNull()) || (advise.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
                 {
                     return false;
                 }
@@ -485,7 +476,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// Same rules as the spot overload, applied to margin-trading deals; both overloads must be
         /// changed together to keep the two views consistent.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SpotDateFilter(IRzrqRealdealCache cache)
         {
             if (CommFunc.OpenTradeCommonRights())
@@ -499,9 +489,9 @@ namespace O.Menu.Trade.StrategyMonitor
             {
                 return false;
             }
-            List<string> list = (from var in this._menuIdList.Split(new char[] { ',' })
-                                 select var).ToList<string>();
-            if (!(list.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
+            List<string> menuIds = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                 select menuId).ToList<string>();
+            if (!(menuIds.Contains(0x49.ToString()) || (cache.TradeInterfaceType != 0x49)))
             {
                 return false;
             }
@@ -518,16 +508,16 @@ namespace O.Menu.Trade.StrategyMonitor
             }
             else
             {
-                List<string> list2 = (from var in this._menuIdList.Split(new char[] { ',' })
-                                      select var).ToList<string>();
-                if (!list2.Contains(cache.TradeInterfaceType.ToString()))
+                List<string> menuIdTokens = (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                      select menuId).ToList<string>();
+                if (!menuIdTokens.Contains(cache.TradeInterfaceType.ToString()))
                 {
                     return false;
                 }
             }
-            if (((from var in this._menuIdList.Split(new char[] { ',' })
-                  select var).ToList<string>().Contains(0xa7.ToString()) || (from var in this._menuIdList.Split(new char[] { ',' })
-                                                                              select var).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
+            if (((from menuId in this._menuIdList.Split(new char[] { ',' })
+                  select menuId).ToList<string>().Contains(0xa7.ToString()) || (from menuId in this._menuIdList.Split(new char[] { ',' })
+                                                                              select menuId).ToList<string>().Contains(0xab.ToString())) && ((this._insIdList == null) || (this._insIdList.Count == 0)))
             {
                 return false;
             }
@@ -556,12 +546,12 @@ namespace O.Menu.Trade.StrategyMonitor
                         return false;
                     }
                 }
-                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._shcemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
+                if (((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(this._schemeCode)) || ((this._strategyFilter == StrategyFilter.Filter_NoIns) && string.IsNullOrWhiteSpace(cache.SchemeCode)))
                 {
                     return false;
                 }
             }
-            if (((this._shcemeCode != "") && (this._shcemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
+            if (((this._schemeCode != "") && (this._schemeCode != cache.SchemeCode)) || ((((this._reportCode != null) && (this._reportCode != "")) && (this._reportCode != cache.ReportCode)) || ((this._marketNo != 0) && (this._marketNo != cache.MarketNo))))
             {
                 return false;
             }
@@ -579,55 +569,55 @@ namespace O.Menu.Trade.StrategyMonitor
                 {
                     return false;
                 }
-                IFundCache entity = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
-                if ((entity == null) || entity.IsNull())
+                IFundCache fund = GContext.Get<AMF.Cache.IClientCacheReader>().Fund.GetPK(cache.FundId, false);
+                if ((fund == null) || fund.IsNull())
                 {
                     return false;
                 }
-                IAssetCache entity2 = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
-                if ((entity2 == null) || entity2.IsNull())
+                IAssetCache asset = GContext.Get<AMF.Cache.IClientCacheReader>().Asset.GetPK(cache.AssetId, false);
+                if ((asset == null) || asset.IsNull())
                 {
                     return false;
                 }
                 if (this.isAdviceDecide)
                 {
-                    if ((entity.FundManageType == '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType == '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType == '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType == '0'))
                     {
                         return false;
                     }
                 }
                 else
                 {
-                    if ((entity.FundManageType != '0') && (entity.IsMomFund == '0'))
+                    if ((fund.FundManageType != '0') && (fund.IsMomFund == '0'))
                     {
                         return false;
                     }
-                    if ((entity.IsMomFund == '1') && (entity2.AssetManageType != '0'))
+                    if ((fund.IsMomFund == '1') && (asset.AssetManageType != '0'))
                     {
                         return false;
                     }
                 }
-                IAdviseCache e = null;
-                if ((from var in this._menuIdList.Split(new char[] { ',' })
-                     select var).ToList<string>().Contains(0xab.ToString()))
+                IAdviseCache advise = null;
+                if ((from menuId in this._menuIdList.Split(new char[] { ',' })
+                     select menuId).ToList<string>().Contains(0xab.ToString()))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.InsId == cache.InsId;
                     });
                 }
                 else if ((cache.SchemeCode.Trim() != "") && (Convert.ToInt32(cache.SchemeCode) > 0))
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         return p.SchemeSerialNo == Convert.ToInt32(cache.SchemeCode);
                     });
                 }
                 else
                 {
-                    e = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
+                    advise = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().Advise.Find(delegate (IAdviseCache p) {
                         if (p.BatchSerialNo != cache.BatchSerialNo)
                         {
                             return false;
@@ -640,7 +630,7 @@ namespace O.Menu.Trade.StrategyMonitor
                         return true;
                     });
                 }
-                if (((e == null) || e.IsNull()) || (e.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
+                if (((advise == null) || advise.IsNull()) || (advise.DirectOperator != GContext.Get<IAppSession>().OperatorInfo.OperatorNo))
                 {
                     return false;
                 }
@@ -670,14 +660,13 @@ namespace O.Menu.Trade.StrategyMonitor
             return true;
         }
 
-        [AutoRunGroup(AMF.TaskWF.AutoRunGroup.F), MethodImpl(MethodImplOptions.NoInlining)]
+        [AutoRunGroup(AMF.TaskWF.AutoRunGroup.F)]
         public void RefreshView()
         {
             // Only redraws the bound tree; it neither reloads nor re-filters the cache.
             this.tlsEntrust.RefreshDataSource();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DealTreePanel_Load(object sender, EventArgs e)
         {
             if (!AMF.Common.FormHelper.IsDesignMode())
@@ -704,7 +693,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 this.rbtEntrustBatchNo.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
                 this.rbtEntrustSerialNo.CheckedChanged += new EventHandler(this.rbt_CheckedChanged);
                 // A controller built before the tab was first shown is regrouped to the checked radio.
-                if ((this._entrustCacheView != null) || (this._rzrqDealCacheView != null))
+                if ((this._spotDealCacheView != null) || (this._rzrqDealCacheView != null))
                 {
                     this.rbt_CheckedChanged(this, EventArgs.Empty);
                 }
@@ -715,7 +704,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetCacheView()
         {
             // The tree's own filter panel is kept hidden; filtering is done by SpotDateFilter
@@ -724,13 +712,11 @@ namespace O.Menu.Trade.StrategyMonitor
             this.EntrustDataSource();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AsynInitAllDeal()
         {
             this.GetCacheView();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AsynInitInsDeal(List<int> insNoList)
         {
             // A null list is replaced by an empty one so the comparison below can run on the first
@@ -749,7 +735,6 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AsynInitStrategyDeal(string schemeCode)
         {
             // The margin-trading flag is recomputed only when the scheme changes, because it
@@ -762,36 +747,33 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DealCursor(bool loading)
         {
             this.Cursor = loading ? Cursors.WaitCursor : Cursors.Default;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshData()
         {
             // The server reload is started first and the local views are then refreshed from the
             // cache as it stands; data arriving later reaches the view through the presenter
             // callbacks.
             this._dealPresenter.AsyncReloadFromServer();
-            if (this._entrustCacheView != null)
+            if (this._spotDealCacheView != null)
             {
-                this._entrustCacheView.RefreshFromCache();
+                this._spotDealCacheView.RefreshFromCache();
             }
             if (this._rzrqDealCacheView != null)
             {
                 this._rzrqDealCacheView.RefreshFromCache();
             }
             // When no controller exists yet, one is built instead of refreshed.
-            if ((this._entrustCacheView == null) && (this._rzrqDealCacheView == null))
+            if ((this._spotDealCacheView == null) && (this._rzrqDealCacheView == null))
             {
                 this.EntrustDataSource();
             }
             this._param.AllAlgo = this.chkAlgo.Checked;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EntrustDataSource()
         {
             // Only one controller lives at a time: switching between margin-trading and spot
@@ -799,10 +781,10 @@ namespace O.Menu.Trade.StrategyMonitor
             // the same tree.
             if (this._isRzrq)
             {
-                if (this._entrustCacheView != null)
+                if (this._spotDealCacheView != null)
                 {
-                    this._entrustCacheView.Dispose();
-                    this._entrustCacheView = null;
+                    this._spotDealCacheView.Dispose();
+                    this._spotDealCacheView = null;
                     // The pager pages the spot controller only, so it goes with it.
                     this.pageControl1.Visible = false;
                 }
@@ -812,7 +794,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     // mode's name; the controller chooses them by that name, so DataMatchType must
                     // match one of these keys.
                     this._rzrqDealCacheView = new EquityCacheTreeController<IDealViewEntity, RzrqDealViewEntity, RzrqDealGroupViewEntity, IRzrqRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().RzrqRealdeal, new Dictionary<string, Predicate<IRzrqRealdealCache>> { { 
-            this._sumMode.ToString(), paramIn => (paramIn != null) && SpotDateFilter(paramIn)
+            this._sumMode.ToString(), deal => (deal != null) && SpotDateFilter(deal)
          } }, new Dictionary<string, Func<string, IRzrqRealdealCache, string>> { { this._sumMode.ToString(), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent) } }, null, 0x3e8, true)
                     {
                         // New deals are inserted in reverse order, so the latest appear first, and
@@ -834,20 +816,20 @@ namespace O.Menu.Trade.StrategyMonitor
                     this._rzrqDealCacheView.Dispose();
                     this._rzrqDealCacheView = null;
                 }
-                if (this._entrustCacheView == null)
+                if (this._spotDealCacheView == null)
                 {
-                    this._entrustCacheView = new EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal, new Dictionary<string, Predicate<ISpotRealdealCache>> { { 
-            this._sumMode.ToString(), paramIn => (paramIn != null) && SpotDateFilter(paramIn)
+                    this._spotDealCacheView = new EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal, new Dictionary<string, Predicate<ISpotRealdealCache>> { { 
+            this._sumMode.ToString(), deal => (deal != null) && SpotDateFilter(deal)
          } }, new Dictionary<string, Func<string, ISpotRealdealCache, string>> { { this._sumMode.ToString(), new Func<string, ISpotRealdealCache, string>(this.GroupEvent) } }, null, 0x3e8, true)
                     {
                         InsertDataReverse = true,
                         FixSelectedRow = true
                     };
-                    this._entrustCacheView.CacheViewLoad();
+                    this._spotDealCacheView.CacheViewLoad();
                 }
                 else
                 {
-                    this._entrustCacheView.RefreshFromCache();
+                    this._spotDealCacheView.RefreshFromCache();
                 }
             }
             // Column visibility is reapplied after every load because rebinding can reset it.
@@ -862,7 +844,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// mode. Deals with equal keys share a parent node; e.g. report code 600000 and direction 1
         /// give "证券:600000 方向:1".
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GroupEvent(string groupType, ISpotRealdealCache cache)
         {
             if (groupType == EntrustSumMode.EntrustSerialNo.ToString())
@@ -890,7 +871,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// Margin-trading counterpart of the spot overload; the keys must stay identical so both
         /// views group the same way.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GroupEvent(string groupType, IRzrqRealdealCache cache)
         {
             if (groupType == EntrustSumMode.EntrustSerialNo.ToString())
@@ -912,7 +892,6 @@ namespace O.Menu.Trade.StrategyMonitor
             return ("成交流水号:" + cache.RealdealSerialNo.ToString());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.components = new Container();
@@ -1268,7 +1247,6 @@ namespace O.Menu.Trade.StrategyMonitor
         /// All five radio buttons share this handler and it fires for the button being unchecked as
         /// well as the one being checked; if none is checked yet, nothing changes.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void rbt_CheckedChanged(object sender, EventArgs e)
         {
             if (this.rbtEntrustSerialNo.Checked)
@@ -1298,15 +1276,14 @@ namespace O.Menu.Trade.StrategyMonitor
             // The mode is stored in the settings before the view is touched, so Close saves it
             // even if regrouping is skipped.
             this._param.SumMode = this._sumMode;
-            if (this._entrustCacheView != null)
+            if (this._spotDealCacheView != null)
             {
                 // Regrouping is done only when the mode really changes, which avoids a second
                 // rebuild from the unchecked button's event.
-                if (this._entrustCacheView.DataMatchType != this._sumMode.ToString())
+                if (this._spotDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
-                    this._entrustCacheView.DataMatchType = this._sumMode.ToString();
-                    EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache> controller = this._entrustCacheView;
-                    controller.RefreshGroupViewNow(paramIn => (paramIn != null) && SpotDateFilter(paramIn), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
+                    this._spotDealCacheView.DataMatchType = this._sumMode.ToString();
+                    this._spotDealCacheView.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
                 }
             }
             else if (this._rzrqDealCacheView != null)
@@ -1315,7 +1292,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 if (this._rzrqDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
                     this._rzrqDealCacheView.DataMatchType = this._sumMode.ToString();
-                    this._rzrqDealCacheView.RefreshGroupViewNow(paramIn => (paramIn != null) && SpotDateFilter(paramIn), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
+                    this._rzrqDealCacheView.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
                 }
             }
             else
@@ -1354,22 +1331,21 @@ namespace O.Menu.Trade.StrategyMonitor
             this._sumMode = summode;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RefreshPageView()
         {
             // The pager follows only the spot controller; without one it keeps its last state.
-            if (this._entrustCacheView == null)
+            if (this._spotDealCacheView == null)
             {
                 return;
             }
-            if (this._entrustCacheView.IsPageSliced)
+            if (this._spotDealCacheView.IsPageSliced)
             {
                 this.pageControl1.Visible = true;
-                this.pageControl1.PageCurrent = string.Format("第{0}页", this._entrustCacheView.PageIndex);
+                this.pageControl1.PageCurrent = string.Format("第{0}页", this._spotDealCacheView.PageIndex);
                 // Page count is the group count divided by page size, rounded up: 2,501 groups at
                 // 1,000 per page give 3 pages.
-                int num = (int)decimal.Ceiling((decimal)this._entrustCacheView.GroupDataCount / (decimal)this._entrustCacheView.PageSize);
-                this.pageControl1.PageCount = string.Format("共{0}页", num);
+                int pageCount = (int)decimal.Ceiling((decimal)this._spotDealCacheView.GroupDataCount / (decimal)this._spotDealCacheView.PageSize);
+                this.pageControl1.PageCount = string.Format("共{0}页", pageCount);
             }
             else
             {
@@ -1377,43 +1353,38 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageHeadLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            this._entrustCacheView.PageIndex = 1;
+            this._spotDealCacheView.PageIndex = 1;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageLeftClicked(object sender, EventArgs e)
         {
             // The left button stops at page 1, the first page.
-            if (this._entrustCacheView.PageIndex > 1)
+            if (this._spotDealCacheView.PageIndex > 1)
             {
-                this._entrustCacheView.PageIndex -= 1;
+                this._spotDealCacheView.PageIndex -= 1;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageRightClicked(object sender, EventArgs e)
         {
             // The right button stops at the last page, computed the same way as in
             // RefreshPageView.
-            int num = (int)decimal.Ceiling((decimal)this._entrustCacheView.GroupDataCount / (decimal)this._entrustCacheView.PageSize);
-            if (this._entrustCacheView.PageIndex < num)
+            int pageCount = (int)decimal.Ceiling((decimal)this._spotDealCacheView.GroupDataCount / (decimal)this._spotDealCacheView.PageSize);
+            if (this._spotDealCacheView.PageIndex < pageCount)
             {
-                this._entrustCacheView.PageIndex += 1;
+                this._spotDealCacheView.PageIndex += 1;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void pageControl1_PageTailLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // With zero groups the computed tail page is 0.
-            int num = (int)decimal.Ceiling((decimal)this._entrustCacheView.GroupDataCount / (decimal)this._entrustCacheView.PageSize);
-            this._entrustCacheView.PageIndex = num;
+            int pageCount = (int)decimal.Ceiling((decimal)this._spotDealCacheView.GroupDataCount / (decimal)this._spotDealCacheView.PageSize);
+            this._spotDealCacheView.PageIndex = pageCount;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDisplayName(string fundName, string assetName, string combiName)
         {
             if (this.tlsEntrust.Columns["FundName"] != null)
@@ -1430,17 +1401,16 @@ namespace O.Menu.Trade.StrategyMonitor
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsRzrq()
         {
             // The strategy is looked up by ShcemeCode; when none is found the panel uses the spot
             // view.
-            ISpotStrategyCache rc = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotStrategy.GetAll().Find(p => p.SchemeCode == ShcemeCode);
-            if (rc != null && !rc.IsNull())
+            ISpotStrategyCache strategy = GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotStrategy.GetAll().Find(p => p.SchemeCode == ShcemeCode);
+            if (strategy != null && !strategy.IsNull())
             {
                 // Only these two trade interface types switch the panel to the margin-trading
                 // view.
-                if (rc.TradeInterfaceType == 13 || rc.TradeInterfaceType == 127)
+                if (strategy.TradeInterfaceType == 13 || strategy.TradeInterfaceType == 127)
                 {
                     return true;
                 }
@@ -1495,12 +1465,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public bool ShowAlgorDeal
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showAlgorDealCheckbox;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showAlgorDealCheckbox = value;
@@ -1510,12 +1478,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("获取或设置委托面板的市场编号，多个市场编号以逗号隔开，如1,2表示上交所和深交所")]
         public string MarketNoList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._marketNoList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._marketNoList = value;
@@ -1525,12 +1491,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), DefaultValue(""), Description("获取或设置加载数据过滤 菜单编号")]
         public string MenuIdList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._menuIdList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Unless the panel is in fix-order mode, the two-sided quote type is always
@@ -1550,12 +1514,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("获取或设置委托面板的类型编号，多个市场编号以逗号隔开，如1,2表示上交所和深交所")]
         public string SockTypeList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._sockTypeList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._sockTypeList = value;
@@ -1565,12 +1527,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Description(" TreeListName名称，必须全局唯一。命名规则：模块名_表格名，不能出现文件名不支持的字符。如期货自由交易下的合约行情，命名为：FutureTrade_ContractQuote")]
         public string TreeListName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.tlsEntrust.TreeListName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // TreeListName is also the settings key prefix, so it must be set before the panel
@@ -1585,12 +1545,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Browsable(true), Category("业务控件扩展属性"), Description("是否显示汇总面板-按委托批号汇总")]
         public bool ShowrbtEntrustBatchNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showrbtEntrustBatchNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showrbtEntrustBatchNo = value;
@@ -1603,12 +1561,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("是否显示汇总面板"), Browsable(true)]
         public bool CommonShowPnlSum
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.commonShowPanelSum;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.commonShowPanelSum = value;
@@ -1621,42 +1577,36 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("是否绘制表格头部横线")]
         public bool IsDrawHeaderLine
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.ec;
+                return this.isDrawHeaderLine;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.ec = value;
+                this.isDrawHeaderLine = value;
             }
         }
 
         [Category("业务控件扩展属性"), Description("是否绘制表格头部两边渐变线条")]
         public bool IsDrawHeaderLine2
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.ed;
+                return this.isDrawHeaderLine2;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.ed = value;
+                this.isDrawHeaderLine2 = value;
             }
         }
 
         [DefaultValue(false)]
         public bool IsAdvice
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isAdvice;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isAdvice = value;
@@ -1666,12 +1616,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(false)]
         public bool IsFixOrder
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isFixOrder;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isFixOrder = value;
@@ -1681,12 +1629,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(false)]
         public bool IsAdviceDecide
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isAdviceDecide;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isAdviceDecide = value;
@@ -1695,12 +1641,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public bool IsShowInsNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isShowInsNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isShowInsNo = value;
@@ -1715,12 +1659,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public bool IsShowEntrustBatchNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isShowEntrustBatchNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isShowEntrustBatchNo = value;
@@ -1735,12 +1677,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(ShowIns.All), Description("是否显示包含带指令序号的数据"), Category("业务控件扩展属性")]
         public ShowIns ShowInsType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showIns;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showIns = value;
@@ -1750,12 +1690,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue(ShowScheme.All), Description("是否显示包含带策略序号的数据"), Category("业务控件扩展属性")]
         public ShowScheme ShowSchemeType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.showScheme;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.showScheme = value;
@@ -1765,12 +1703,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("指令过滤方式：不过滤，仅显示有指令的委托，仅显示无指令的委托")]
         public InsFilter InsFilter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._insFilter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._insFilter = value;
@@ -1780,12 +1716,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("策略过滤方式：不过滤，仅显示策略下达的委托，仅显示非策略下达的委托")]
         public StrategyFilter StrategyFilter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._strategyFilter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._strategyFilter = value;
@@ -1798,12 +1732,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("按照下单板所选的单元进行过滤")]
         public int FilterByAsset
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.filterByAsset;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.filterByAsset = value;
@@ -1813,12 +1745,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Category("业务控件扩展属性"), Description("按照下单板所选的组合进行过滤")]
         public int FilterByCombi
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.filterByCombi;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.filterByCombi = value;
@@ -1832,12 +1762,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Description("按照下单板所选的投资组进行过滤"), Category("业务控件扩展属性")]
         public List<FundAssetEntity> FilterFundAssetIdList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._filterFundAssetIdList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._filterFundAssetIdList = value;
@@ -1846,12 +1774,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public int InsId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._insId;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._insId = value;
@@ -1865,12 +1791,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [DefaultValue((object)null)]
         public List<int> InsIdList
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._insIdList;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._insIdList = value;
@@ -1879,26 +1803,22 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string ShcemeCode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this._shcemeCode;
+                return this._schemeCode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this._shcemeCode = value;
+                this._schemeCode = value;
             }
         }
 
         public string ReportCode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._reportCode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._reportCode = value;
@@ -1907,12 +1827,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public int MarketNo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._marketNo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._marketNo = value;
@@ -1921,12 +1839,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string EntrustDirect
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._entrustDirect;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._entrustDirect = value;
@@ -1935,12 +1851,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public string Status
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._status;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._status = value;
@@ -1949,12 +1863,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public EntrustSumMode SumMode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._sumMode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._sumMode = value;
@@ -1963,12 +1875,10 @@ namespace O.Menu.Trade.StrategyMonitor
 
         public EntustStatusFilter StatusFilter
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._statusFilter;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._statusFilter = value;
@@ -1982,12 +1892,10 @@ namespace O.Menu.Trade.StrategyMonitor
         [Description("是否显示算法过滤"), DefaultValue(true), Browsable(true)]
         public bool IsShowChkAlgo
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this.isShowChkAlgo;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this.isShowChkAlgo = value;
