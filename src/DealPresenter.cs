@@ -43,8 +43,8 @@ namespace O.Menu.Trade.StrategyMonitor
 					}
 					else
 					{
-						AMF.GlobalContext.GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal.RefreshFromServer();
-						AMF.GlobalContext.GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().RzrqRealdeal.RefreshFromServer();
+						((AMF.Cache.ICacheInfo)AMF.GlobalContext.GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal).RefreshFromServer();
+						((AMF.Cache.ICacheInfo)AMF.GlobalContext.GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().RzrqRealdeal).RefreshFromServer();
 						if (context.NeedStop)
 						{
 							this._asyncManager.CallView(new Action(this._dealPanelView.EndUpdate));
