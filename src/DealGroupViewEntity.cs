@@ -800,21 +800,21 @@ namespace O.Menu.Trade.StrategyMonitor
                 return;
             }
 
-            List<char> dispbt = typelist.Distinct().ToList();
-            if (dispbt == null || dispbt.Distinct().Count() == 0)
+            List<char> distinctBoardTypes = typelist.Distinct().ToList();
+            if (distinctBoardTypes == null || distinctBoardTypes.Distinct().Count() == 0)
             {
                 _boardBlockType = "多个";
                 return;
             }
             //从缺省数据中获取值
-            if (dispbt.Distinct().Count() > 1)
+            if (distinctBoardTypes.Distinct().Count() > 1)
             {
                 _boardBlockType = "-";
                 return;
             }
             // The single board type char is cast to the BoardBlock enum, and the enum's name is
             // shown.
-            _boardBlockType = ((BoardBlock)dispbt[0]).ToString();
+            _boardBlockType = ((BoardBlock)distinctBoardTypes[0]).ToString();
         }
 
         /// <summary>
