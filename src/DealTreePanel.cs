@@ -173,7 +173,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 this._marketNo = dialog.MarketNo;
                 this._entrustDirect = dialog.EntrustDirection;
                 // The tree is redrawn first and the controller then refreshed or rebuilt, so the
-                // new report code, market and direction take effect in SpotDateFilter.
+                // new report code, market and direction take effect in DealFilter.
                 this.tlsEntrust.RefreshDataSource();
                 this.EntrustDataSource();
             }
@@ -182,7 +182,7 @@ namespace O.Menu.Trade.StrategyMonitor
 
         private void btnReset_Click(object sender, EventArgs e)
         {
-            // An empty string and 0 are the "no condition" values checked in SpotDateFilter, so
+            // An empty string and 0 are the "no condition" values checked in DealFilter, so
             // this clears all three query conditions.
             this._reportCode = string.Empty;
             this._entrustDirect = string.Empty;
@@ -193,7 +193,7 @@ namespace O.Menu.Trade.StrategyMonitor
 
         private void chkAlgo_CheckedChanged(object sender, EventArgs e)
         {
-            // The rows are re-filtered first, because SpotDateFilter reads chkAlgo.Checked, and
+            // The rows are re-filtered first, because DealFilter reads chkAlgo.Checked, and
             // only then is the new state stored for Close to save.
             if (this._spotDealCacheView != null)
             {
@@ -246,7 +246,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// row is kept when it passes all of them. Empty strings, 0 and values of -1 or below mean
         /// "no condition" for the matching filter.
         /// </summary>
-        private bool SpotDateFilter(ISpotRealdealCache cache)
+        private bool DealFilter(ISpotRealdealCache cache)
         {
             // With common trade rights on, visibility is decided by asset/combi rights; otherwise
             // only the operator's own deals are shown, except in advice mode where the advise
@@ -476,7 +476,7 @@ namespace O.Menu.Trade.StrategyMonitor
         /// Same rules as the spot overload, applied to margin-trading deals; both overloads must be
         /// changed together to keep the two views consistent.
         /// </summary>
-        private bool SpotDateFilter(IRzrqRealdealCache cache)
+        private bool DealFilter(IRzrqRealdealCache cache)
         {
             if (CommFunc.OpenTradeCommonRights())
             {
@@ -706,7 +706,7 @@ namespace O.Menu.Trade.StrategyMonitor
 
         private void GetCacheView()
         {
-            // The tree's own filter panel is kept hidden; filtering is done by SpotDateFilter
+            // The tree's own filter panel is kept hidden; filtering is done by DealFilter
             // inside the controller.
             this.tlsEntrust.OptionsView.ShowFilterPanelMode = ShowFilterPanelMode.Never;
             this.EntrustDataSource();
@@ -794,7 +794,7 @@ namespace O.Menu.Trade.StrategyMonitor
                     // mode's name; the controller chooses them by that name, so DataMatchType must
                     // match one of these keys.
                     this._rzrqDealCacheView = new EquityCacheTreeController<IDealViewEntity, RzrqDealViewEntity, RzrqDealGroupViewEntity, IRzrqRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().RzrqRealdeal, new Dictionary<string, Predicate<IRzrqRealdealCache>> { { 
-            this._sumMode.ToString(), deal => (deal != null) && SpotDateFilter(deal)
+            this._sumMode.ToString(), deal => (deal != null) && DealFilter(deal)
          } }, new Dictionary<string, Func<string, IRzrqRealdealCache, string>> { { this._sumMode.ToString(), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent) } }, null, 0x3e8, true)
                     {
                         // New deals are inserted in reverse order, so the latest appear first, and
@@ -819,7 +819,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 if (this._spotDealCacheView == null)
                 {
                     this._spotDealCacheView = new EquityCacheTreeController<IDealViewEntity, DealViewEntity, DealGroupViewEntity, ISpotRealdealCache>(this.tlsEntrust, GContext.Get<AMF.Cache.EquityCache.IClientCacheReader>().SpotRealdeal, new Dictionary<string, Predicate<ISpotRealdealCache>> { { 
-            this._sumMode.ToString(), deal => (deal != null) && SpotDateFilter(deal)
+            this._sumMode.ToString(), deal => (deal != null) && DealFilter(deal)
          } }, new Dictionary<string, Func<string, ISpotRealdealCache, string>> { { this._sumMode.ToString(), new Func<string, ISpotRealdealCache, string>(this.GroupEvent) } }, null, 0x3e8, true)
                     {
                         InsertDataReverse = true,
@@ -1283,7 +1283,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 if (this._spotDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
                     this._spotDealCacheView.DataMatchType = this._sumMode.ToString();
-                    this._spotDealCacheView.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
+                    this._spotDealCacheView.RefreshGroupViewNow(deal => (deal != null) && DealFilter(deal), new Func<string, ISpotRealdealCache, string>(this.GroupEvent));
                 }
             }
             else if (this._rzrqDealCacheView != null)
@@ -1292,7 +1292,7 @@ namespace O.Menu.Trade.StrategyMonitor
                 if (this._rzrqDealCacheView.DataMatchType != this._sumMode.ToString())
                 {
                     this._rzrqDealCacheView.DataMatchType = this._sumMode.ToString();
-                    this._rzrqDealCacheView.RefreshGroupViewNow(deal => (deal != null) && SpotDateFilter(deal), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
+                    this._rzrqDealCacheView.RefreshGroupViewNow(deal => (deal != null) && DealFilter(deal), new Func<string, IRzrqRealdealCache, string>(this.GroupEvent));
                 }
             }
             else

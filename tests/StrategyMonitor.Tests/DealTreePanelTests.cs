@@ -282,13 +282,13 @@ namespace StrategyMonitor.Tests
             Assert.True(Screen.WaitFor(() => pager.PageCurrent == expected), part + ": " + pager.PageCurrent);
         }
 
-        /// <summary>SpotDateFilter of the screen's deals panel, set up as given, for one deal.</summary>
+        /// <summary>DealFilter of the screen's deals panel, set up as given, for one deal.</summary>
         private static bool Shown(Action<DealTreePanel> setUp, ISpotRealdealCache deal)
         {
             using (Screen screen = Screen.Open())
             {
                 setUp(screen.Deals);
-                return (bool)typeof(DealTreePanel).GetMethod("SpotDateFilter", BindingFlags.Instance | BindingFlags.NonPublic,
+                return (bool)typeof(DealTreePanel).GetMethod("DealFilter", BindingFlags.Instance | BindingFlags.NonPublic,
                     null, new[] { typeof(ISpotRealdealCache) }, null).Invoke(screen.Deals, new object[] { deal });
             }
         }
